@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public struct InvestStorageData
+{
+    /// <summary>
+    /// Investment save payload holding one list of InvestDataSave entries.
+    /// </summary>
+    public SerializableList<InvestDataSave> investData;
+}

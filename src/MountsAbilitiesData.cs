@@ -1,0 +1,9 @@
+using System;
+using MoreMountains.TopDownEngine;
+
+[Serializable]
+public class MountsAbilitiesData
+{
+    public string ability;
+    public CharacterAbility characterAbility;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[CreateAssetMenu(
+    fileName = "DataEvent",
+    menuName = "ScriptableObjects/SaveSystem/Event")]
+public class SaveDataEventsSO : ScriptableObject
+{
+    public string eventName;
+}

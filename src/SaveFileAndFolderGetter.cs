@@ -1,0 +1,32 @@
+using MoreMountains.InventoryEngine;
+using MoreMountains.Tools;
+using System;
+
+/// <summary>
+/// Builds per-object save names and per-user folder names.
+/// </summary>
+[Serializable]
+public class SaveFileAndFolderGetter
+{
+    private string _gameObjectName;
+    private string _userFolderName;
+
+    public SaveFileAndFolderGetter(string gameObjectName)
+    {
+        _gameObjectName = gameObjectName;
+        _userFolderName = MMPersistentSingleton<MMPersistenceManager>.Instance.GetUserFolderName();
+        // Side effect: every inventory now saves under this user's folder.
+        Inventory._saveFolderName = "InventoryEngine/" + _userFolderName;
+    }
+
+    public string DetermineSaveName(string saveFileExtension)
+    {
+        // Example: object "Chest" with extension "save" gives "Chest_save".
+        return _gameObjectName + "_" + saveFileExtension;
+    }
+    public string DetermineUserNameFolder(string saveFolderName)
+    {
+        // Plain concatenation, so the folder argument must end with its own separator.
+        return saveFolderName + _userFolderName;
+    }
+}
