@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>The main menu scene, which the login scene opens on success.</summary>
+public class MainMenu : SceneFile
+{
+    public override void Build()
+    {
+    }
+}
