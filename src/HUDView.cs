@@ -74,8 +74,8 @@ public class HUDView : ViewBase
 
     public void SetDayOrNight(TimeOfDay timeOfDay)
     {
-        // Every value other than DAY shows the night icon.
-        if(timeOfDay == TimeOfDay.DAY)
+        // Every value other than Day shows the night icon.
+        if(timeOfDay == TimeOfDay.Day)
         {
             iconDayAndNight.sprite = iconDay;
         }

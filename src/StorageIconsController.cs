@@ -1,12 +1,6 @@
 using System;
 using UnityEngine;
 
-public enum StorageIcons
-{
-    None,
-    CloudIcon,
-    LocalIcon
-}
 
 public class StorageIconsController : MonoBehaviour
 {

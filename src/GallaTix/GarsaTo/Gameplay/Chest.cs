@@ -81,11 +81,11 @@ namespace GallaTix.GarsaTo.Gameplay
         private void UpdateChestCounter() 
         {
             ChestActionType isUsedAction;
-            // isUsed is already true on every path that reaches here, so this always sends IsOpen.
+            // isUsed is already true on every path that reaches here, so this always sends Open.
             isUsedAction = isUsed switch
             {
-                true => ChestActionType.IsOpen,
-                false => ChestActionType.IsClosed,
+                true => ChestActionType.Open,
+                false => ChestActionType.Closed,
             };
             ChestEvent.Trigger(this, isUsedAction);
         }

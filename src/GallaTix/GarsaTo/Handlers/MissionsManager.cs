@@ -1,6 +1,5 @@
 using GallaTix.GarsaTo.Entities;
 using GallaTix.GarsaTo.Gameplay;
-using GallaTix.GarsaTo.Utilities;
 using MoreMountains.InventoryEngine;
 using System;
 using System.Collections.Generic;

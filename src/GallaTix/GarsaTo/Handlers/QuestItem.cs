@@ -1,6 +1,5 @@
 using System;
 using GallaTix.GarsaTo.Gameplay;
-using GallaTix.GarsaTo.SerializableData;
 using MoreMountains.Tools;
 using UnityEngine;
 

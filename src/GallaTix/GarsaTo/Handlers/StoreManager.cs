@@ -354,7 +354,7 @@ namespace GallaTix.GarsaTo.Handlers
         }
         public void OnMMEvent(TimeOfDayEvent eventType)
         {
-            if (eventType.EventType == TimeOfDayEvent.TimeOfDayEventType.GoingToSleep)
+            if (eventType.EventType == TimeOfDay.Night)
             {
                 // Only the counter moves; prices already displayed are not refreshed.
                 _currentDay++;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using GallaTix.GarsaTo.SerializableData;
 using MoreMountains.Tools;
 using Unity.Mathematics;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using GallaTix.GarsaTo.Gameplay;
-using GallaTix.GarsaTo.SerializableData;
 using MoreMountains.Tools;
 using UnityEngine;
 
