@@ -20,11 +20,16 @@ public sealed class GameRun : IDisposable
     {
         Directory.CreateDirectory(DataPath);
         _server = Start("Server.dll", $"0 \"{DataPath}\"", null);
-        var line = _server.StandardOutput.ReadLine();
-        Assert.StartsWith("listening on ", line);
-        BaseUrl = line.Split(' ')[2];
-        _server.OutputDataReceived += (_, e) => { lock (_log) _log.AppendLine(e.Data); };
+        var listening = new TaskCompletionSource<string>();
+        _server.OutputDataReceived += (_, e) =>
+        {
+            if (e.Data == null) return;
+            if (e.Data.StartsWith("listening on ")) listening.TrySetResult(e.Data.Split(' ')[2]);
+            else lock (_log) _log.AppendLine(e.Data);
+        };
         _server.BeginOutputReadLine();
+        Assert.True(listening.Task.Wait(30000), "the server stand-in did not start");
+        BaseUrl = listening.Task.Result;
     }
 
     static Process Start(string dll, string args, Action<ProcessStartInfo> configure)
