@@ -15,7 +15,7 @@ public class LoginTests
         var screens = GameRun.Screens(output);
         Assert.Contains("text messageText: El correo electrónico y la contraseña son obligatorios", screens[0]);
         Assert.Contains("text messageText: Inicio de sesión fallido. Intentalo nuevamente.", screens[1]);
-        Assert.StartsWith(" (MainMenu)", screens[2]);
+        Assert.StartsWith(" (GarsaTo_Dev_MainMenu)", screens[2]);
         var prefs = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(run.DataPath, "PlayerPrefs.json")));
         Assert.Equal(Email, (string)prefs["UserEmail"]);
         Assert.False(string.IsNullOrEmpty((string)prefs["BearerToken"]));

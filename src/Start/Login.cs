@@ -33,7 +33,7 @@ public class Login : SceneFile
         Set(gender, "femaleReference", Main.Female);
 
         var login = Add<ManagerLogin>("ManagerLogin", canvas);
-        login.nextSceneName = "MainMenu";
+        login.nextSceneName = "GarsaTo_Dev_MainMenu";
         login.registerSceneName = "Register";
         login.errorController = error;
         Set(login, "genderController", gender);

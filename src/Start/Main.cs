@@ -3,7 +3,8 @@ using UnityEngine;
 // The start: the asset data that the scenes share, then the build order handed to the player, which opens the
 // scene named on the command line (the first one when none is named).
 Main.SetAssets();
-Player.AddScenes(typeof(Login), typeof(Register), typeof(MainMenu));
+Player.AddScenes(typeof(Login), typeof(Register), typeof(GarsaTo_Dev_MainMenu), typeof(MMAdditiveLoadingScreen),
+    typeof(GarsaTo_Dev_Level1), typeof(GarsaTo_Dev_Level2), typeof(GarsaTo_Dev_Level3), typeof(GarsaTo_Dev_Level5));
 Player.Run(args);
 
 /// <summary>The shared assets whose data or identity the scenes need.</summary>
