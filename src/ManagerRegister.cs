@@ -36,6 +36,8 @@ public class ManagerRegister : MonoBehaviour
     public bool IsPC_Web_Register = true; // Configurable desde el Inspector
     [Header("Dependencies")]
     [SerializeField] private SelectGenderUIView _genderUIView;
+    [SerializeField] private SelectionGenderUIController _genderController;
+    [SerializeField] private LoginDataSO loginDataSO;
     [SerializeField] private OpenLInk openConsentURL;
     [SerializeField] private ErrorController errorController;
 
@@ -1225,6 +1227,8 @@ public class ManagerRegister : MonoBehaviour
                     else if (!string.IsNullOrEmpty(response.message))
                     {
                         messageText.text = response.message;
+                        loginDataSO.userEmail = childEmailInputField.text;
+                        _genderController.Initialize();
                         _genderUIView.ShowSelectGenderView();
                     }
                     else
@@ -1297,6 +1301,8 @@ public class ManagerRegister : MonoBehaviour
                     else if (!string.IsNullOrEmpty(response.message))
                     {
                         messageText.text = response.message;
+                        loginDataSO.userEmail = EmailInputField.text;
+                        _genderController.Initialize();
                         _genderUIView.ShowSelectGenderView();
                     }
                     else

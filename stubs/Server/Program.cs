@@ -230,7 +230,7 @@ class Store
         return new JsonObject
         {
             ["days"] = new JsonArray(Enumerable.Range(1, 31).Select(d => (JsonNode)d.ToString()).ToArray()),
-            ["months"] = new JsonArray(names.Select((n, i) => (JsonNode)new JsonObject { ["id"] = (i + 1).ToString(), ["name"] = n }).ToArray()),
+            ["months"] = new JsonArray(names.Select((n, i) => (JsonNode)new JsonObject { ["id"] = (i + 1).ToString(), ["title"] = n }).ToArray()),
             ["years"] = new JsonArray(Enumerable.Range(1940, year - 1940 + 1).Reverse().Select(y => (JsonNode)y.ToString()).ToArray()),
         };
     }
