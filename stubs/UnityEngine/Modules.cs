@@ -19,6 +19,8 @@ namespace UnityEngine
     {
         float _startRotationZMultiplier = 1f;
         public MainModule main => new MainModule(this);
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
         public struct MainModule
         {
             readonly ParticleSystem _ps;
