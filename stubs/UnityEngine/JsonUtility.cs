@@ -19,7 +19,7 @@ namespace UnityEngine
         public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
-            var token = JToken.Parse(json);
+            var token = Parse(json);
             if (!(token is JObject o)) throw new ArgumentException("JSON must represent an object type.");
             var target = Activator.CreateInstance(type, true);
             Populate(o, target, 0);
@@ -27,8 +27,10 @@ namespace UnityEngine
         }
         public static void FromJsonOverwrite(string json, object target)
         {
-            if (!string.IsNullOrEmpty(json)) Populate(JObject.Parse(json), target, 0);
+            if (!string.IsNullOrEmpty(json)) Populate((JObject)Parse(json), target, 0);
         }
+        // Strings that look like dates stay strings, as in Unity.
+        static JToken Parse(string json) => JToken.ReadFrom(new JsonTextReader(new System.IO.StringReader(json)) { DateParseHandling = DateParseHandling.None });
 
         static bool IsList(Type t, out Type element)
         {

@@ -55,7 +55,7 @@ namespace UnityEngine.UI
     }
     public abstract class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
 
-    public class Image : MaskableGraphic
+    public class Image : MaskableGraphic, IShown
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
@@ -66,6 +66,8 @@ namespace UnityEngine.UI
         public float fillAmount { get; set; } = 1f;
         public bool preserveAspect { get; set; }
         public void SetNativeSize() { }
+        /// <summary>An image shows its sprite's name once a sprite is set.</summary>
+        string IShown.Show() => sprite == null ? null : $"image {name}: {sprite.name}";
     }
     public class RawImage : MaskableGraphic { public Texture texture { get; set; } }
 

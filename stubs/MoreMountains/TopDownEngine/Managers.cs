@@ -281,9 +281,33 @@ namespace MoreMountains.TopDownEngine
         }
     }
 
-    public class GUIManager : MMSingleton<GUIManager>
+    /// <summary>The pause screen, and the health bars that follow the player characters' health (set at start, moved on each change).</summary>
+    public class GUIManager : MMSingleton<GUIManager>, MMEventListener<HealthChangeEvent>
     {
         public GameObject PauseScreen;
+        public MMProgressBar[] HealthBars = new MMProgressBar[0];
         public virtual void SetPauseScreen(bool state) { if (PauseScreen != null) PauseScreen.SetActive(state); }
+
+        public virtual void UpdateHealthBar(float currentHealth, float minHealth, float maxHealth, string playerID)
+        {
+            foreach (var bar in HealthBars) if (bar != null) bar.UpdateBar(currentHealth, minHealth, maxHealth);
+        }
+
+        protected virtual void Start()
+        {
+            if (!LevelManager.HasInstance) return;
+            foreach (var p in LevelManager.Current.Players)
+                if (p.CharacterHealth != null) foreach (var bar in HealthBars) if (bar != null) bar.SetBar(p.CharacterHealth.CurrentHealth, 0f, p.CharacterHealth.MaximumHealth);
+        }
+
+        protected virtual void OnEnable() => this.MMEventStartListening<HealthChangeEvent>();
+        protected virtual void OnDisable() => this.MMEventStopListening<HealthChangeEvent>();
+
+        public virtual void OnMMEvent(HealthChangeEvent e)
+        {
+            var character = e.AffectedHealth != null ? e.AffectedHealth.GetComponentInParent<Character>() : null;
+            if (character != null && character.CharacterType == Character.CharacterTypes.Player)
+                UpdateHealthBar(e.NewHealth, 0f, e.AffectedHealth.MaximumHealth, character.PlayerID);
+        }
     }
 }
