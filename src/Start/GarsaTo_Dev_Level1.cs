@@ -64,10 +64,10 @@ public class GarsaTo_Dev_Level1 : SceneFile
         // ---------- player and inventories ----------
         var handleWeapon = BuildPlayer();
         var inventories = Object("Inventories").transform;
-        Inventory(MainInventory, 8, Inventory.InventoryTypes.Main, inventories);
-        Inventory(WeaponInventory, 1, Inventory.InventoryTypes.Equipment, inventories);
-        Inventory(ArmorInventory, 1, Inventory.InventoryTypes.Equipment, inventories);
-        Inventory(CoinInventory, 2, Inventory.InventoryTypes.Main, inventories);
+        AddInventory(MainInventory, 8, Inventory.InventoryTypes.Main, inventories);
+        AddInventory(WeaponInventory, 1, Inventory.InventoryTypes.Equipment, inventories);
+        AddInventory(ArmorInventory, 1, Inventory.InventoryTypes.Equipment, inventories);
+        AddInventory(CoinInventory, 2, Inventory.InventoryTypes.Main, inventories);
 
         var canvas = Object("Canvas").transform;
 
@@ -261,7 +261,7 @@ public class GarsaTo_Dev_Level1 : SceneFile
         return picker;
     }
 
-    static void Inventory(string name, int slots, Inventory.InventoryTypes type, Transform parent)
+    static void AddInventory(string name, int slots, Inventory.InventoryTypes type, Transform parent)
     {
         var inventory = Add<InventoryExtended>(name, parent);
         inventory.Content = new InventoryItem[slots];

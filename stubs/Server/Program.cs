@@ -39,6 +39,7 @@ class Store
     readonly object gate = new();
     readonly string file;
     readonly JsonObject state;
+    string query; // the current request's query string, kept with the record it makes
 
     public Store(string folder)
     {
@@ -70,6 +71,7 @@ class Store
         int status; JsonNode reply;
         lock (gate)
         {
+            query = req.QueryString.Value;
             try { (status, reply) = Route(req.Method.ToUpperInvariant(), path, body, bearer, req.ContentType); }
             catch (Exception e) { (status, reply) = (500, Msg("SERVER_ERROR: " + e.Message)); }
         }
@@ -118,6 +120,7 @@ class Store
         if (mine[name] is not JsonArray records) mine[name] = records = new JsonArray();
         var entry = new JsonObject { ["body"] = ParseAny(body), ["at"] = Now() };
         if (method == "DELETE") entry["method"] = "DELETE";
+        if (!string.IsNullOrEmpty(query)) entry["query"] = query;
         records.Add(entry);
         Save();
         return (200, Msg("ok"));

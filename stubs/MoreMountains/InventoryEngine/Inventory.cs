@@ -259,7 +259,7 @@ namespace MoreMountains.InventoryEngine
             return true;
         }
 
-        /// <summary>Drops the whole stack: it leaves the inventory and its prefab (if any) appears beside the owner.</summary>
+        /// <summary>Drops the whole stack: it leaves the inventory and its prefab (if any) appears beside the player.</summary>
         public virtual bool DropItem(InventoryItem item, int index, InventorySlot slot = null)
         {
             if (InventoryItem.IsNull(item)) { Error(slot, item, index); return false; }
@@ -268,8 +268,11 @@ namespace MoreMountains.InventoryEngine
             int quantity = here ? Content[index].Quantity : item.Quantity;
             if (item.Prefab != null)
             {
-                // it lands beside its owner (the library spawns it 1 to 2 units around), not under it to be picked again
-                var at = (Owner != null ? Owner.transform.position : transform.position) + new Vector3(1.5f, 0f, 0f);
+                // it lands beside the owner of the item's target inventory (the library spawns it 1 to 2 units around
+                // there), not under it to be picked again
+                var target = item.TargetInventory(PlayerID);
+                var owner = target != null && target.Owner != null ? target.Owner : Owner;
+                var at = (owner != null ? owner.transform.position : transform.position) + new Vector3(1.5f, 0f, 0f);
                 var dropped = Instantiate(item.Prefab, at, Quaternion.identity);
                 var picker = dropped.GetComponent<ItemPicker>();
                 if (picker != null) { picker.Quantity = quantity; picker.Initialization(); }
