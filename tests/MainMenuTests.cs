@@ -118,8 +118,8 @@ public class MainMenuTests
         var screens = GameRun.Screens(run.Play(null, LogIn.Concat(new[] { "wait 0.1", "show", "wait 1.5", "show", "wait 6", "show" }).ToArray()));
         Assert.Contains("text loadingTitleTxt: Cargando.", screens[0]);
         Assert.DoesNotContain("newGameButton", screens[0]);
-        Assert.Contains("slider loadingSlider: 0.53", screens[1]);
-        Assert.Contains("text loadingValueTxt: 53%", screens[1]);
+        Assert.Contains("slider loadingSlider: 0.54", screens[1]);
+        Assert.Contains("text loadingValueTxt: 54%", screens[1]);
         Assert.Contains("button newGameButton", screens[2]);
         Assert.DoesNotContain("loadingSlider", screens[2]);
     }

@@ -38,6 +38,8 @@ namespace UnityEngine
                 try { frames = Execute(line); }
                 catch (Exception ex) { Console.WriteLine("[player] " + ex.Message); }
                 for (int i = 0; i < frames && !quitRequested; i++) Frame();
+                // The screen is printed after its frame, as a rendered frame comes after Start and Update.
+                if (line == "show") Show();
                 Console.Out.Flush();
             }
             Quit();
@@ -49,7 +51,7 @@ namespace UnityEngine
             string cmd = parts[0], rest = parts.Length > 1 ? parts[1].Trim() : "";
             switch (cmd)
             {
-                case "show": Show(); return 1;
+                case "show": return 1;
                 case "click":
                     _input.Add(() => { var h = Visible(rest).SelectMany(g => g.components.OfType<IPointerClickHandler>()).FirstOrDefault(); if (h == null) NotFound(rest); else h.OnPointerClick(new PointerEventData(EventSystem.current)); });
                     return 1;
