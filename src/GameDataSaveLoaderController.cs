@@ -65,7 +65,7 @@ public class LoadGameData
     public string scene;
     public string save_id;
     public string device;
-    public GameDataSaver game_save;
+    public GameDataSaver game_save = new GameDataSaver();
     
     public DateTime GetParsedDate()
     {

@@ -15,8 +15,6 @@ public class SaveFileAndFolderGetter
     {
         _gameObjectName = gameObjectName;
         _userFolderName = MMPersistentSingleton<MMPersistenceManager>.Instance.GetUserFolderName();
-        // Side effect: every inventory now saves under this user's folder.
-        Inventory._saveFolderName = "InventoryEngine/" + _userFolderName;
     }
 
     public string DetermineSaveName(string saveFileExtension)

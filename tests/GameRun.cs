@@ -58,6 +58,36 @@ public sealed class GameRun : IDisposable
         return output + stderr.Result;
     }
 
+    /// <summary>Like Play, but runs `between` (a change on the server, say) once the game has run the first commands, then the rest.</summary>
+    public string Play(string scene, string[] first, Action between, params string[] rest)
+    {
+        using var game = Start("Game.dll", scene ?? "", psi =>
+        {
+            psi.Environment["UNITY_DATA_PATH"] = DataPath;
+            psi.Environment["UNITY_HOST_MAP"] = $"identitytoolkit.googleapis.com={BaseUrl} securetoken.googleapis.com={BaseUrl} game-server.local={BaseUrl}";
+        });
+        var stderr = game.StandardError.ReadToEndAsync();
+        var output = new System.Text.StringBuilder();
+        int screens = 0, wanted = first.Count(c => c == "show") + 1;
+        var ran = new ManualResetEventSlim();
+        game.OutputDataReceived += (_, e) =>
+        {
+            if (e.Data == null) return;
+            lock (output) output.AppendLine(e.Data);
+            if (e.Data == "---" && ++screens == wanted) ran.Set(); // the end of the screen that `show` prints after the first commands
+        };
+        game.BeginOutputReadLine();
+        game.StandardInput.Write(string.Join("\n", first.Append("show")) + "\n");
+        game.StandardInput.Flush();
+        Assert.True(ran.Wait(60000), "the game did not run the first commands");
+        between();
+        game.StandardInput.Write(string.Join("\n", rest) + "\n");
+        game.StandardInput.Close();
+        Assert.True(game.WaitForExit(60000), "the game did not end");
+        game.WaitForExit();
+        lock (output) return output.ToString() + stderr.Result;
+    }
+
     /// <summary>Sends one request to the server stand-in as the game would.</summary>
     public JsonNode Send(string method, string path, string json = null, string token = null)
     {

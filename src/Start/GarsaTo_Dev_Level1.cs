@@ -1,16 +1,24 @@
+using System.Collections.Generic;
+using GallaTix.GarsaTo.Entities;
+using GallaTix.GarsaTo.Gameplay;
 using GallaTix.GarsaTo.Handlers;
+using GallaTix.GarsaTo.UI;
 using MoreMountains.Feedbacks;
 using MoreMountains.InventoryEngine;
 using MoreMountains.Tools;
 using MoreMountains.TopDownEngine;
+using PixelCrushers;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
 /// The first level: the managers every level rests on, the player with its inventories, a few items on the
 /// ground, the HUD (clock, day/night icon, coins, health bar), the inventory panel, the pick-up alerts and the
-/// pause menu with its controls panel and audio sliders.
+/// pause menu with its controls panel and audio sliders; the bed that saves, the storage icons, the savers of objects'
+/// states (coins on the ground, the player's position, a door, a villager), a chest, the local save of the player's data
+/// and the exit dialog.
 /// </summary>
 public class GarsaTo_Dev_Level1 : SceneFile
 {
@@ -19,6 +27,9 @@ public class GarsaTo_Dev_Level1 : SceneFile
 
     public override void Build()
     {
+        // Opened from the main menu the menu's persistence manager is kept (this one destroys itself); opened directly
+        // the level has its own. First, so that every saver's folder is this user's.
+        Add<MMPersistanceManagerExtended>("MMPersistenceManager").loginDataSO = Asset<LoginDataSO>();
         // Opened from the login scene the login's API queue is kept (this one destroys itself); opened directly
         // the level has its own, which reads the stored tokens.
         Add<ApiManager>("ApiManager").enviroment = Asset<EnviromentSO>();
@@ -56,15 +67,19 @@ public class GarsaTo_Dev_Level1 : SceneFile
         armor.Prefab = Pickup("ArmorPickup", armor, 1, Vector3.zero, prefabs.transform).gameObject;
 
         var items = Object("Items").transform;
-        Pickup("CoinStack", coin, 5, new Vector3(3, 0), items);
-        Pickup("Potion", potion, 1, new Vector3(0, 3), items);
-        Pickup("Sword", sword, 1, new Vector3(-3, 0), items);
-        Pickup("Armor", armor, 1, new Vector3(0, -3), items);
+        var coinStack = Pickup("CoinStack", coin, 5, new Vector3(3, 0), items);
+        // the main inventory's items on the ground: the local save keeps whether they were picked
+        Pickup("Potion", potion, 1, new Vector3(0, 3), items).gameObject.AddComponent<PickableItem>();
+        Pickup("Sword", sword, 1, new Vector3(-3, 0), items).gameObject.AddComponent<PickableItem>();
+        Pickup("Armor", armor, 1, new Vector3(0, -3), items).gameObject.AddComponent<PickableItem>();
 
         // ---------- player and inventories ----------
         var handleWeapon = BuildPlayer();
         var inventories = Object("Inventories").transform;
-        AddInventory(MainInventory, 8, Inventory.InventoryTypes.Main, inventories);
+        // The main inventory's items are kept by the local save (LocalStorageHandler restores them at the start, as it
+        // does the attack level); the other inventories save on "Save" and load on "Load".
+        var mainInventory = AddInventory(MainInventory, 8, Inventory.InventoryTypes.Main, inventories);
+        mainInventory.Persistent = false;
         AddInventory(WeaponInventory, 1, Inventory.InventoryTypes.Equipment, inventories);
         AddInventory(ArmorInventory, 1, Inventory.InventoryTypes.Equipment, inventories);
         AddInventory(CoinInventory, 2, Inventory.InventoryTypes.Main, inventories);
@@ -98,6 +113,7 @@ public class GarsaTo_Dev_Level1 : SceneFile
         Set(clock, "initialTime", 8 * 60); // 08:00; a minute of the clock is an hour of the day
         Set(clock, "timeCountingMultiplier", 1);
         Set(clock, "_NightColour", new Color(0.3f, 0.3f, 0.5f));
+        Set(clock, "persistent", true);
         Add<TimeOfDayLevelEventsHandler>("TimeOfDayLevelEventsHandler");
 
         // ---------- inventory panel ----------
@@ -198,6 +214,93 @@ public class GarsaTo_Dev_Level1 : SceneFile
         Add<InventoryEventListener>("InventoryEventListener");
         Add<HealthEventListener>("HealthEventListener");
 
+        // ---------- saving ----------
+        var icons = Add<StorageIconsController>("StorageIcons", hudGroup.transform);
+        Set(icons, "localView", StorageIcon("LocalStorageIcon", "local", icons.transform));
+        Set(icons, "cloudView", StorageIcon("CloudStorageIcon", "cloud", icons.transform));
+
+        var quests = Add<UI_Quests>("QuestMessages", canvas);
+        var questPanel = Object("QuestPanel", quests.transform);
+        Set(quests, "questsPanel", (RectTransform)questPanel.transform);
+        Set(quests, "questText", UIText("QuestText", questPanel.transform));
+        questPanel.SetActive(false);
+
+        var chests = Object("Chests").transform;
+        var chest = Placed<Chest>("Chest", -6, 0, chests);
+        chest.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+        Set(chest, "itemToGive", potion);
+        Set(chest, "itemQuantity", 1);
+        Set(chest, "m_SpriteRenderer", chest.gameObject.AddComponent<SpriteRenderer>());
+        Set(chest, "openedSprite", new Sprite { name = "chest-opened" });
+        var obtained = Object("ChestObtained", chest.transform);
+        Set(chest, "obtainedCanvas", obtained);
+        Set(chest, "obtainedItem", Add<Image>("ChestObtainedItem", obtained.transform));
+        Set(chest, "chestLight", Object("ChestLight", chest.transform).transform);
+        Set(chest, "minimapIcon", Add<SpriteRenderer>("ChestMinimapIcon", chest.transform));
+
+        var npcs = Object("NPCs").transform;
+        var villager = Placed<DialogueZone>("Villager", -6, 3, npcs);
+        villager.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+        villager.Dialogue = new[] { new DialogueElement { DialogueLine = "¡Buenos días! Dormir en tu cama guarda la partida." } };
+        villager.gameObject.AddComponent<NPCPositionSaver>();
+
+        var door = Placed<DungeonDoor>("Door", 0, 6);
+        door.OpenDoor = Object("OpenDoor", door.transform);
+        door.OpenDoor.SetActive(false);
+        door.ClosedDoor = Object("ClosedDoor", door.transform);
+        door.ClosedDoor.AddComponent<BoxCollider2D>();
+        var doorSwitch = Object("DoorSwitch");
+        doorSwitch.transform.localPosition = new Vector3(3, 6);
+        Zone(doorSwitch, "Abrir o cerrar la puerta", door.ToggleDoor);
+        var doorSaver = Add<DoorElementActiveStateSaver>("DoorSaver");
+        Set(doorSaver, "elementsToSaveState", new[] { door.ClosedDoor.transform });
+        Set(doorSaver, "dungeonDoor", door);
+        // saved on "Save" as the coin inventory is: whether the coins on the ground were picked; where the player is
+        Set(Add<ElementActiveStateSaver>("CoinsOnTheGroundSaver"), "elementsToSaveState", new[] { coinStack.transform });
+        Set(Add<ElementPositionSaver>("PlayerPositionSaver"), "elementsToSaveState", new[] { handleWeapon.transform });
+
+        var missions = Add<MissionsManager>("MissionsManager");
+        Set(missions, "mainMissions", new List<Mission>());
+        Set(missions, "gameInventory", mainInventory);
+        var equipables = Add<EquipablesHandler>("EquipablesHandler");
+        Set(equipables, "defaultItems", new InventoryItem[0]);
+        var local = Add<LocalStorageHandler>("LocalStorageHandler");
+        Set(local, "availableItems", new List<InventoryItem> { potion, sword, armor });
+        Set(local, "timeOfDayHandler", clock);
+        Set(local, "moneyHandler", money);
+        Set(local, "missionsManager", missions);
+        Set(local, "inventory", mainInventory);
+        Set(local, "equipablesHandler", equipables);
+        Set(local, "uiQuests", quests);
+        Set(local, "chestsParent", chests);
+        Set(local, "npcsParent", npcs);
+        Set(local, "pickableItemsParent", items);
+
+        // The bed: Interact in its zone sleeps; its fade playing is the save, which also writes the local save.
+        var bed = Placed<BedController>("Bed", 6, 0);
+        var sleepFeedback = Add<MMF_Player>("SleepFeedback", bed.transform);
+        sleepFeedback.Events.OnPlay.AddListener(local.SaveAllGame);
+        Set(bed, "timeOfDayHandler", clock);
+        Set(bed, "saveSystemMethods", bed.gameObject.AddComponent<SaveSystemMethods>());
+        Set(bed, "feedback", sleepFeedback);
+        Set(bed, "slotSelectorSO", Asset<SaveSlotSelectorSO>());
+        Zone(bed.gameObject, "Dormir", bed.SetSleep);
+
+        var saveData = Add<SaveDataManager>("SaveDataManager");
+        Set(saveData, "saveGameEventReference", GameEvent("Save"));
+        Set(saveData, "loadGameEventReference", GameEvent("Load"));
+
+        // ---------- exit dialog: saves in the cloud, then quits ----------
+        var exitView = Add<ExitView>("ExitDialog", canvas);
+        Set(exitView, "titleText", UIText("ExitTitle", exitView.transform, "¿Guardar y salir del juego?"));
+        var exitButtons = Object("ExitButtons", exitView.transform);
+        Set(exitView, "buttons", exitButtons.transform);
+        UIButton("ExitSaveButton", exitButtons.transform, "Guardar y salir").onClick.AddListener(exitView.EditorExitAndSaveButtonPressed);
+        UIButton("ExitCancelButton", exitButtons.transform, "Cancelar").onClick.AddListener(exitView.EditorCancelButtonPressed);
+        var exit = Add<ExitController>("ExitController");
+        Set(exit, "exitView", exitView);
+        UIButton("ExitButton", hudGroup.transform, "Salir").onClick.AddListener(exit.EditorExitPressed);
+
         pauseScreen.SetActive(false);
         prefabs.SetActive(false);
     }
@@ -225,6 +328,7 @@ public class GarsaTo_Dev_Level1 : SceneFile
         inventory.MainInventoryName = MainInventory;
         inventory.WeaponInventoryName = WeaponInventory;
         var handleWeapon = player.AddComponent<CharacterHandleWeaponExtended>();
+        player.AddComponent<CharacterBattle>();
         var gender = player.AddComponent<CharacterGenderSelection>();
         gender.CharacterModels = new[] { Model("MaleModel", player.transform), Model("FemaleModel", player.transform) };
         Set(gender, "settings", Asset<CharacterGenderSelectedSO>());
@@ -261,11 +365,42 @@ public class GarsaTo_Dev_Level1 : SceneFile
         return picker;
     }
 
-    static void AddInventory(string name, int slots, Inventory.InventoryTypes type, Transform parent)
+    static InventoryExtended AddInventory(string name, int slots, Inventory.InventoryTypes type, Transform parent)
     {
         var inventory = Add<InventoryExtended>(name, parent);
         inventory.Content = new InventoryItem[slots];
         inventory.InventoryType = type;
+        return inventory;
+    }
+
+    static T Placed<T>(string name, float x, float y, Transform parent = null) where T : Component
+    {
+        var c = Add<T>(name, parent);
+        c.transform.localPosition = new Vector3(x, y);
+        return c;
+    }
+
+    /// <summary>A ButtonActivated zone on the object: Interact inside it runs the action.</summary>
+    static void Zone(GameObject go, string prompt, UnityAction action)
+    {
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var zone = go.AddComponent<ButtonActivated>();
+        zone.ButtonPromptText = prompt;
+        zone.OnActivation.AddListener(action);
+    }
+
+    static StorageIconView StorageIcon(string name, string sprite, Transform parent)
+    {
+        var image = Add<Image>(name, parent);
+        image.sprite = new Sprite { name = sprite };
+        return image.gameObject.AddComponent<StorageIconView>();
+    }
+
+    static Button UIButton(string name, Transform parent, string label)
+    {
+        var button = Add<Button>(name, parent);
+        UIText(name + "Text", button.transform, label);
+        return button;
     }
 
     static InventoryDisplay Display(string inventory, Transform parent)

@@ -18,12 +18,7 @@ public class Login : SceneFile
 
         var canvas = Object("LoginCanvas").transform;
 
-        var error = Add<ErrorController>("ErrorController", canvas);
-        var errorPanel = Object("errorPanel", error.transform);
-        Set(error, "errorPanel", errorPanel);
-        Set(error, "errorTitle", Text("errorTitle", errorPanel.transform));
-        Set(error, "errorMessage", Text("errorMessage", errorPanel.transform));
-        Set(error, "closeButton", Button("closeButton", errorPanel.transform, "Cerrar"));
+        var error = ErrorDialog(canvas);
 
         var genderView = Add<SelectGenderUIView>("SelectGenderUIView", canvas);
         Set(genderView, "selectGenderCanvasGroup", genderView.gameObject.AddComponent<CanvasGroup>());
@@ -64,5 +59,17 @@ public class Login : SceneFile
 
         login.loadingScreen = Group("loadingScreen", canvas);
         Text("loadingText", login.loadingScreen.transform, "Cargando...");
+    }
+
+    /// <summary>The error dialog that the login and register screens share.</summary>
+    public static ErrorController ErrorDialog(Transform canvas)
+    {
+        var error = Add<ErrorController>("ErrorController", canvas);
+        var errorPanel = Object("errorPanel", error.transform);
+        Set(error, "errorPanel", errorPanel);
+        Set(error, "errorTitle", Text("errorTitle", errorPanel.transform));
+        Set(error, "errorMessage", Text("errorMessage", errorPanel.transform));
+        Set(error, "closeButton", Button("closeButton", errorPanel.transform, "Cerrar"));
+        return error;
     }
 }

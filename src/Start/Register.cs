@@ -18,12 +18,7 @@ public class Register : SceneFile
     {
         var canvas = Object("RegisterCanvas").transform;
 
-        var error = Add<ErrorController>("ErrorController", canvas);
-        var errorPanel = Object("errorPanel", error.transform);
-        Set(error, "errorPanel", errorPanel);
-        Set(error, "errorTitle", Text("errorTitle", errorPanel.transform));
-        Set(error, "errorMessage", Text("errorMessage", errorPanel.transform));
-        Set(error, "closeButton", Button("closeButton", errorPanel.transform, "Cerrar"));
+        var error = Login.ErrorDialog(canvas);
 
         var genderView = Add<SelectGenderUIView>("SelectGenderUIView", canvas);
         Set(genderView, "selectGenderCanvasGroup", genderView.gameObject.AddComponent<CanvasGroup>());

@@ -132,6 +132,7 @@ namespace UnityEngine
                     if (!IsVisible(t.gameObject)) continue;
                     foreach (var s in t.gameObject.components.OfType<IShown>())
                     {
+                        if (s is Behaviour b && !b.enabled) continue; // a disabled component draws nothing
                         var text = s.Show();
                         if (!string.IsNullOrEmpty(text)) Console.WriteLine(text);
                     }

@@ -21,7 +21,7 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return null;
             var token = Parse(json);
             if (!(token is JObject o)) throw new ArgumentException("JSON must represent an object type.");
-            var target = Activator.CreateInstance(type, true);
+            var target = New(type);
             Populate(o, target, 0);
             return target;
         }
@@ -31,6 +31,10 @@ namespace UnityEngine
         }
         // Strings that look like dates stay strings, as in Unity.
         static JToken Parse(string json) => JToken.ReadFrom(new JsonTextReader(new System.IO.StringReader(json)) { DateParseHandling = DateParseHandling.None });
+
+        // As Unity, a class with no parameterless constructor is made without running one.
+        static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+            ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 
         static bool IsList(Type t, out Type element)
         {
@@ -55,7 +59,7 @@ namespace UnityEngine
             }
             var o = new JObject();
             if (depth > 10) return o;
-            if (v == null) v = Activator.CreateInstance(t, true);
+            if (v == null) v = New(t);
             foreach (var f in Player.SerializedFields(t))
                 if (Supported(f.FieldType)) o[f.Name] = ToToken(f.GetValue(v), f.FieldType, depth + 1);
             return o;
@@ -85,7 +89,7 @@ namespace UnityEngine
                 if (!t.IsArray) return list;
                 var arr = Array.CreateInstance(el, list.Count); list.CopyTo(arr, 0); return arr;
             }
-            var target = t.IsValueType && current != null ? current : Activator.CreateInstance(t, true);
+            var target = t.IsValueType && current != null ? current : New(t);
             if (depth < 10) Populate(tok as JObject ?? new JObject(), target, depth);
             return target;
         }

@@ -18,7 +18,7 @@ namespace MoreMountains.InventoryEngine
     {
         public enum InventoryTypes { Main, Equipment }
 
-        /// <summary>Folder (under MMData) that inventories save into; the game reassigns it per user.</summary>
+        /// <summary>Folder (under MMData) that inventories save into; the game's own inventories add the user's folder to it.</summary>
         public static string _saveFolderName = "InventoryEngine/";
         protected const string _saveFileExtension = ".inventory";
         static readonly List<Inventory> _registered = new List<Inventory>();
