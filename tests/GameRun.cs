@@ -28,7 +28,7 @@ public sealed class GameRun : IDisposable
             else lock (_log) _log.AppendLine(e.Data);
         };
         _server.BeginOutputReadLine();
-        Assert.True(listening.Task.Wait(30000), "the server stand-in did not start");
+        if (!listening.Task.Wait(30000)) { _server.Kill(true); Assert.Fail("the server stand-in did not start"); }
         BaseUrl = listening.Task.Result;
     }
 

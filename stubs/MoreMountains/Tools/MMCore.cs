@@ -90,6 +90,16 @@ namespace MoreMountains.Tools
         public virtual void RestorePreviousState() => ChangeState(PreviousState);
     }
 
+    static class MMSingletonLookup
+    {
+        /// <summary>The instance in the scene, or a new object holding one.</summary>
+        internal static T FindOrCreate<T>() where T : Component
+        {
+            var found = UnityEngine.Object.FindObjectOfType<T>();
+            return found != null ? found : new GameObject(typeof(T).Name + "_AutoCreated").AddComponent<T>();
+        }
+    }
+
     /// <summary>One instance a type, found in the scene or made on first use.</summary>
     public class MMSingleton<T> : MonoBehaviour where T : Component
     {
@@ -100,11 +110,7 @@ namespace MoreMountains.Tools
         {
             get
             {
-                if (_instance == null)
-                {
-                    _instance = FindObjectOfType<T>();
-                    if (_instance == null) _instance = new GameObject(typeof(T).Name + "_AutoCreated").AddComponent<T>();
-                }
+                if (_instance == null) _instance = MMSingletonLookup.FindOrCreate<T>();
                 return _instance;
             }
         }
@@ -124,11 +130,7 @@ namespace MoreMountains.Tools
         {
             get
             {
-                if (_instance == null)
-                {
-                    _instance = FindObjectOfType<T>();
-                    if (_instance == null) _instance = new GameObject(typeof(T).Name + "_AutoCreated").AddComponent<T>();
-                }
+                if (_instance == null) _instance = MMSingletonLookup.FindOrCreate<T>();
                 return _instance;
             }
         }
