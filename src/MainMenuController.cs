@@ -111,9 +111,10 @@ public class MainMenuController : ControllerBase
         string dialogueSystemFolder = _saveDialogueSystemFolder + "/" + MMPersistenceManager.Instance.GetUserFolderName();
         string inventoryFolder = _saveInventoryFolder + "/" + MMPersistenceManager.Instance.GetUserFolderName();
         
-        // Clears the stored game data, the save slot, dialogue state, persistence and the three
-        // save folders so nothing from the previous run survives.
+        // Clears the stored game data, the local player data, the save slot, dialogue state, persistence
+        // and the three save folders so nothing from the previous run survives.
         PlayerPrefs.DeleteKey("GameData" + ManagerLogin.UserEmail);
+        PlayerPrefs.DeleteKey(GallaTix.GarsaTo.Handlers.LocalStorageHandler.DATA_KEY);
         saveSlotSelector.SetSlot(saveSlot);
         PixelCrushers.SaveSystem.DeleteSavedGameInSlot(saveSlot);
         dialogueSystemSaver.OnRestartGame();

@@ -71,11 +71,19 @@ public class MainMenuTests
         }
         Directory.CreateDirectory(Path.Combine(run.DataPath, "SaveSystem"));
         File.WriteAllText(Path.Combine(run.DataPath, "SaveSystem", "save0.json"), "{}");
-        var screens = Menu(run, "click newGameButton", "show", "wait 0.5", "show");
+        // the local save of the player's data: the sword in the inventory and picked from the ground
+        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), new JsonObject { ["Player_Data"] =
+            "{\"obtainedItems\":[{\"itemId\":\"Sword\",\"quantity\":1}],\"pickedItems\":[{\"name\":\"Sword\",\"picked\":true}]}" }.ToJsonString());
+        var output = run.Play(null, LogIn.Append("wait 8").Concat(new[] { "click newGameButton", "show", "wait 0.5", "key I", "show", "where" }).ToArray());
+        var screens = GameRun.Screens(output);
         Assert.StartsWith(" (MMAdditiveLoadingScreen)", screens[0]);
         Assert.StartsWith(" (GarsaTo_Dev_Level1)", screens[1]);
+        Assert.Contains("inventory KoalaMainInventory: [0] - |", screens[1]);
+        Assert.Contains("text CoinsText: 0", screens[1]);
+        Assert.Contains("\nSword: (", output);
         var prefs = Prefs(run);
         Assert.Null(prefs["GameData" + Email]);
+        Assert.Null(prefs["Player_Data"]);
         Assert.True(Guid.TryParse((string)prefs["saveId"], out _));
         Assert.All(folders, folder => Assert.False(Directory.Exists(Path.Combine(run.DataPath, folder))));
         Assert.False(File.Exists(Path.Combine(run.DataPath, "SaveSystem", "save0.json")));

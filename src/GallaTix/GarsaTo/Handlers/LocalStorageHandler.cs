@@ -33,7 +33,7 @@ namespace GallaTix.GarsaTo.Handlers
 
         private GameData gameData;
         
-        private const string DATA_KEY = "Player_Data";
+        public const string DATA_KEY = "Player_Data";
         
         void Awake()
         {
