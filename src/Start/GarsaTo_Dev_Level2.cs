@@ -1,9 +1,7 @@
-using UnityEngine;
-
-/// <summary>The level scene GarsaTo_Dev_Level2.</summary>
-public class GarsaTo_Dev_Level2 : SceneFile
+/// <summary>The level scene GarsaTo_Dev_Level2: the level base.</summary>
+public class GarsaTo_Dev_Level2 : LevelBase
 {
-    public override void Build()
+    protected override void BuildLevel()
     {
     }
 }
