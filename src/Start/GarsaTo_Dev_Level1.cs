@@ -7,7 +7,7 @@ using UnityEngine;
 /// The first level: on the level base, a few items on the ground, the savers of objects' states (coins on the ground,
 /// a door, a villager) and a chest.
 /// </summary>
-public class GarsaTo_Dev_Level1 : LevelBase
+public partial class GarsaTo_Dev_Level1 : LevelBase
 {
     protected override void BuildLevel()
     {

@@ -15,15 +15,15 @@ using UnityEngine.UI;
 
 /// <summary>
 /// What every level scene rests on, built once for all of them: the managers, the items, the player with its
-/// inventories, the HUD (clock, day/night icon, coins, health bar), the money and the clock, the inventory panel, the
-/// pick-up alerts and the pause menu with its controls panel and audio sliders; the bed that saves, the storage icons,
+/// inventories (main, weapon, armour, coins, keys), the HUD (clock, day/night icon, coins, health bar), the money and
+/// the clock, the inventory panel, the pick-up alerts and the pause menu with its controls panel and audio sliders; the bed that saves, the storage icons,
 /// the local save of the player's data, the player's position saver and the exit dialog. Each level adds its own
 /// objects in BuildLevel; the parents Items, Chests and NPCs are the local save's.
 /// </summary>
-public abstract class LevelBase : SceneFile
+public abstract partial class LevelBase : SceneFile
 {
     protected const string MainInventory = "KoalaMainInventory", WeaponInventory = "KoalaWeaponInventory",
-        ArmorInventory = "KoalaArmorInventory", CoinInventory = "KoalaCoinInventory";
+        ArmorInventory = "KoalaArmorInventory", CoinInventory = "KoalaCoinInventory", KeyInventory = "KoalaKeyInventory";
 
     // What the levels' own objects join to.
     protected InventoryItem coin, orcCoin;
@@ -110,6 +110,7 @@ public abstract class LevelBase : SceneFile
         AddInventory(WeaponInventory, 1, Inventory.InventoryTypes.Equipment, inventories);
         AddInventory(ArmorInventory, 1, Inventory.InventoryTypes.Equipment, inventories);
         AddInventory(CoinInventory, 2, Inventory.InventoryTypes.Main, inventories);
+        AddInventory(KeyInventory, 4, Inventory.InventoryTypes.Main, inventories);
 
         canvas = Object("Canvas").transform;
 
