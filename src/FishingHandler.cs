@@ -116,6 +116,7 @@ public class FishingHandler : MonoBehaviour, MMEventListener<TimeCounterEvent>
         _isFishing = false;
         // A completed sequence stops the timer without raising success; success arrives separately
         // through OnFishingSuccess.
+        _timerCounter.StopCounting();
         SequenceCompletedMethod();
     }
 

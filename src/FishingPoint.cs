@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using MoreMountains.TopDownEngine;
 using MoreMountains.InventoryEngine;
+using MoreMountains.Tools;
 
 /// <summary>
 /// One fishing spot. It owns its FishingHandler and raises start, success and fail events for

@@ -34,9 +34,9 @@ public class FishingUIController : MonoBehaviour
 
     public void UpdateTimeGauge(float time)
     {
-        // Turns elapsed time into the remaining share of the gauge. With a 4 s limit, 1 s elapsed
+        // Turns the time left into the remaining share of the gauge. With a 4 s limit, 3 s left
         // gives a fill of 0.75. A limit of zero divides by zero.
-        float result = 1 - (time / _maxTimeAmount);
+        float result = time / _maxTimeAmount;
         fishingUIView.ShowTimeGauge(true);
         fishingUIView.UpdateTimeGauge(result);
     }
