@@ -76,8 +76,8 @@ public class CollectableItemsManager : MonoBehaviour, MMEventListener<MMInventor
 
     public void OnMMEvent(MMInventoryEvent eventType)
     {
-        // Only the first load builds the view; later loads are skipped.
-        if(eventType.InventoryEventType == MMInventoryEventType.InventoryLoaded && !_hasInitialized)
+        // Only the first load of the collectable inventory builds the view; later loads are skipped.
+        if(eventType.InventoryEventType == MMInventoryEventType.InventoryLoaded && eventType.TargetInventoryName == settings.collectableItemReference && !_hasInitialized)
         {
             _hasInitialized = true;
             InitializeInventory();

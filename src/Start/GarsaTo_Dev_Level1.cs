@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The first level: on the level base, a few items on the ground, the savers of objects' states (coins on the ground,
-/// a door, a villager) and a chest.
+/// a door, a villager) and a chest; its own parts (files GarsaTo_Dev_Level1.*.cs): the chests' counter and a second chest,
+/// a gate that a key opens, and the statues.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -17,17 +18,7 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         Pickup("Sword", sword, 1, new Vector3(-3, 0), items).gameObject.AddComponent<PickableItem>();
         Pickup("Armor", armor, 1, new Vector3(0, -3), items).gameObject.AddComponent<PickableItem>();
 
-        var chest = Placed<Chest>("Chest", -6, 0, chests);
-        chest.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-        Set(chest, "itemToGive", potion);
-        Set(chest, "itemQuantity", 1);
-        Set(chest, "m_SpriteRenderer", chest.gameObject.AddComponent<SpriteRenderer>());
-        Set(chest, "openedSprite", new Sprite { name = "chest-opened" });
-        var obtained = Object("ChestObtained", chest.transform);
-        Set(chest, "obtainedCanvas", obtained);
-        Set(chest, "obtainedItem", Add<UnityEngine.UI.Image>("ChestObtainedItem", obtained.transform));
-        Set(chest, "chestLight", Object("ChestLight", chest.transform).transform);
-        Set(chest, "minimapIcon", Add<SpriteRenderer>("ChestMinimapIcon", chest.transform));
+        AddChest("Chest", -6, 0, potion, 1);
 
         var villager = Placed<DialogueZone>("Villager", -6, 3, npcs);
         villager.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
@@ -47,5 +38,8 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         Set(doorSaver, "dungeonDoor", door);
         // saved on "Save" as the coin inventory is: whether the coins on the ground were picked
         Set(Add<ElementActiveStateSaver>("CoinsOnTheGroundSaver"), "elementsToSaveState", new[] { coinStack.transform });
+        BuildChests();
+        BuildKeyGate();
+        BuildStatues();
     }
 }

@@ -39,6 +39,7 @@ public abstract partial class LevelBase : SceneFile
     protected TimeOfDayHandler clock;
     protected MoneyHandler money;
     protected LocalStorageHandler localStorage;
+    protected BedController bed;
     protected InventoryInputManager inventoryInput;
     /// <summary>The items that the local save restores into the main inventory.</summary>
     protected List<InventoryItem> availableItems;
@@ -275,7 +276,7 @@ public abstract partial class LevelBase : SceneFile
         Set(localStorage, "pickableItemsParent", items);
 
         // The bed: Interact in its zone sleeps; its fade playing is the save, which also writes the local save.
-        var bed = Placed<BedController>("Bed", 6, 0);
+        bed = Placed<BedController>("Bed", 6, 0);
         var sleepFeedback = Add<MMF_Player>("SleepFeedback", bed.transform);
         sleepFeedback.Events.OnPlay.AddListener(localStorage.SaveAllGame);
         Set(bed, "timeOfDayHandler", clock);

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's Animator: parameters kept by name hash, the played state remembered; no clips are evaluated.
+// Stand-in for UnityEngine's Animator: parameters kept by name hash, the played state remembered; no clips are evaluated, but the events
+// that a scene gives a trigger's clip are sent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,7 +76,16 @@ namespace UnityEngine
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => Get<int>(id);
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
-        public void SetTrigger(int id) => Set(id, AnimatorControllerParameterType.Trigger, true);
+        public void SetTrigger(int id)
+        {
+            Set(id, AnimatorControllerParameterType.Trigger, true);
+            var receiver = GetComponent<MonoBehaviour>();
+            if (_names.TryGetValue(id, out var n) && ClipEvents.TryGetValue(n, out var e) && receiver != null && receiver.gameObject.activeInHierarchy)
+                Player.StartCoroutine(receiver, Player.Delayed(e.time, () => SendMessage(e.function, null, SendMessageOptions.DontRequireReceiver)));
+        }
+        /// <summary>The animation events of the clips that triggers start, as the controller asset has them (the scene sets
+        /// them): trigger name -> the function sent to the object's scripts that many seconds after the trigger.</summary>
+        public Dictionary<string, (string function, float time)> ClipEvents { get; } = new Dictionary<string, (string, float)>();
         public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
         public void ResetTrigger(int id) => Set(id, AnimatorControllerParameterType.Trigger, false);
 

@@ -103,7 +103,7 @@ namespace GallaTix.GarsaTo.Handlers
             foreach (ChestStoredData chest in gameData.chests)
             {
                 Chest storedChest = chestsAux.Find(c => c.name == chest.name);
-                if (storedChest != null && chest.isOpened)
+                if (storedChest != null && chest.isOpened && !storedChest.IsUsed)
                 {
                     storedChest.SetOpened();
                 }
