@@ -9,7 +9,7 @@ public partial class GarsaTo_Dev_Level1
     {
         var key = Item<InventoryItem>("Key", "Llave", KeyInventory, 1);
         key.Usable = true;
-        Pickup("Key", key, 1, new Vector3(3, -3), items).gameObject.AddComponent<PickableItem>();
+        Pickup("Key", key, 1, new Vector3(-3, -3), items).gameObject.AddComponent<PickableItem>();
 
         var gate = Placed<DungeonDoor>("Gate", 6, -3);
         gate.OpenDoor = Object("OpenGate", gate.transform);
