@@ -1,5 +1,4 @@
 using System;
-using DrariVel.DropNBuy.Blacksmith.Serialized;
 using MoreMountains.Tools;
 using MoreMountains.TopDownEngine;
 using UnityEngine;

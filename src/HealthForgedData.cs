@@ -1,4 +1,3 @@
-using DrariVel.DropNBuy.Blacksmith.Serialized;
 using UnityEngine;
 
 /// <summary>
