@@ -30,9 +30,6 @@ public class InventoryEngineHealthExtended : InventoryEngineHealth
     /// <param name="playerID">Player ID.</param>
     public override bool Use(string playerID)
     {
-        // The base result is ignored and the outcome depends only on the owner's components.
-        base.Use(playerID);
-
         if (TargetInventory(playerID).Owner == null)
         {
             return false;

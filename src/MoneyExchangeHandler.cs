@@ -32,12 +32,12 @@ public class MoneyExchangeHandler : MonoBehaviour, MMEventListener<UIEvent>, MME
    }
    
     /// <summary>
-    /// Only inventory events are subscribed here, yet OnDisable unsubscribes UI events; buy, sell
-    /// and close handling depends on UIEvent listening being started by other code.
+    /// Inventory events and UI events (buy, sell and close) are subscribed here.
     /// </summary>
     private void OnEnable()
     {
         this.MMEventStartListening<MMInventoryEvent>();
+        this.MMEventStartListening<UIEvent>();
         // Rate is copied on every enable, so edits to the settings asset take effect the next time
         // this component is enabled.
         _moneyData.exchangeRate = settings.exchangeRate;
@@ -51,8 +51,8 @@ public class MoneyExchangeHandler : MonoBehaviour, MMEventListener<UIEvent>, MME
         uiController.OpenShop(_moneyData);
     }
     /// <summary>
-    /// Cost is integer division by ten, so buying 1 orc coin (what the Buy event sends) costs 0
-    /// common coins; 25 would cost 2.
+    /// Each orc coin costs exchangeRate common coins, the rate that selling one pays; e.g. rate 10
+    /// makes the 1 orc coin that the Buy event sends cost 10.
     /// </summary>
     public void BuyOrcMoney(int moneyToAdd)
    {
@@ -61,7 +61,7 @@ public class MoneyExchangeHandler : MonoBehaviour, MMEventListener<UIEvent>, MME
         _moneyData.commonMoneyAmount = _moneyHandler.CoinsQuantity;
         _moneyData.orcMoneyAmount = _moneyHandler.OrcCoinsQuantity;
 
-        int cost = (moneyToAdd / 10);
+        int cost = moneyToAdd * _moneyData.exchangeRate;
         
         if (_moneyData.commonMoneyAmount >= cost)
         {

@@ -323,6 +323,8 @@ public abstract partial class LevelBase : SceneFile
         inventory.MainInventoryName = MainInventory;
         inventory.WeaponInventoryName = WeaponInventory;
         var handleWeapon = player.AddComponent<CharacterHandleWeaponExtended>();
+        handleWeapon.WeaponAttachment = player.transform;
+        player.AddComponent<CharacterWeaponAttackBoost>();
         player.AddComponent<CharacterBattle>();
         var gender = player.AddComponent<CharacterGenderSelection>();
         gender.CharacterModels = new[] { Model("MaleModel", player.transform), Model("FemaleModel", player.transform) };

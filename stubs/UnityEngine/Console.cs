@@ -53,7 +53,7 @@ namespace UnityEngine
             {
                 case "show": return 1;
                 case "click":
-                    _input.Add(() => { var h = Visible(rest).SelectMany(g => g.components.OfType<IPointerClickHandler>()).FirstOrDefault(); if (h == null) NotFound(rest); else h.OnPointerClick(new PointerEventData(EventSystem.current)); });
+                    _input.Add(() => { var h = Visible(rest).Concat(Labelled(rest)).SelectMany(g => g.components.OfType<IPointerClickHandler>()).FirstOrDefault(); if (h == null) NotFound(rest); else h.OnPointerClick(new PointerEventData(EventSystem.current)); });
                     return 1;
                 case "type":
                 {
@@ -122,6 +122,14 @@ namespace UnityEngine
 
         static IEnumerable<GameObject> Visible(string name) =>
             Roots().SelectMany(r => r.transform.SelfAndDescendants(false)).Select(t => t.gameObject).Where(g => g.name == name && IsVisible(g));
+
+        /// <summary>The visible objects that show the text (`show` prints "text NAME: TEXT"), or the nearest clickable above them: how a
+        /// row of a list, a clone of one template, is clicked.</summary>
+        static IEnumerable<GameObject> Labelled(string text) =>
+            Roots().SelectMany(r => r.transform.SelfAndDescendants(false)).Select(t => t.gameObject)
+                .Where(g => IsVisible(g) && g.components.OfType<IShown>().Any(s => s.Show() == $"text {g.name}: {text}"))
+                .Select(g => { var t = g.transform; while (t != null && !t.gameObject.components.OfType<IPointerClickHandler>().Any()) t = t.parent; return t?.gameObject; })
+                .Where(g => g != null);
 
         static void Show()
         {

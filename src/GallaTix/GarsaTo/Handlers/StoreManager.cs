@@ -193,10 +193,9 @@ namespace GallaTix.GarsaTo.Handlers
             AddMoneyToWallet(itemData);
             string id = LevelManager.Instance.Players[0].PlayerID;
 
-            // Raises a Pick event with quantity -1 before removing one unit, so inventory
-            // listeners see the sale as a pick.
+            // A Pick event with quantity -1 removes the unit, so inventory listeners see the sale
+            // as a pick.
             MMInventoryEvent.Trigger(MMInventoryEventType.Pick, null, playerInventory.name, itemData.item, -1, 0, id);
-            playerInventory.RemoveItemByID(itemData.item.ItemID, 1);
             questAlert.ShowQuestMessage("Item vendido: " + itemData.item.ItemName, 2);
 
             PopupateItemsList();
@@ -356,8 +355,9 @@ namespace GallaTix.GarsaTo.Handlers
         {
             if (eventType.EventType == TimeOfDay.Night)
             {
-                // Only the counter moves; prices already displayed are not refreshed.
+                // The scaler is rebuilt for the new day; prices already displayed are not refreshed.
                 _currentDay++;
+                SetStorageData(_currentStorageData);
             }
         }
         private void OnDisable()
