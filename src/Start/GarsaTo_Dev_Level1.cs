@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The first level: on the level base, a few items on the ground, the savers of objects' states (coins on the ground,
 /// a door, a villager) and a chest; its own parts (files GarsaTo_Dev_Level1.*.cs): the chests' counter and a second chest,
-/// a gate that a key opens, the statues, fishing.
+/// a gate that a key opens, the statues, fishing, the store with its forge and the orc-coin exchange.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -42,5 +42,7 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildChests();
         BuildKeyGate();
         BuildStatues();
+        BuildStore();
+        BuildExchange();
     }
 }
