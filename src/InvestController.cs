@@ -733,7 +733,7 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
             sourceId = UnityEngine.Application.version,
             balance = MoneyHandler.instance.CoinsQuantity
         };
-        ApiManager.Instance.PostRequest("banks", JsonUtility.ToJson(info));
+        ApiManager.Instance.PostRequest("banks", JsonUtility.ToJson(info), null);
     }
     private void ReportAction(string type, string action)
     {
@@ -746,7 +746,7 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
             save_id = GameDataSaveLoaderController.SaveId,
             sourceId = UnityEngine.Application.version
         };
-        ApiManager.Instance.PostRequest("actions", JsonUtility.ToJson(info));
+        ApiManager.Instance.PostRequest("actions", JsonUtility.ToJson(info), null);
     }
 
     /// <summary>
@@ -765,7 +765,7 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
             save_id = GameDataSaveLoaderController.SaveId,
             sourceId = UnityEngine.Application.version
         };
-        ApiManager.Instance.PostRequest("time", JsonUtility.ToJson(info));
+        ApiManager.Instance.PostRequest("time", JsonUtility.ToJson(info), null);
     }
     #endregion
 }

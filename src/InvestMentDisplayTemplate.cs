@@ -1,4 +1,3 @@
-using GallaTix.Library.Weather.DayAndNightSystem;
 using MoreMountains.Tools;
 using TMPro;
 using UnityEngine;
