@@ -28,7 +28,7 @@ public class InventoryInvestmentUIController : MonoBehaviour, MMEventListener<UI
     public virtual void ShowInvestmentInventory(List<InvestData> items)
     {
         bankStoreUIController.OpenStore(items);
-        // Starts listening when the store opens. Listening stops in OnDisable.
+        // Starts listening when the store opens. Listening stops when it closes and in OnDisable.
         EventRegister.MMEventStartListening(this);
     }
 
@@ -147,6 +147,7 @@ public class InventoryInvestmentUIController : MonoBehaviour, MMEventListener<UI
     public virtual void CloseInventory()
     {
         bankStoreUIController.CloseStore();
+        EventRegister.MMEventStopListening(this);
     }
 
     #region Events

@@ -162,6 +162,7 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
         _currentNPC = settings.GetInvestData(npcName);
         _currentInvestData = settings.GetInvestData(_currentNPC);
         _currentInvestData.investData.dailyEarned += (int)increase;
+        GetComponent<InvestmentsStorage>().InvestDataMap[_currentNPC.npcName].dailyEarned += (int)increase;
     }
 
     /// <summary>
@@ -270,6 +271,7 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
         // Restores the quest state stored for this investment before it was bought.
         QuestEvent.Trigger(invest.stateBeforeBuy, invest.questName);
         ReportTransaction(TransactionBankTypes.Sell, MoneyType.Common, ActionType.CashIn, sellValue);
+        RemoveInvestmentFromInventory(settings.GetInvestData(invest.npc));
     }
 
     /// <summary>
@@ -324,6 +326,7 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
                 // investment also removes the item to take and is reported as a scam.
                 AddToTotalInvestment(_investMoney);
                 _investmentManager.SetInvestmentState(_currentNPC, InvestStates.Bought);
+                AddToInvestmentInventory();
 
                 ReportTransaction(TransactionBankTypes.Investment, MoneyType.Common, ActionType.CashOut, _investMoney);
                 ReportAction("Investment", "Win");

@@ -31,8 +31,10 @@ namespace UnityEngine
         public Material sharedMaterial { get; set; }
         public bool isVisible => enabled;
     }
-    public sealed class SpriteRenderer : Renderer
+    /// <summary>A world sprite; `show` lists it once a sprite is set, while it is enabled.</summary>
+    public sealed class SpriteRenderer : Renderer, IShown
     {
+        string IShown.Show() => sprite == null || !enabled ? null : $"sprite {name}: {sprite.name}";
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
@@ -66,8 +68,8 @@ namespace UnityEngine.UI
         public float fillAmount { get; set; } = 1f;
         public bool preserveAspect { get; set; }
         public void SetNativeSize() { }
-        /// <summary>An image shows its sprite's name once a sprite is set.</summary>
-        string IShown.Show() => sprite == null ? null : $"image {name}: {sprite.name}";
+        /// <summary>An image shows its sprite's name once a sprite is set; a filled one, how full it is.</summary>
+        string IShown.Show() => sprite == null ? null : $"image {name}: {sprite.name}" + (type == Type.Filled ? $" {fillAmount:0.##}" : "");
     }
     public class RawImage : MaskableGraphic { public Texture texture { get; set; } }
 
