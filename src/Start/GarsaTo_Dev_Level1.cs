@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// The first level: on the level base, a few items on the ground, the savers of objects' states (coins on the ground,
 /// a door, a villager) and a chest; its own parts (files GarsaTo_Dev_Level1.*.cs): the chests' counter and a second chest,
-/// a gate that a key opens, the statues, fishing, the store with its forge and the orc-coin exchange.
+/// a gate that a key opens, the statues, fishing, the store with its forge, the orc-coin exchange, the investments
+/// (LevelBase's part) and their NPCs.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -44,5 +45,7 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildStatues();
         BuildStore();
         BuildExchange();
+        BuildInvestments();
+        BuildInvestors();
     }
 }

@@ -31,8 +31,10 @@ namespace UnityEngine
         public Material sharedMaterial { get; set; }
         public bool isVisible => enabled;
     }
-    public sealed class SpriteRenderer : Renderer
+    /// <summary>A world sprite; `show` lists it once a sprite is set, while it is enabled.</summary>
+    public sealed class SpriteRenderer : Renderer, IShown
     {
+        string IShown.Show() => sprite == null || !enabled ? null : $"sprite {name}: {sprite.name}";
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
