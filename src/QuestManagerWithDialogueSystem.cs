@@ -118,12 +118,12 @@ public class QuestManagerWithDialogueSystem : MonoBehaviour, MMEventListener<Que
     
     private void UpdateWealthyBar()
     {
-        // The fraction is successful quests over mapped quests. For example, 3 of 12 gives 0.25.
-        // If the map is empty this is 0/0, which is NaN in float.
+        // The fraction is successful quests over mapped quests. For example, 3 of 12 gives 0.25;
+        // an empty map gives 0.
         _maxQuests = _questsMap.Count;
         _questCounter = QuestLog.GetAllQuests(QuestState.Success).Length;
         _percentage = 0;
-        _percentage = _questCounter / _maxQuests;
+        _percentage = _maxQuests > 0 ? _questCounter / _maxQuests : 0;
                 
         DropValuEvent.Trigger(DropValueTypes.Percentage, _percentage);
         GUIManagerExtended.Instance.UpdateWealthBar(_percentage, 0, 1);

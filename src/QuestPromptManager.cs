@@ -34,9 +34,9 @@ public class QuestPromptManager : MonoBehaviour
 
     private void OnQuestStateChange(LuaWatchItem luaWatchItem, Result newValue)
     {
-        // Lua returns state names in lowercase, while the enum names start uppercase, hence the
-        // conversions below.
-        string newValueString = newValue.AsString.ToLower();
+        // Lua state names start lowercase ("returnToNPC"), while the enum names start uppercase,
+        // hence the conversions below.
+        string newValueString = newValue.AsString;
         string questStateToActiveString = FirstLetterToLower(questStateToActive.ToString());
         string questStateToDeactivateString = FirstLetterToLower(questStateToDeactivate.ToString());
 

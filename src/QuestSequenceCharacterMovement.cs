@@ -65,6 +65,8 @@ public class QuestSequenceCharacterMovement : MonoBehaviour, MMEventListener<MMF
         GetCharacterReference();
 
         _characterTeleporterTarget = GetPointToGo(npcName, (int)referencePoint, true);
+        // The player leaves through the NPC's point of the same story step, whichever NPC moved last.
+        _teleporterHandler.SetCurrentTeleport(GetPointToGo(npcName, (int)referencePoint));
 
         _teleporterHandler.SetTeleportTarget(_characterTeleporterTarget, _character.gameObject);
     }

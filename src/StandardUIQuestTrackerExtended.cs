@@ -28,7 +28,7 @@ public class StandardUIQuestTrackerExtended : StandardUIQuestTracker, MMEventLis
 	protected override IEnumerator RefreshAtEndOfFrame()
 	{
 		yield return CoroutineUtility.endOfFrame;
-		// Every existing track starts out unused; AddQuestTrack reuses them in order, and whatever
+		// Every existing track starts out unused; AddQuestTrack reuses each quest's own, and whatever
 		// is left afterwards is destroyed.
 		unusedInstances.AddRange(instantiatedItems);
 		siblingIndexCounter = 0;
@@ -53,8 +53,10 @@ public class StandardUIQuestTrackerExtended : StandardUIQuestTracker, MMEventLis
 		}
 
 		unusedInstances.Clear();
+		// The list is rebuilt, so a change during the showing below starts a new refresh.
+		refreshCoroutine = null;
 
-		foreach (StandardUIQuestTrackTemplate item in instantiatedItems)
+		foreach (StandardUIQuestTrackTemplate item in new List<StandardUIQuestTrackTemplate>(instantiatedItems))
 		{
 			if (item != null)
 			{
@@ -72,10 +74,6 @@ public class StandardUIQuestTrackerExtended : StandardUIQuestTracker, MMEventLis
 			}
 		}
 
-		// This is cleared only after every item has had its turn, so the base class sees the
-		// refresh as running for the whole sequence.
-		refreshCoroutine = null;
-
 	}
 
 	protected override void AddQuestTrack(string quest)
@@ -83,10 +81,12 @@ public class StandardUIQuestTrackerExtended : StandardUIQuestTracker, MMEventLis
 		if (container == null || questTrackTemplate == null) return;
 		var title = GetQuestHeading(quest);
 		GameObject newInstance;
-		if (unusedInstances.Count > 0)
+		// A quest keeps its own track, and with it whether it was already shown.
+		int shownTrack = unusedInstances.FindIndex(track => track != null && track.name == title);
+		if (shownTrack >= 0)
 		{
-			newInstance = unusedInstances[0].gameObject;
-			unusedInstances.RemoveAt(0);
+			newInstance = unusedInstances[shownTrack].gameObject;
+			unusedInstances.RemoveAt(shownTrack);
 		}
 		else
 		{

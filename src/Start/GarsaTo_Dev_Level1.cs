@@ -11,6 +11,7 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
 {
     protected override void BuildLevel()
     {
+        BuildDialogueSystem();
         var coinStack = Pickup("CoinStack", coin, 5, new Vector3(3, 0), items);
         // the main inventory's items on the ground: the local save keeps whether they were picked
         Pickup("Potion", potion, 1, new Vector3(0, 3), items).gameObject.AddComponent<PickableItem>();
@@ -47,5 +48,6 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         Set(doorSaver, "dungeonDoor", door);
         // saved on "Save" as the coin inventory is: whether the coins on the ground were picked
         Set(Add<ElementActiveStateSaver>("CoinsOnTheGroundSaver"), "elementsToSaveState", new[] { coinStack.transform });
+        BuildQuests();
     }
 }

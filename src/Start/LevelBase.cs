@@ -42,6 +42,10 @@ public abstract partial class LevelBase : SceneFile
     protected InventoryInputManager inventoryInput;
     /// <summary>The items that the local save restores into the main inventory.</summary>
     protected List<InventoryItem> availableItems;
+    protected BedController bed;
+    protected MissionsManager missions;
+    protected UI_Quests uiQuests;
+    protected GUIManagerExtended guiExtended;
     GameObject pauseScreen;
 
     public override void Build()
@@ -220,7 +224,7 @@ public abstract partial class LevelBase : SceneFile
         var gui = Add<GUIManager>("GUIManager");
         gui.PauseScreen = pauseScreen;
         gui.HealthBars = new[] { healthBar };
-        var guiExtended = Add<GUIManagerExtended>("GUIManagerExtended");
+        guiExtended = Add<GUIManagerExtended>("GUIManagerExtended");
         guiExtended.canvasGroupHUD = hudGroup;
         guiExtended.buttonMobileHUD = new CanvasGroup[0];
         guiExtended.pauseButton = pauseButton.transform;
@@ -248,7 +252,7 @@ public abstract partial class LevelBase : SceneFile
         Set(icons, "localView", StorageIcon("LocalStorageIcon", "local", icons.transform));
         Set(icons, "cloudView", StorageIcon("CloudStorageIcon", "cloud", icons.transform));
 
-        var quests = Add<UI_Quests>("QuestMessages", canvas);
+        var quests = uiQuests = Add<UI_Quests>("QuestMessages", canvas);
         var questPanel = Object("QuestPanel", quests.transform);
         Set(quests, "questsPanel", (RectTransform)questPanel.transform);
         Set(quests, "questText", UIText("QuestText", questPanel.transform));
@@ -257,7 +261,7 @@ public abstract partial class LevelBase : SceneFile
         // saved on "Save" as the coin inventory is: where the player is
         Set(Add<ElementPositionSaver>("PlayerPositionSaver"), "elementsToSaveState", new[] { handleWeapon.transform });
 
-        var missions = Add<MissionsManager>("MissionsManager");
+        missions = Add<MissionsManager>("MissionsManager");
         Set(missions, "mainMissions", new List<Mission>());
         Set(missions, "gameInventory", mainInventory);
         var equipables = Add<EquipablesHandler>("EquipablesHandler");
@@ -275,7 +279,7 @@ public abstract partial class LevelBase : SceneFile
         Set(localStorage, "pickableItemsParent", items);
 
         // The bed: Interact in its zone sleeps; its fade playing is the save, which also writes the local save.
-        var bed = Placed<BedController>("Bed", 6, 0);
+        bed = Placed<BedController>("Bed", 6, 0);
         var sleepFeedback = Add<MMF_Player>("SleepFeedback", bed.transform);
         sleepFeedback.Events.OnPlay.AddListener(localStorage.SaveAllGame);
         Set(bed, "timeOfDayHandler", clock);

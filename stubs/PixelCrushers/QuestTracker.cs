@@ -81,6 +81,7 @@ namespace PixelCrushers.DialogueSystem
             instance.transform.SetParent(container, false);
             instantiatedItems.Add(instance);
             SetupQuestTrackInstance(instance, quest, heading);
+            instance.gameObject.SetActive(true);
             instance.transform.SetSiblingIndex(siblingIndexCounter++);
         }
 
@@ -90,7 +91,6 @@ namespace PixelCrushers.DialogueSystem
         {
             instance.Initialize();
             instance.SetDescription(QuestLog.GetQuestDescription(quest), QuestLog.GetQuestState(quest));
-            instance.gameObject.SetActive(true);
         }
     }
 

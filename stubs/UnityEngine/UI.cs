@@ -66,8 +66,8 @@ namespace UnityEngine.UI
         public float fillAmount { get; set; } = 1f;
         public bool preserveAspect { get; set; }
         public void SetNativeSize() { }
-        /// <summary>An image shows its sprite's name once a sprite is set.</summary>
-        string IShown.Show() => sprite == null ? null : $"image {name}: {sprite.name}";
+        /// <summary>An image shows its sprite's name once a sprite is set; a filled one also how full it is.</summary>
+        string IShown.Show() => sprite == null ? null : $"image {name}: {sprite.name}" + (type == Type.Filled ? $" {fillAmount:0.00}" : "");
     }
     public class RawImage : MaskableGraphic { public Texture texture { get; set; } }
 

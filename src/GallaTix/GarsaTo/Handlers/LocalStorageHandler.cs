@@ -66,6 +66,7 @@ namespace GallaTix.GarsaTo.Handlers
             yield return new WaitForEndOfFrame();
             LoadPlayerFeatures();
             LoadChests();
+            missionsManager.LoadMission(gameData.missionsData, npcsParent);
 
             LoadCollectables();
         }

@@ -36,7 +36,7 @@ namespace GallaTix.GarsaTo.Handlers
             foreach (NPC npc in npcs)
             {
                 // Forwards each NPC's talk event to this manager's own event.
-                npc.OnTalkWithNPC += OnTalkWithNPC;
+                npc.OnTalkWithNPC += talking => OnTalkWithNPC?.Invoke(talking);
             }
         }
         public void LoadMission(MissionsData missionsData, Transform npcsParent)
