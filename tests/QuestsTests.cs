@@ -1,0 +1,112 @@
+using System.Globalization;
+using System.Text.Json.Nodes;
+
+/// <summary>Level 1's quests, the farmer's mission, the player's portrait and the story moves, run as ./play runs them.</summary>
+public class QuestsTests
+{
+    const string Email = "ana@example.com", Password = "secreto1";
+    const string SlimCowsActive = "SlimCows: Ayuda a engordar las vacas flacas (active)";
+
+    /// <summary>Logs in (with these PlayerPrefs), starts a new game on level 1, then runs the commands.</summary>
+    static string NewGame(GameRun run, JsonObject prefs, params string[] commands)
+    {
+        run.AddUser(Email, Password);
+        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), prefs.ToJsonString());
+        return run.Play(null, new[] { $"type emailInputField {Email}", $"type passwordInputField {Password}", "click loginButton", "wait 8",
+            "click newGameButton", "wait 1" }.Concat(commands).ToArray());
+    }
+
+    [Fact]
+    public void AQuestChangeShowsItsTrackAutosavesAndItsEndPostsItsTimeAndFillsTheWealthBar()
+    {
+        using var run = new GameRun();
+        var output = NewGame(run, new JsonObject(), "lua SetQuestState(\"SlimCows\", \"active\")", "wait 0.5", "show", "wait 3", "show",
+            "click ShowQuestsButton", "wait 0.5", "show", "lua SetQuestState(\"SlimCows\", \"success\")", "wait 1", "show",
+            "lua SetQuestState(\"SlimCows\", \"abandoned\")", "wait 1", "lua local n = 0 for _ in pairs(Quest) do n = n + 1 end return n");
+        var screens = GameRun.Screens(output);
+        Assert.Contains(SlimCowsActive, screens[0]);
+        Assert.Contains("image WealthBar: wealth 0.00", screens[0]);
+        Assert.DoesNotContain("SlimCows:", screens[1]);
+        Assert.Contains(SlimCowsActive, screens[2]);
+        var quests = int.Parse(output.Substring(output.LastIndexOf("[lua] ") + 6).Split('\n')[0]);
+        Assert.Contains($"image WealthBar: wealth {(1f / quests).ToString("0.00", CultureInfo.InvariantCulture)}", screens[3]);
+        Assert.True(run.ServerLog.Split("POST /save -> 200").Length - 1 >= 3); // one a change
+        // the abandon after the success finds no start, so only the success sends its time
+        var time = ((JsonObject)run.State["records"]).Single().Value["time"].AsArray().Single()["body"];
+        Assert.Equal(("Mission", "GarsaTo_Dev_Level1_SlimCows"), ((string)time["type"], (string)time["scene"]));
+        Assert.InRange((float)time["minutes"], 4 / 60f, 6 / 60f);
+        Assert.False(string.IsNullOrEmpty((string)time["save_id"]));
+        Assert.True(DateTime.Parse((string)time["init"]) < DateTime.Parse((string)time["end"]));
+    }
+
+    [Fact]
+    public void TheTrackerShowsANewQuestSortedFirstOnceAndDropsAQuestThatEndsWhileShowing()
+    {
+        using var run = new GameRun();
+        var screens = GameRun.Screens(run.Play("GarsaTo_Dev_Level1", "lua SetQuestState(\"SlimCows\", \"active\")", "wait 3.5",
+            "lua Quest.Apples = { Name = \"Apples\", Description = \"Recoge manzanas\", State = \"active\", Track = true }", "wait 3.5", "show",
+            "lua SetQuestState(\"Apples\", \"success\")", "wait 0.5", "show", "click ShowQuestsButton", "wait 0.5", "show"));
+        // each track has its turn in the round, the shown SlimCows (hidden) first
+        Assert.Contains("Apples: Recoge manzanas (active)", screens[0]);
+        Assert.DoesNotContain("SlimCows:", screens[0]);
+        Assert.DoesNotContain("Apples:", screens[1]);
+        Assert.Contains(SlimCowsActive, screens[2]);
+        Assert.DoesNotContain("Apples:", screens[2]);
+    }
+
+    [Fact]
+    public void TheFarmersPromptShowsWhileSlimCowsWaitsForTheReturnToTheNPC()
+    {
+        using var run = new GameRun();
+        var screens = GameRun.Screens(run.Play("GarsaTo_Dev_Level1", "show", "lua SetQuestState(\"SlimCows\", \"returnToNPC\")", "show",
+            "lua SetQuestState(\"SlimCows\", \"success\")", "show"));
+        Assert.DoesNotContain("FarmerQuestPrompt", screens[0]);
+        Assert.Contains("FarmerQuestPrompt: [prompt] !", screens[1]);
+        Assert.DoesNotContain("FarmerQuestPrompt", screens[2]);
+    }
+
+    [Fact]
+    public void TalkingToTheFarmerStartsHisMissionWhichComesBackOnLoadAndThePotionCompletesIt()
+    {
+        using var run = new GameRun();
+        var output = run.Play("GarsaTo_Dev_Level1", "goto Farmer", "key Interact", "key Interact", "key Interact", "wait 1.2", "show",
+            "key Interact", "key Interact", "goto Bed", "key Interact", "wait 1");
+        var screen = GameRun.Screens(output)[0];
+        Assert.Contains("[dialogue] Farmer: Tráeme una poción y te pagaré.", output);
+        Assert.Contains("text MissionLogText: Lleva una poción al granjero", screen);
+        Assert.Contains("text QuestText: Lleva una poción al granjero", screen);
+        Assert.Contains("[dialogue] Farmer: ¿Ya tienes la poción?", output);
+        Assert.DoesNotContain("completed", output); // without the potion nothing changes
+
+        output = run.Play("GarsaTo_Dev_Level1", "show", "goto Farmer", "key Interact", "key Interact", "goto Potion", "goto Farmer",
+            "key Interact", "key Interact", "wait 0.2", "key I", "show");
+        var screens = GameRun.Screens(output);
+        Assert.Contains("text MissionLogText: Lleva una poción al granjero", screens[0]);
+        Assert.Matches(@"> key Interact\n\[dialogue\] Farmer: ¿Ya tienes la poción\?\n> key Interact\n> goto Potion", output);
+        Assert.Contains("[dialogue] Farmer: ¡Gracias! Aquí tienes tu pago.", output);
+        Assert.Contains("Mission 'FarmerPotion' completed", output);
+        Assert.Contains("text CoinsText: 10", screens[1]);
+        Assert.Contains("text QuestText: Has recibido:\nMoneda", screens[1]);
+        Assert.Contains("inventory KoalaMainInventory: [0] - |", screens[1]);
+    }
+
+    [Fact]
+    public void ThePlayersPortraitFollowsTheChosenGender()
+    {
+        using var run = new GameRun();
+        var screen = GameRun.Screens(NewGame(run, new JsonObject { ["LastGender"] = 1 }, "key I", "show"))[0];
+        Assert.Contains("image PlayerPortrait: PlayerFemale", screen);
+    }
+
+    [Fact]
+    public void LuaMovesTheFarmerDuringTheFadeAndThePlayerToTheirStoryPoints()
+    {
+        using var run = new GameRun();
+        var output = run.Play("GarsaTo_Dev_Level1", "lua MovePlayer(\"Farmer\", 1)", "wait 1", "where",
+            "lua MoveNPCCharacter(\"Farmer\", 1)", "wait 0.1", "where", "wait 1", "where");
+        var places = output.Split("> where").Skip(1).ToArray();
+        Assert.Contains("player: (-10.00, -5.00)", places[0]);
+        Assert.Contains("Farmer: (-9.00, 3.00)", places[1]);
+        Assert.Contains("Farmer: (-9.00, -4.00)", places[2]);
+    }
+}
