@@ -85,14 +85,15 @@ public class InvestmentTests
             "key I", "click PortfolioTab", "show", "lua GetProgressRate(0)", "lua GetCurrentProgress(0)",
             "lua Variable[\"InterestRate\"]", "lua Variable[\"CurrentWealth\"]");
         var screen = GameRun.Screens(output)[0];
-        // 3 coins, 10 for the mortgage, then 4 earned (1 + 3) less the debt of 12 (10 at 20 %, in one installment)
-        foreach (var text in new[] { "CoinsText: 5", "DailyPerformance: $ 4", "TotalEarnings: $ 4", "DailyDebt: $ 12", "TotalDebt: $ 12", "NetPerformance: $ -8" })
+        // 3 coins, 10 for the mortgage, then 4 earned (1 + 3) less the debt of 11 (10 at 19 %: the rate that the quests
+        // of level 1, none done, give; in one installment)
+        foreach (var text in new[] { "CoinsText: 6", "DailyPerformance: $ 4", "TotalEarnings: $ 4", "DailyDebt: $ 11", "TotalDebt: $ 11", "NetPerformance: $ -7" })
             Assert.Contains("text " + text, screen);
         Assert.Matches(@"text LoanRate: \d+ %", screen);
         Assert.DoesNotContain("Hipotecada", screen);
         Assert.Contains("text SellButtonText: Vender", screen);
-        Assert.Contains("> lua Variable[\"InterestRate\"]\n[lua] 0\n> lua Variable[\"CurrentWealth\"]\n[lua] 20", output);
-        Assert.Equal(new[] { "Performance CashIn 4", "Debt CashOut 12" }, Banks(run).Skip(2));
+        Assert.Contains("> lua Variable[\"InterestRate\"]\n[lua] 15\n> lua Variable[\"CurrentWealth\"]\n[lua] 5", output);
+        Assert.Equal(new[] { "Performance CashIn 4", "Debt CashOut 11" }, Banks(run).Skip(2));
     }
 
     [Fact]

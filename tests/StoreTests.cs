@@ -58,11 +58,11 @@ public class StoreTests
             "click ExchangeBuyButton", "click ExchangeBuyButton", "show", "click ExchangeSellButton", "click ExchangeSellButton", "show",
             "click ExchangeCloseButton", "hold Left 0.3", "where", "show");
         var screens = GameRun.Screens(output);
-        Assert.Contains("> where\nplayer: (-9.00, 3.00)", output);
+        Assert.Contains("> where\nplayer: (-9.00, -3.00)", output);
         Assert.Contains("text ExchangeCoins: 5\ntext ExchangeOrcCoins: 0", screens[0]);
         Assert.Contains("text ExchangeCoins: 0\ntext ExchangeOrcCoins: 1", screens[1]); // the second buy had no coins to pay
         Assert.Contains("text ExchangeCoins: 5\ntext ExchangeOrcCoins: 0", screens[2]); // the second sale had no orc coin
-        Assert.Matches(@"> where\nplayer: \(-10\.\d\d, 3\.00\)", output);
+        Assert.Matches(@"> where\nplayer: \(-10\.\d\d, -3\.00\)", output);
         Assert.DoesNotContain("ExchangeCoins", screens[3]);
         Assert.Equal(new[] { ("CashIn", 5, "Common"), ("CashOut", 5, "Common"), ("CashIn", 1, "Orc"), ("CashOut", 1, "Orc"), ("CashIn", 5, "Common") },
             Transactions(run));

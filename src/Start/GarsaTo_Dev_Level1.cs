@@ -7,12 +7,13 @@ using UnityEngine;
 /// The first level: on the level base, a few items on the ground, the savers of objects' states (coins on the ground,
 /// a door, a villager) and a chest; its own parts (files GarsaTo_Dev_Level1.*.cs): the chests' counter and a second chest,
 /// a gate that a key opens, the statues, fishing, the store with its forge, the orc-coin exchange, the investments
-/// (LevelBase's part) and their NPCs.
+/// (LevelBase's part) and their NPCs, the Dialogue System (LevelBase's part) with the quests and the Farmer's mission.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
     protected override void BuildLevel()
     {
+        BuildDialogueSystem();
         var coinStack = Pickup("CoinStack", coin, 5, new Vector3(3, 0), items);
         // the main inventory's items on the ground: the local save keeps whether they were picked
         Pickup("Potion", potion, 1, new Vector3(0, 3), items).gameObject.AddComponent<PickableItem>();
@@ -47,5 +48,6 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildExchange();
         BuildInvestments();
         BuildInvestors();
+        BuildQuests();
     }
 }
