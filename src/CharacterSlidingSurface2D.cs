@@ -123,7 +123,9 @@ public class CharacterSlidingSurface2D : CharacterAbility
                     _characterDirection = directionMovement;
                     _characterMovement.Movement = CharacterMovement.Movements.None;
                     _characterMovement.PermitAbility(false);
-                    UpdateSlidingState(SpecialSurfaces.MovingOnSurface);
+                    // No direction yet (arrived with no input, or pushing into a wall): it waits for one as at a wall.
+                    _inputManager.InputDetectionActive = directionMovement == Vector2.zero;
+                    UpdateSlidingState(directionMovement == Vector2.zero ? SpecialSurfaces.StopMovingOnSurface : SpecialSurfaces.MovingOnSurface);
                 }
             }
         }

@@ -42,5 +42,8 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildChests();
         BuildKeyGate();
         BuildStatues();
+        BuildSurfaces();
+        BuildLevelEnd();
+        BuildInteractionArea();
     }
 }

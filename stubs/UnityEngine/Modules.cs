@@ -152,7 +152,8 @@ namespace UnityEngine.Tilemaps
 {
     public class TileBase : ScriptableObject { }
 
-    public class Tilemap : Behaviour
+    /// <summary>Cells holding tiles; `show` prints how many cells hold each tile.</summary>
+    public class Tilemap : Behaviour, IShown
     {
         readonly Dictionary<Vector3Int, (TileBase tile, Color color)> _cells = new Dictionary<Vector3Int, (TileBase, Color)>();
         public BoundsInt cellBounds
@@ -172,6 +173,8 @@ namespace UnityEngine.Tilemaps
             else _cells[p] = (tile, _cells.TryGetValue(p, out var c) ? c.color : Color.white);
         }
         public void SetColor(Vector3Int p, Color color) { if (_cells.TryGetValue(p, out var c)) _cells[p] = (c.tile, color); }
+        string IShown.Show() => _cells.Count == 0 ? null
+            : $"tilemap {name}: " + string.Join(" | ", _cells.Values.GroupBy(c => c.tile.name).OrderBy(g => g.Key).Select(g => $"{g.Key} x{g.Count()}"));
     }
 }
 

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 namespace GallaTix.GarsaTo.Gameplay
 {
     [RequireComponent(typeof(Collider2D))]
-    public class LevelFinisher : MonoBehaviour
+    public class LevelFinisher : MonoBehaviour, IInteractor
     {
         [Header("Dependencies")]
         [SerializeField] private BaseItem itemToValidate;
@@ -35,15 +35,19 @@ namespace GallaTix.GarsaTo.Gameplay
             Inventory inventory = Inventory.FindInventory(itemToValidate.TargetInventoryName, playerID);
             if (inventory.InventoryContains(itemToValidate.ItemID).Count > 0)
             {
+               IsUsed = true;
                GoToNextLevel();
             }
         }
+
+        public void Restart() => IsUsed = false;
 
         public void GoToNextLevel()
         {
             // Does nothing when no GoToLevelEntryPoint is on this object.
             if (_goToLevelEntryPoint != null)
             {
+                _goToLevelEntryPoint.LevelName = settings.nextLevelName;
                 _goToLevelEntryPoint.GoToNextLevel();
             }
         }
