@@ -7,7 +7,8 @@ using UnityEngine;
 /// The first level: on the level base, a few items on the ground, the savers of objects' states (coins on the ground,
 /// a door, a villager) and a chest; its own parts (files GarsaTo_Dev_Level1.*.cs): the chests' counter and a second chest,
 /// a gate that a key opens, the statues, fishing, the store with its forge, the orc-coin exchange, the investments
-/// (LevelBase's part) and their NPCs, the Dialogue System (LevelBase's part) with the quests and the Farmer's mission.
+/// (LevelBase's part) and their NPCs, the Dialogue System (LevelBase's part) with the quests and the Farmer's mission,
+/// the ice, the stairs, the level's end, the interaction area and its tiles.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -49,5 +50,8 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildInvestments();
         BuildInvestors();
         BuildQuests();
+        BuildSurfaces();
+        BuildLevelEnd();
+        BuildInteractionArea();
     }
 }

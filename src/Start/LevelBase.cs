@@ -41,6 +41,7 @@ public abstract partial class LevelBase : SceneFile
     protected LocalStorageHandler localStorage;
     protected BedController bed;
     protected InventoryInputManager inventoryInput;
+    protected LevelManager levelManager;
     /// <summary>The items that the local save restores into the main inventory.</summary>
     protected List<InventoryItem> availableItems;
     protected MissionsManager missions;
@@ -68,7 +69,7 @@ public abstract partial class LevelBase : SceneFile
         // the level has its own, which reads the stored tokens.
         Add<ApiManager>("ApiManager").enviroment = Asset<EnviromentSO>();
         EventSystem.current = Add<EventSystem>("EventSystem");
-        Add<LevelManager>("LevelManager");
+        levelManager = Add<LevelManager>("LevelManager");
         Add<InputManager>("InputManager");
 
         prefabs = Object("Prefabs");
