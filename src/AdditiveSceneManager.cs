@@ -6,7 +6,7 @@ using System.Collections;
 using MoreMountains.Feedbacks;
 
 /// <summary>
-/// On each LevelStart event, loads LevelName additively behind a fade out and fade in.
+/// On the first LevelStart event, loads LevelName additively behind a fade out and fade in.
 /// </summary>
 public class AdditiveSceneManager : MonoBehaviour, MMEventListener<TopDownEngineEvent>
 {
@@ -30,7 +30,7 @@ public class AdditiveSceneManager : MonoBehaviour, MMEventListener<TopDownEngine
     
     /// <summary>
     /// Fades to black, loads the scene, waits timeToFade, then fades back; an empty LevelName does
-    /// nothing. Each LevelStart stacks another additive copy.
+    /// nothing.
     /// </summary>
     protected virtual IEnumerator GotoLevelCo()
     {
@@ -68,6 +68,8 @@ public class AdditiveSceneManager : MonoBehaviour, MMEventListener<TopDownEngine
     {
         if (eventType.EventType == TopDownEngineEventTypes.LevelStart)
         {
+            // Once: the loaded scene's own LevelManager raises another LevelStart.
+            this.MMEventStopListening<TopDownEngineEvent>();
             GoToLevel();
         }
     }

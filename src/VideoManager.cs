@@ -72,11 +72,12 @@ public class VideoManager : MonoBehaviour, MMEventListener<MMGameEvent>
         // configuration is checked separately below.
         if (index < 0 || index >= videoConfi[0].videoURLs.Count) return;
 
-        // Index 0 is the intro, watched flag from the first configuration. If it has been seen,
+        // Index 0 is the intro, watched flag from the selected gender's configuration. If it has been seen,
         // the video is skipped and the close path runs.
-        if (index == 0 && introVideosData.GetVideoWatched(videoConfi[0].videoReferenceSO))
+        if (index == 0 && introVideosData.GetVideoWatched(videoConfi.FirstOrDefault(video => video.genderVideo == (GenderVideo) characterGenderSelected.genderSelection)?.videoReferenceSO))
         {
             isReproduced = false;
+            loading.alpha = 0;
             StopVideo();
             return;
         }
@@ -180,6 +181,7 @@ public class VideoManager : MonoBehaviour, MMEventListener<MMGameEvent>
     
     public void SaveVideoWatched()
     {
+        _videoStorageSerializable.RestartData();
         foreach (var item in introVideosData.videoReferences)
         {
             VideoWatchedDataSave data = new VideoWatchedDataSave();
@@ -187,7 +189,7 @@ public class VideoManager : MonoBehaviour, MMEventListener<MMGameEvent>
             data.videoName = item.videoReference.videoName;
             data.videoWatched = item.videoWatched;
 
-            // Entries are appended to the existing storage, which is filled in again on each save.
+            // The storage is emptied first, so each save holds one entry a video.
             _videoStorageSerializable.AddSingleData(data);
         }
         
@@ -248,13 +250,7 @@ public class VideoManager : MonoBehaviour, MMEventListener<MMGameEvent>
             canvasGroup.interactable = false;
         }).setIgnoreTimeScale(true);
         
-        // OnVideoEnd removes its own handlers, so a replay without OnEnable raises no end event.
         introVideosData.SetVideoWatched(currentVideoConfi.videoReferenceSO, true);
-        
-        videoPlayer.loopPointReached -= OnVideoEnd;
-        
-        videoPlayer.errorReceived -= OnVideoError;
-        
     }
 
     public void OnMMEvent(MMGameEvent eventType)
