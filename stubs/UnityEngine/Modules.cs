@@ -48,7 +48,7 @@ namespace UnityEngine.Video
     }
 
     /// <summary>Plays no picture: Prepare completes in the next frame, and a play reaches its end (loopPointReached) after
-    /// the clip's length of unscaled time (a url video lasts <see cref="DefaultLength"/> seconds).</summary>
+    /// the clip's length of unscaled time (a url video lasts <see cref="DefaultLength"/> seconds); the console says when a video plays and ends.</summary>
     public class VideoPlayer : MonoBehaviour
     {
         public const double DefaultLength = 1.0;
@@ -80,8 +80,9 @@ namespace UnityEngine.Video
         {
             if (_playing) { _paused = false; return; }
             _playing = true; _paused = false;
-            if (!isPrepared) _preparing = true; else started?.Invoke(this);
+            if (!isPrepared) _preparing = true; else Started();
         }
+        void Started() { Console.WriteLine($"[video] {name} plays {(source == VideoSource.Url ? url : clip?.name)}"); started?.Invoke(this); }
         public void Pause() { if (_playing) _paused = true; }
         public void Stop() { _playing = _paused = _preparing = false; isPrepared = false; time = 0; }
 
@@ -94,13 +95,14 @@ namespace UnityEngine.Video
                 bool playRequested = _playing;
                 isPrepared = true;
                 prepareCompleted?.Invoke(this);
-                if (playRequested) started?.Invoke(this);
+                if (playRequested) Started();
                 return;
             }
             if (!isPlaying) return;
             time += Time.unscaledDeltaTime;
             if (time + 1e-6 < length) return;
             if (isLooping) time = 0; else { _playing = false; time = 0; }
+            Console.WriteLine($"[video] {name} ends");
             loopPointReached?.Invoke(this);
         }
     }
@@ -117,7 +119,7 @@ namespace UnityEngine.Playables
         public virtual double duration => length;
     }
 
-    /// <summary>Plays no tracks: Play raises played, and the timeline stops (raising stopped) when its duration of game time has passed.</summary>
+    /// <summary>Plays no tracks: Play raises played, and the timeline stops (raising stopped) when its duration of game time has passed; the console says when it plays and stops.</summary>
     public class PlayableDirector : MonoBehaviour
     {
         public event Action<PlayableDirector> played, paused, stopped;
@@ -130,12 +132,13 @@ namespace UnityEngine.Playables
         bool _active;
 
         void OnEnable() { if (playOnAwake && !_active) Play(); }
-        public void Play() { _active = true; state = PlayState.Playing; played?.Invoke(this); }
+        public void Play() { _active = true; state = PlayState.Playing; Console.WriteLine($"[timeline] {name} plays"); played?.Invoke(this); }
         public void Pause() { if (!_active) return; state = PlayState.Paused; paused?.Invoke(this); }
         public void Resume() { if (_active) state = PlayState.Playing; }
         public void Stop()
         {
             if (!_active) return;
+            Console.WriteLine($"[timeline] {name} stops at {time:0.00} s");
             _active = false; state = PlayState.Paused; time = 0;
             stopped?.Invoke(this);
         }

@@ -27,7 +27,7 @@ namespace MoreMountains.Tools
         public static AudioSource Trigger(AudioClip audioClip, MMSoundManagerPlayOptions options) => MMSoundManager.Instance.Play(audioClip, options);
     }
 
-    /// <summary>Volumes per track (Master scales the others), mute by track, and the sounds it plays.</summary>
+    /// <summary>Volumes per track (Master scales the others), mute by track (the console says when a track is muted or unmuted), and the sounds it plays.</summary>
     public class MMSoundManager : MMPersistentSingleton<MMSoundManager>
     {
         public enum MMSoundManagerTracks { Sfx, Music, UI, Master, Other }
@@ -56,6 +56,7 @@ namespace MoreMountains.Tools
             if (_mutedVolumes.ContainsKey(track)) return;
             _mutedVolumes[track] = Volume(track);
             _volumes[track] = 0f;
+            Console.WriteLine($"[sound] {track} muted");
         }
 
         public virtual void UnmuteTrack(MMSoundManagerTracks track)
@@ -63,6 +64,7 @@ namespace MoreMountains.Tools
             if (!_mutedVolumes.TryGetValue(track, out var before)) return;
             _mutedVolumes.Remove(track);
             _volumes[track] = before;
+            Console.WriteLine($"[sound] {track} unmuted");
         }
 
         public virtual void MuteMaster() => MuteTrack(MMSoundManagerTracks.Master);

@@ -71,7 +71,7 @@ namespace MoreMountains.TopDownEngine
         }
     }
 
-    /// <summary>Finds or spawns the player characters, raises LevelStart and "Load", respawns players after death, changes levels.</summary>
+    /// <summary>Finds or spawns the player characters, raises LevelStart and (in the level opened, not in a scene loaded additively) "Load", respawns players after death, changes levels.</summary>
     public class LevelManager : MMSingleton<LevelManager>, MMEventListener<TopDownEngineEvent>
     {
         public Character[] PlayerPrefabs = new Character[0];
@@ -101,7 +101,7 @@ namespace MoreMountains.TopDownEngine
             TopDownEngineEvent.Trigger(TopDownEngineEventTypes.SpawnCharacterStarts, null);
             foreach (var p in Players) TopDownEngineEvent.Trigger(TopDownEngineEventTypes.SpawnComplete, p);
             TopDownEngineEvent.Trigger(TopDownEngineEventTypes.LevelStart, null);
-            MMGameEvent.Trigger("Load");
+            if (gameObject.scene == SceneManager.GetActiveScene()) MMGameEvent.Trigger("Load"); // not again for a scene loaded additively
         }
 
         protected virtual void OnEnable() => this.MMEventStartListening<TopDownEngineEvent>();
