@@ -4,7 +4,8 @@ using UnityEngine;
 // scene named on the command line (the first one when none is named).
 Main.SetAssets();
 Player.AddScenes(typeof(Login), typeof(Register), typeof(GarsaTo_Dev_MainMenu), typeof(MMAdditiveLoadingScreen),
-    typeof(GarsaTo_Dev_Level1), typeof(GarsaTo_Dev_Level2), typeof(GarsaTo_Dev_Level3), typeof(GarsaTo_Dev_Level5));
+    typeof(GarsaTo_Dev_Level1), typeof(GarsaTo_Dev_Level2), typeof(GarsaTo_Dev_Level3), typeof(GarsaTo_Dev_Level5),
+    typeof(GarsaTo_Dev_Level1_Additive));
 Player.Run(args);
 
 /// <summary>The shared assets whose data or identity the scenes need.</summary>
@@ -32,5 +33,15 @@ public static class Main
         var gender = Player.Asset<CharacterGenderSelectedSO>();
         gender.savePlayerPrefReference = "GenderSelected";
         gender.playerActorName = "Player";
+
+        // The intro's videos and timelines, one of each for each gender; the asset keeps whether each was watched.
+        var intro = Player.Asset<IntroVideosDataSO>();
+        intro.videoReferences = new System.Collections.Generic.List<IntroVideoStoraged>();
+        foreach (var video in new[] { "IntroMale", "IntroFemale", "IntroTimelineMale", "IntroTimelineFemale" })
+        {
+            var reference = ScriptableObject.CreateInstance<VideoReferenceSO>();
+            reference.name = reference.videoName = video;
+            intro.videoReferences.Add(new IntroVideoStoraged { videoReference = reference });
+        }
     }
 }
