@@ -1,0 +1,72 @@
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+
+/// <summary>Level 1's start: the intro videos and timelines for the chosen gender, watched ones skipped on the next run, and the additive scene.</summary>
+public class IntroTests
+{
+    const string Email = "ana@example.com", Password = "secreto1";
+
+    /// <summary>Logs in, presses that main-menu button and lets the first level open.</summary>
+    static string[] LogIn(string menuButton, params string[] commands) =>
+        new[] { $"type emailInputField {Email}", $"type passwordInputField {Password}", "click loginButton", "wait 8", "click " + menuButton, "wait 0.5" }.Concat(commands).ToArray();
+
+    /// <summary>Plays the level as `./play GarsaTo_Dev_Level1` opens it, with the tokens of a signed-in user.</summary>
+    static string PlayLevel(GameRun run, params string[] commands)
+    {
+        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), new JsonObject { ["BearerToken"] = run.SignIn(Email, Password) }.ToJsonString());
+        return run.Play("GarsaTo_Dev_Level1", commands);
+    }
+
+    static JsonArray Watched(GameRun run) =>
+        (JsonArray)JsonNode.Parse(File.ReadAllText(Path.Combine(run.DataPath, "MMData/InventoryEngine", Email, "VideoManager_.inventory")))["videoData"];
+
+    static GameRun Run()
+    {
+        var run = new GameRun();
+        run.AddUser(Email, Password);
+        return run;
+    }
+
+    [Fact]
+    public void TheIntroPlaysTheChosenGendersVideosMutedThenItIsSavedAsWatchedAndSkipped()
+    {
+        using var run = Run();
+        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), new JsonObject { ["LastGender"] = 1 }.ToJsonString());
+        var output = run.Play(null, LogIn("newGameButton", "show", "wait 3", "show", "goto Bed", "key Interact", "wait 1"));
+        var screens = GameRun.Screens(output);
+        // the first video's end plays the next one; the first one's fade out restores the sound
+        Assert.Matches(@"\[video\] IntroVideo plays \S*/Videos/intro_female_1\.mp4\n\[sound\] Master muted\n[\s\S]*\[video\] IntroVideo ends\n" +
+            @"\[video\] IntroVideo plays \S*/intro_female_2\.mp4\n[\s\S]*\[video\] IntroVideo ends\n", output);
+        Assert.Matches(@"intro_female_2\.mp4\n[\s\S]*\[sound\] Master unmuted\n", output);
+        Assert.Contains("image IntroVideoScreen: video", screens[0]);
+        Assert.DoesNotContain("IntroVideoScreen", screens[1]);
+        Assert.DoesNotContain("IntroLoadingText", screens[1]);
+        Assert.Equal(new[] { "IntroMale:false", "IntroFemale:true" }, Watched(run).Take(2).Select(v => $"{v["videoName"]}:{v["videoWatched"]}"));
+
+        output = run.Play(null, LogIn("loadGameButton", "show", "goto Bed", "key Interact", "wait 1"));
+        Assert.DoesNotContain("[video]", output);
+        Assert.DoesNotContain("[sound] Master muted", output);
+        Assert.DoesNotContain("IntroLoadingText", GameRun.Screens(output)[0]);
+        Assert.Equal(4, Watched(run).Count); // saved again: one entry a video
+    }
+
+    [Fact]
+    public void TheChosenGendersTimelinePlaysThenOnceWatchedStopsItself()
+    {
+        using var run = Run();
+        var output = PlayLevel(run, "wait 1.5", "goto Bed", "key Interact", "wait 1");
+        Assert.Contains("[timeline] IntroTimelineMale plays", output);
+        Assert.Contains("[timeline] IntroTimelineMale stops at 1.00 s", output);
+        Assert.DoesNotContain("IntroTimelineFemale", output);
+        output = PlayLevel(run, "wait 1.5");
+        Assert.Contains("[timeline] IntroTimelineMale plays\n[timeline] IntroTimelineMale stops at 0.00 s", output);
+    }
+
+    [Fact]
+    public void TheAdditiveSceneLoadsOnceWhenTheLevelStarts()
+    {
+        using var run = Run();
+        var output = PlayLevel(run, "wait 2", "where");
+        Assert.Single(Regex.Matches(output, @"\nAdditiveArea: \(0\.00, -6\.00\)"));
+    }
+}
