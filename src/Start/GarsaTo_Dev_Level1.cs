@@ -8,7 +8,8 @@ using UnityEngine;
 /// a door, a villager) and a chest; its own parts (files GarsaTo_Dev_Level1.*.cs): the chests' counter and a second chest,
 /// a gate that a key opens, the statues, fishing, the store with its forge, the orc-coin exchange, the investments
 /// (LevelBase's part) and their NPCs, the Dialogue System (LevelBase's part) with the quests and the Farmer's mission,
-/// the ice, the stairs, the level's end, the interaction area and its tiles.
+/// the ice, the stairs, the level's end, the interaction area and its tiles, the intro videos and timelines and the
+/// additive scene.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -53,5 +54,6 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildSurfaces();
         BuildLevelEnd();
         BuildInteractionArea();
+        BuildIntro();
     }
 }
