@@ -47,7 +47,7 @@ public enum ColorType {
 
 public enum CreatingKindType
 {
-    Random, SinglePoint
+    RandomArea, SinglePoint
 }
 
 /// <summary>

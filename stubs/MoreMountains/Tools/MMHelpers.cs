@@ -33,28 +33,28 @@ namespace MoreMountains.Tools
         static bool Allowed(Animator animator, int parameter, HashSet<int> parameterList, bool performSanityCheck) =>
             animator != null && (!performSanityCheck || (parameterList != null && parameterList.Contains(parameter)));
 
-        public static bool UpdateAnimatorBool(Animator animator, int parameter, bool value, HashSet<int> parameterList, bool performSanityCheck = true)
+        public static bool UpdateAnimatorBool(this Animator animator, int parameter, bool value, HashSet<int> parameterList, bool performSanityCheck = true)
         {
             if (!Allowed(animator, parameter, parameterList, performSanityCheck)) return false;
             animator.SetBool(parameter, value);
             return true;
         }
 
-        public static bool UpdateAnimatorFloat(Animator animator, int parameter, float value, HashSet<int> parameterList, bool performSanityCheck = true)
+        public static bool UpdateAnimatorFloat(this Animator animator, int parameter, float value, HashSet<int> parameterList, bool performSanityCheck = true)
         {
             if (!Allowed(animator, parameter, parameterList, performSanityCheck)) return false;
             animator.SetFloat(parameter, value);
             return true;
         }
 
-        public static bool UpdateAnimatorInteger(Animator animator, int parameter, int value, HashSet<int> parameterList, bool performSanityCheck = true)
+        public static bool UpdateAnimatorInteger(this Animator animator, int parameter, int value, HashSet<int> parameterList, bool performSanityCheck = true)
         {
             if (!Allowed(animator, parameter, parameterList, performSanityCheck)) return false;
             animator.SetInteger(parameter, value);
             return true;
         }
 
-        public static bool UpdateAnimatorTrigger(Animator animator, int parameter, HashSet<int> parameterList, bool performSanityCheck = true)
+        public static bool SetAnimatorTrigger(this Animator animator, int parameter, HashSet<int> parameterList, bool performSanityCheck = true)
         {
             if (!Allowed(animator, parameter, parameterList, performSanityCheck)) return false;
             animator.SetTrigger(parameter);
