@@ -33,7 +33,7 @@ public class MMPathMovementExtended : MMPath, IAIDecisionMaker
 
         if (ReferenceMMPath != null)
         {
-            if (ReferenceMMPath.PathElements != null || ReferenceMMPath.PathElements.Count > 0)
+            if (ReferenceMMPath.PathElements != null && ReferenceMMPath.PathElements.Count > 0)
             {
                 if (AbsoluteReferencePath)
                 {

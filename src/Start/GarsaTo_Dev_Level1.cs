@@ -47,5 +47,7 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         Set(doorSaver, "dungeonDoor", door);
         // saved on "Save" as the coin inventory is: whether the coins on the ground were picked
         Set(Add<ElementActiveStateSaver>("CoinsOnTheGroundSaver"), "elementsToSaveState", new[] { coinStack.transform });
+        BuildOrc();
+        BuildBoss();
     }
 }

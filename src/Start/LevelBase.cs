@@ -78,10 +78,13 @@ public abstract partial class LevelBase : SceneFile
         potion.Description = "Recupera 25 de vida";
         potion.Prefab = Pickup("PotionPickup", potion, 1, Vector3.zero, prefabs.transform).gameObject;
 
+        // The sword's own hit does no damage: while it is in use CharacterBattle's damage sensor deals the game's (LevelBase.Fighting).
         var weapon = Add<MeleeWeapon>("SwordWeapon", prefabs.transform);
-        weapon.MinDamageCaused = weapon.MaxDamageCaused = 10;
+        weapon.MinDamageCaused = weapon.MaxDamageCaused = 0;
         sword = Item<WeaponInventory>("Sword", "Espada", MainInventory, 1);
         sword.Equippable = true;
+        sword.Usable = true; // using it sets the attack level (CharacterBattle.DamageLevel) to its weaponDamage
+        sword.Consumable = false;
         sword.ItemClass = ItemClasses.Weapon;
         sword.TargetEquipmentInventoryName = WeaponInventory;
         sword.EquippableWeapon = weapon;
@@ -102,6 +105,7 @@ public abstract partial class LevelBase : SceneFile
 
         // ---------- player and inventories ----------
         handleWeapon = BuildPlayer();
+        BuildPlayerFighting();
         var inventories = Object("Inventories").transform;
         // The main inventory's items are kept by the local save (LocalStorageHandler restores them at the start, as it
         // does the attack level); the other inventories save on "Save" and load on "Load".
@@ -311,7 +315,7 @@ public abstract partial class LevelBase : SceneFile
         player.AddComponent<BoxCollider2D>();
         player.AddComponent<TopDownController2D>();
         player.AddComponent<CharacterMovement>();
-        player.AddComponent<CharacterOrientation2D>();
+        player.AddComponent<CharacterOrientation2DWeaponHandler>();
         player.AddComponent<CharacterPause>();
         var health = player.AddComponent<CharacterHealth>();
         health.InitialHealth = 60;

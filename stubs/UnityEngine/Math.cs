@@ -64,7 +64,17 @@ namespace UnityEngine
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d) { var v = b - a; var m = v.magnitude; return m <= d || m == 0 ? b : a + v / m * d; }
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadians, float maxMagnitude) => MoveTowards(current, target, maxMagnitude);
+        /// <summary>Turns current's direction toward target's by at most maxRadians and moves its length toward target's by at most maxMagnitude.</summary>
+        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadians, float maxMagnitude)
+        {
+            float from = current.magnitude, to = target.magnitude;
+            if (from < 1e-6f || to < 1e-6f) return MoveTowards(current, target, maxMagnitude);
+            Vector3 a = current / from, b = target / to;
+            float angle = Mathf.Acos(Mathf.Clamp(Dot(a, b), -1f, 1f));
+            Vector3 dir = angle <= maxRadians || Mathf.Sin(angle) < 1e-6f ? b
+                : (a * Mathf.Sin(angle - maxRadians) + b * Mathf.Sin(maxRadians)) / Mathf.Sin(angle);
+            return dir * Mathf.MoveTowards(from, to, maxMagnitude);
+        }
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 ClampMagnitude(Vector3 v, float m) => v.magnitude > m ? v.normalized * m : v;
         public static float Angle(Vector3 a, Vector3 b) => Mathf.Acos(Mathf.Clamp(Dot(a.normalized, b.normalized), -1, 1)) * Mathf.Rad2Deg;

@@ -26,7 +26,7 @@ namespace MoreMountains.InventoryEngine
             _initialized = true;
         }
 
-        /// <summary>Picked when the player walks in: an object tagged Player or carrying a Character component.</summary>
+        /// <summary>Picked when the player walks in: a collider whose own object is tagged Player or carries a Character component.</summary>
         public virtual void OnTriggerEnter2D(Collider2D collider)
         {
             if (collider == null || InventoryItem.IsNull(Item)) return;
@@ -86,9 +86,8 @@ namespace MoreMountains.InventoryEngine
         {
             playerID = "Player1";
             Component character = null;
-            for (var t = go.transform; t != null && character == null; t = t.parent)
-                foreach (var c in t.gameObject.GetComponents<Component>())
-                    if (IsCharacter(c.GetType())) { character = c; break; }
+            foreach (var c in go.GetComponents<Component>())
+                if (IsCharacter(c.GetType())) { character = c; break; }
             if (character == null) return go.CompareTag("Player");
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             object id = character.GetType().GetField("PlayerID", flags)?.GetValue(character) ?? character.GetType().GetProperty("PlayerID", flags)?.GetValue(character);

@@ -71,6 +71,7 @@ namespace MoreMountains.TopDownEngine
             HealthChangeEvent.Trigger(this, CurrentHealth);
             OnDeath?.Invoke();
             OnDead?.Invoke();
+            SetCollisions(false);
             bool player = _character != null && _character.CharacterType == Character.CharacterTypes.Player;
             if (_character != null)
             {
@@ -95,9 +96,17 @@ namespace MoreMountains.TopDownEngine
         {
             CurrentHealth = InitialHealth;
             _invincibleUntil = -1f;
+            SetCollisions(true);
             if (_character != null) _character.ConditionState.ChangeState(CharacterStates.CharacterConditions.Normal);
             HealthChangeEvent.Trigger(this, CurrentHealth);
             OnRevive?.Invoke();
+        }
+
+        /// <summary>A dead object's own collider is off (nothing touches or picks through it) until it revives.</summary>
+        protected virtual void SetCollisions(bool on)
+        {
+            var own = GetComponent<Collider2D>();
+            if (own != null) own.enabled = on;
         }
 
         public virtual void ReceiveHealth(float health, GameObject instigator)
@@ -116,7 +125,7 @@ namespace MoreMountains.TopDownEngine
         public virtual void DamageEnabled() => Invulnerable = false;
     }
 
-    /// <summary>Damages the Health of whatever it touches (trigger enter/stay) on TargetLayerMask, never its own.</summary>
+    /// <summary>Damages the Health on whatever object it touches (trigger enter/stay) on TargetLayerMask, never its own.</summary>
     public class DamageOnTouch : MonoBehaviour
     {
         public LayerMask TargetLayerMask = ~0;
@@ -135,7 +144,7 @@ namespace MoreMountains.TopDownEngine
         {
             if (!isActiveAndEnabled || collider == null || (TargetLayerMask & (1 << collider.layer)) == 0) return;
             if (collider == gameObject || collider.transform.IsChildOf(transform) || (Owner != null && collider.transform.IsChildOf(Owner.transform))) return;
-            var health = collider.GetComponentInParent<Health>();
+            var health = collider.GetComponent<Health>();
             if (health == null || health == _health) return;
             var direction = (collider.transform.position - transform.position).normalized;
             health.Damage(UnityEngine.Random.Range(MinDamageCaused, MaxDamageCaused), Owner != null ? Owner : gameObject, 0f, InvincibilityDuration, direction);

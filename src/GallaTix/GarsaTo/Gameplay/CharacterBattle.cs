@@ -39,8 +39,9 @@ namespace GallaTix.GarsaTo.Gameplay
         protected override void Awake()
         {
             base.Awake();
-            // The damage sensor starts inactive; nothing here turns it back on.
+            // The damage sensor starts inactive; ProcessAbility turns it on while the equipped weapon is in use.
             damageCollider.gameObject.SetActive(false);
+            damageCollider.OnTrigger += TryDamageEnemy;
             // The interactable sensor reports enter and exit, which keeps at most one item picker
             // cached for the interact button.
             objectInteractableCollider.OnTrigger += InteractableObjectDetection;
@@ -137,6 +138,9 @@ namespace GallaTix.GarsaTo.Gameplay
         public override void ProcessAbility()
         {
             base.ProcessAbility();
+            // An enemy entering the sensor during a use of the weapon takes DamageLevel once for that use.
+            Weapon weapon = _character.FindAbility<CharacterHandleWeapon>()?.CurrentWeapon;
+            damageCollider.SetEnabled(weapon != null && weapon.WeaponState.CurrentState == Weapon.WeaponStates.WeaponUse);
         }
 
         public override void UpdateAnimator()
