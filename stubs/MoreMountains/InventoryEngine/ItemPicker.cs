@@ -26,7 +26,7 @@ namespace MoreMountains.InventoryEngine
             _initialized = true;
         }
 
-        /// <summary>Picked when the player walks in: a collider whose own object is tagged Player or carries a Character component.</summary>
+        /// <summary>Picked when the player walks in: a collider whose own object is tagged Player or carries a player Character component.</summary>
         public virtual void OnTriggerEnter2D(Collider2D collider)
         {
             if (collider == null || InventoryItem.IsNull(Item)) return;
@@ -90,6 +90,7 @@ namespace MoreMountains.InventoryEngine
                 if (IsCharacter(c.GetType())) { character = c; break; }
             if (character == null) return go.CompareTag("Player");
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (character.GetType().GetField("CharacterType", flags)?.GetValue(character)?.ToString() is string type && type != "Player") return false;
             object id = character.GetType().GetField("PlayerID", flags)?.GetValue(character) ?? character.GetType().GetProperty("PlayerID", flags)?.GetValue(character);
             if (id is string s && s.Length > 0) playerID = s;
             return true;
