@@ -23,7 +23,7 @@ public partial class GarsaTo_Dev_Level1
         health.InitialHealth = health.MaximumHealth = 20;
         health.DestroyOnDeath = false; // it stays until IA_BasicEnemy destroys it, after its drop
         var hit = Add<DamageOnTouch>("OrcHit", orc.transform);
-        hit.MinDamageCaused = hit.MaxDamageCaused = 10;
+        hit.MinDamageCaused = hit.MaxDamageCaused = 5;
 
         var coins = orc.gameObject.AddComponent<ItemPickerExtended>();
         coins.Item = orcCoin;
