@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// The first level: on the level base, a few items on the ground, the savers of objects' states (coins on the ground,
-/// a door, a villager) and a chest.
+/// a door, a villager) and a chest; an orc and the boss (in files of their own).
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
