@@ -10,6 +10,7 @@ using UnityEngine;
 /// (LevelBase's part) and their NPCs, the Dialogue System (LevelBase's part) with the quests and the Farmer's mission,
 /// the ice, the stairs, the level's end, the interaction area and its tiles, the intro videos and timelines and the
 /// additive scene.
+/// a door, a villager) and a chest; an orc and the boss (in files of their own).
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -55,5 +56,7 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildLevelEnd();
         BuildInteractionArea();
         BuildIntro();
+        BuildOrc();
+        BuildBoss();
     }
 }
