@@ -131,8 +131,6 @@ public enum PlatformSelection
     PC, Mobile, WebGL
 }
 
-public enum PopupType { Instructional, Question, MultipleChoiceQuestion }
-
 public enum ReferenceForSequencer
 {
     Background, 

@@ -15,7 +15,7 @@ public class PopUpInstructions : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        // Hides the popup when any collider leaves, not only the player.
-        popup.SetActive(false);
+        if (collision.CompareTag("Player"))
+            popup.SetActive(false);
     }
 }

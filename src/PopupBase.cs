@@ -10,21 +10,6 @@ public enum PopupType
     MultipleChoiceQuestion
 }
 
-public enum AnswerType
-{
-    Yes,
-    No,
-    None
-}
-
-public enum MultipleChoiceAnswerType
-{
-    A,
-    B,
-    C,
-    D
-}
-
 /// <summary>
 /// Shared fade-in/fade-out for every popup. Input is only honored after the open tween completes,
 /// because isPopOpened is set in its completion callback.

@@ -55,13 +55,13 @@ public class QuestionnaireHandler : MonoBehaviour
 
     private void PauseCharacter(bool unPause)
     {
-        // Both pausing and unpausing run 0.5 s late. Players are always left Frozen and Idle here,
-        // and only CharacterPause toggles.
+        // Both pausing and unpausing run 0.5 s late. Players are left Frozen (Normal on unpause) and Idle
+        // here, and CharacterPause toggles.
         LeanTween.delayedCall(.5f, () =>
         {
             foreach (Character player in MoreMountains.Tools.MMSingleton<LevelManager>.Instance.Players)
             {
-                player.ConditionState.ChangeState(CharacterStates.CharacterConditions.Frozen);
+                player.ConditionState.ChangeState(unPause ? CharacterStates.CharacterConditions.Normal : CharacterStates.CharacterConditions.Frozen);
                 player.MovementState.ChangeState(CharacterStates.MovementStates.Idle);
 
                 CharacterPause characterPause = player.FindAbility<CharacterPause>();

@@ -48,5 +48,6 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         // saved on "Save" as the coin inventory is: whether the coins on the ground were picked
         Set(Add<ElementActiveStateSaver>("CoinsOnTheGroundSaver"), "elementsToSaveState", new[] { coinStack.transform });
         BuildFishing();
+        BuildPopups();
     }
 }

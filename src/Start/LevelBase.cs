@@ -37,6 +37,7 @@ public abstract partial class LevelBase : SceneFile
     protected CharacterHandleWeapon handleWeapon;
     protected InventoryExtended mainInventory;
     protected TimeOfDayHandler clock;
+    protected TimeOfDayLevelEventsHandler timeEvents;
     protected MoneyHandler money;
     protected LocalStorageHandler localStorage;
     protected InventoryInputManager inventoryInput;
@@ -142,7 +143,7 @@ public abstract partial class LevelBase : SceneFile
         Set(clock, "timeCountingMultiplier", 1);
         Set(clock, "_NightColour", new Color(0.3f, 0.3f, 0.5f));
         Set(clock, "persistent", true);
-        Add<TimeOfDayLevelEventsHandler>("TimeOfDayLevelEventsHandler");
+        timeEvents = Add<TimeOfDayLevelEventsHandler>("TimeOfDayLevelEventsHandler");
 
         // ---------- inventory panel ----------
         var panel = Group("InventoryPanel", canvas);
