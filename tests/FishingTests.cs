@@ -8,7 +8,8 @@ public class FishingTests
         run.AddUser("ana@example.com", "secreto1");
         var prefs = new JsonObject { ["BearerToken"] = run.SignIn("ana@example.com", "secreto1") };
         File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), prefs.ToJsonString());
-        return run.Play("GarsaTo_Dev_Level1", commands);
+        // the instructions panel pauses the level two seconds after the start: closed first
+        return run.Play("GarsaTo_Dev_Level1", new[] { "wait 2.1", "click CloseInstructionsButton" }.Concat(commands).ToArray());
     }
 
     static string[] Articles(GameRun run) => ((JsonObject)run.State["records"]).SelectMany(u => (JsonArray)u.Value["articles"] ?? new JsonArray())

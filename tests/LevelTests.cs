@@ -27,7 +27,7 @@ public class LevelTests
     public void WalkingOntoItemsPutsThemInTheirInventoriesWithAlertsAndRecords()
     {
         using var run = new GameRun();
-        var screens = GameRun.Screens(Play(run, "show", "goto CoinStack", "goto Potion", "goto Sword", "goto Armor", "wait 0.5", "show", "wait 5", "show"));
+        var screens = GameRun.Screens(Play(run, "show", "goto CoinStack", "goto Potion", "goto Sword", "goto Armor", "wait 0.5", "show", "wait 2.1", "click CloseInstructionsButton", "wait 4", "show"));
         Assert.Contains("text CoinsText: 0", screens[0]);
         Assert.Contains("text CoinsText: 5", screens[1]);
         foreach (var alert in new[] { "X5 Moneda", "X1 Poción", "X1 Espada", "X1 Armadura" })
@@ -70,7 +70,7 @@ public class LevelTests
     public void TheClockRunsAndTurnsDayToNightAndBack()
     {
         using var run = new GameRun();
-        var screens = GameRun.Screens(Play(run, "show", "wait 659", "show", "wait 2", "show", "wait 660", "show"));
+        var screens = GameRun.Screens(Play(run, "show", "wait 2.1", "click CloseInstructionsButton", "wait 657", "show", "wait 2", "show", "wait 660", "show"));
         var expected = new[] { ("08:00", "day"), ("18:59", "day"), ("19:01", "night"), ("06:02", "day") };
         for (int i = 0; i < expected.Length; i++)
         {

@@ -75,7 +75,7 @@ public class SaveTests
     public void TheLocalSaveKeepsPlayerDataAndTheNextStartRestoresIt()
     {
         using var run = new GameRun();
-        var screens = GameRun.Screens(run.Play("GarsaTo_Dev_Level1", "goto Potion", "goto Chest", "key Interact", "goto Bed", "key Interact",
+        var screens = GameRun.Screens(run.Play("GarsaTo_Dev_Level1", "wait 2.1", "click CloseInstructionsButton", "goto Potion", "goto Chest", "key Interact", "goto Bed", "key Interact",
             "wait 0.1", "show", "wait 2", "show"));
         Assert.Contains("text QuestText: Juego Guardado", screens[0]);
         Assert.DoesNotContain("QuestText", screens[1]);
