@@ -40,6 +40,7 @@ public abstract partial class LevelBase : SceneFile
     protected TimeOfDayLevelEventsHandler timeEvents;
     protected MoneyHandler money;
     protected LocalStorageHandler localStorage;
+    protected BedController bed;
     protected InventoryInputManager inventoryInput;
     /// <summary>The items that the local save restores into the main inventory.</summary>
     protected List<InventoryItem> availableItems;
@@ -276,7 +277,7 @@ public abstract partial class LevelBase : SceneFile
         Set(localStorage, "pickableItemsParent", items);
 
         // The bed: Interact in its zone sleeps; its fade playing is the save, which also writes the local save.
-        var bed = Placed<BedController>("Bed", 6, 0);
+        bed = Placed<BedController>("Bed", 6, 0);
         var sleepFeedback = Add<MMF_Player>("SleepFeedback", bed.transform);
         sleepFeedback.Events.OnPlay.AddListener(localStorage.SaveAllGame);
         Set(bed, "timeOfDayHandler", clock);
@@ -324,6 +325,8 @@ public abstract partial class LevelBase : SceneFile
         inventory.MainInventoryName = MainInventory;
         inventory.WeaponInventoryName = WeaponInventory;
         var handleWeapon = player.AddComponent<CharacterHandleWeaponExtended>();
+        handleWeapon.WeaponAttachment = player.transform;
+        player.AddComponent<CharacterWeaponAttackBoost>();
         player.AddComponent<CharacterBattle>();
         var gender = player.AddComponent<CharacterGenderSelection>();
         gender.CharacterModels = new[] { Model("MaleModel", player.transform), Model("FemaleModel", player.transform) };
