@@ -35,7 +35,7 @@ public class ChestsGateStatuesTests
         using var run = new GameRun();
         var data = new JsonObject { ["obtainedItems"] = new JsonArray(new JsonObject { ["itemId"] = "Sword", ["quantity"] = 8 }) };
         File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), new JsonObject { ["Player_Data"] = data.ToJsonString() }.ToJsonString());
-        var screens = GameRun.Screens(run.Play(Level, "goto Chest", "key Interact", "wait 2.5", "show", "wait 1.5", "show"));
+        var screens = GameRun.Screens(run.Play(Level, "wait 2.1", "click CloseInstructionsButton", "goto Chest", "key Interact", "wait 2.5", "show", "wait 1.5", "show"));
         Assert.Contains("text ChestPopupText: Tu inventario está lleno", screens[0]);
         Assert.Contains("text ChestsCounterText: 0/2", screens[0]);
         Assert.DoesNotContain("ChestPopup", screens[1]);

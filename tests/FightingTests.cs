@@ -11,7 +11,7 @@ public class FightingTests
         run.AddUser("ana@example.com", "secreto1");
         var prefs = new JsonObject { ["BearerToken"] = run.SignIn("ana@example.com", "secreto1") };
         File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), prefs.ToJsonString());
-        return run.Play("GarsaTo_Dev_Level1", commands);
+        return run.Play("GarsaTo_Dev_Level1", GameRun.CloseInstructions.Concat(commands).ToArray());
     }
 
     static JsonNode[] Records(GameRun run, string name) =>
@@ -39,7 +39,7 @@ public class FightingTests
         Assert.Contains("bar HealthBar: 0.55", screens[0]); // the orc came and hit the player (60 - 5)
         // the save's attack level (a new game's 2), then the used sword's weaponDamage
         Assert.Equal(new[] { "2", "10", "10" }, Regex.Matches(output, @"\[log\] Enemy 'Orc' is damaged in (\d+) points").Select(m => m.Groups[1].Value));
-        Assert.True(At(output, "Orc").x > 9, "the orc is knocked back"); // from the player at (8, -6)
+        Assert.True(At(output, "Orc").x > 31, "the orc is knocked back"); // from the player at (30, 0)
         Assert.DoesNotContain("\nOrc: ", output.Substring(output.LastIndexOf("> where")));
     }
 
@@ -68,7 +68,7 @@ public class FightingTests
             "goto CoinPickup(Clone)", "wait 0.1", "show");
         var screens = GameRun.Screens(output);
         Assert.Contains("bar HealthBar: 0.00", screens[0]);
-        Assert.Contains("\nCoinPickup(Clone): (8.00, -6.00)", output); // where the orc killed the player
+        Assert.Contains("\nCoinPickup(Clone): (30.00, 0.00)", output); // where the orc killed the player
         Assert.Contains("text CoinsText: 0", screens[0]);
         Assert.Contains("> where\nplayer: (0.00, 0.00)", output); // back at the spawn point
         Assert.Contains("text CoinsText: 0", screens[1]);
@@ -87,14 +87,14 @@ public class FightingTests
             "goto BossArea", "wait 5", "where", "goto BossArea", "hold Left 0.5", "where" }).ToArray());
         var wheres = (output + "\n>").Split("> where\n").Skip(1).Select(w => w.Substring(0, w.IndexOf("\n>", StringComparison.Ordinal))).ToArray();
         int Minions(int i) => Regex.Matches(wheres[i], "Minion\\(Clone\\)").Count;
-        Assert.StartsWith("player: (-12.00, -11.00)", wheres[0]); // frozen while it appears
+        Assert.StartsWith("player: (-30.00, -11.00)", wheres[0]); // frozen while it appears
         Assert.Equal(0, Minions(0));
         Assert.Equal(2, Minions(1)); // summoned in its area
         Assert.Equal(0, Minions(2)); // killed
         Assert.Equal(0, Minions(3)); // one hit: still vulnerable
         Assert.Equal(2, Minions(4)); // the second hit: summoning again
         Assert.StartsWith("player: (0.00, 0.00)", wheres[5]); // killed by the minions, revived at the spawn point
-        Assert.StartsWith("player: (-12.00, -11.00)", wheres[6]); // asleep again: approaching freezes the player again
+        Assert.StartsWith("player: (-30.00, -11.00)", wheres[6]); // asleep again: approaching freezes the player again
     }
 
     [Fact]
@@ -121,8 +121,8 @@ public class FightingTests
         Assert.Equal((px, py + 0.75m), At(output, "DamageSensor", 1));
         var rock = Enumerable.Range(0, 3).Select(i => At(output, "BossRock(Clone)", i)).ToArray();
         Assert.All(rock, r => Assert.Equal(-8m, r.y));
-        Assert.InRange(rock[0].x, -15.5m, -13.5m); // in flight, from the boss's side at x = -13
-        Assert.InRange(rock[1].x, -16.1m, -15.9m); // one second at speed 3
+        Assert.InRange(rock[0].x, -33.5m, -31.5m); // in flight, from the boss's side at x = -31
+        Assert.InRange(rock[1].x, -34.1m, -33.9m); // one second at speed 3
         Assert.Equal(rock[1], rock[2]); // stopped
     }
 }

@@ -88,6 +88,9 @@ public sealed class GameRun : IDisposable
         lock (output) return output.ToString() + stderr.Result;
     }
 
+    /// <summary>Level 1 pauses under its instructions panel two seconds after it starts: these commands let it come and close it.</summary>
+    public static readonly string[] CloseInstructions = { "wait 2.1", "click CloseInstructionsButton" };
+
     /// <summary>Sends one request to the server stand-in as the game would.</summary>
     public JsonNode Send(string method, string path, string json = null, string token = null)
     {

@@ -11,8 +11,8 @@ public class IceStairsLevelEndTests
     public void OnIceTheInputIsLockedAndThePlayerSlidesThePressedWayToTheWallThenWalksOffTheIce()
     {
         using var run = new GameRun();
-        var at = Positions(run.Play(Level, "goto IceStart", "hold Right 0.1", "hold Up 0.3", "wait 1", "where",
-            "hold Down 0.1", "wait 0.5", "where", "hold Down 0.25", "where"));
+        var at = Positions(run.Play(Level, GameRun.CloseInstructions.Concat(new[] { "goto IceStart", "hold Right 0.1", "hold Up 0.3", "wait 1", "where",
+            "hold Down 0.1", "wait 0.5", "where", "hold Down 0.25", "where" }).ToArray()));
         Assert.Equal("(18.20, -7.00)", at[0]); // Up while sliding did nothing; stopped short of the wall at 19
         Assert.Matches(@"\(18\.20, -7\.9\d\)", at[1]); // slid down off the ice
         Assert.Matches(@"\(18\.20, -9\.5\d\)", at[2]); // walks at its own speed again

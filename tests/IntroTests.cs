@@ -32,7 +32,7 @@ public class IntroTests
     {
         using var run = Run();
         File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), new JsonObject { ["LastGender"] = 1 }.ToJsonString());
-        var output = run.Play(null, LogIn("newGameButton", "show", "wait 3", "show", "goto Bed", "key Interact", "wait 1"));
+        var output = run.Play(null, LogIn("newGameButton", "show", "wait 3", "click CloseInstructionsButton", "show", "goto Bed", "key Interact", "wait 1"));
         var screens = GameRun.Screens(output);
         // the first video's end plays the next one; the first one's fade out restores the sound
         Assert.Matches(@"\[video\] IntroVideo plays \S*/Videos/intro_female_1\.mp4\n\[sound\] Master muted\n[\s\S]*\[video\] IntroVideo ends\n" +
@@ -43,7 +43,7 @@ public class IntroTests
         Assert.DoesNotContain("IntroLoadingText", screens[1]);
         Assert.Equal(new[] { "IntroMale:false", "IntroFemale:true" }, Watched(run).Take(2).Select(v => $"{v["videoName"]}:{v["videoWatched"]}"));
 
-        output = run.Play(null, LogIn("loadGameButton", "show", "goto Bed", "key Interact", "wait 1"));
+        output = run.Play(null, LogIn("loadGameButton", "show", "wait 2.1", "click CloseInstructionsButton", "goto Bed", "key Interact", "wait 1"));
         Assert.DoesNotContain("[video]", output);
         Assert.DoesNotContain("[sound] Master muted", output);
         Assert.DoesNotContain("IntroLoadingText", GameRun.Screens(output)[0]);
@@ -54,7 +54,7 @@ public class IntroTests
     public void TheChosenGendersTimelinePlaysThenOnceWatchedStopsItself()
     {
         using var run = Run();
-        var output = PlayLevel(run, "wait 1.5", "goto Bed", "key Interact", "wait 1");
+        var output = PlayLevel(run, "wait 2.1", "click CloseInstructionsButton", "goto Bed", "key Interact", "wait 1");
         Assert.Contains("[timeline] IntroTimelineMale plays", output);
         Assert.Contains("[timeline] IntroTimelineMale stops at 1.00 s", output);
         Assert.DoesNotContain("IntroTimelineFemale", output);
@@ -67,6 +67,6 @@ public class IntroTests
     {
         using var run = Run();
         var output = PlayLevel(run, "wait 2", "where");
-        Assert.Single(Regex.Matches(output, @"\nAdditiveArea: \(0\.00, -6\.00\)"));
+        Assert.Single(Regex.Matches(output, @"\nAdditiveArea: \(0\.00, -12\.00\)"));
     }
 }

@@ -20,7 +20,7 @@ public class QuestsTests
     public void AQuestChangeShowsItsTrackAutosavesAndItsEndPostsItsTimeAndFillsTheWealthBar()
     {
         using var run = new GameRun();
-        var output = NewGame(run, new JsonObject(), "lua SetQuestState(\"SlimCows\", \"active\")", "wait 0.5", "show", "wait 3", "show",
+        var output = NewGame(run, new JsonObject(), "wait 2.1", "click CloseInstructionsButton", "lua SetQuestState(\"SlimCows\", \"active\")", "wait 0.5", "show", "wait 3", "show",
             "click ShowQuestsButton", "wait 0.5", "show", "lua SetQuestState(\"SlimCows\", \"success\")", "wait 1", "show",
             "lua SetQuestState(\"SlimCows\", \"abandoned\")", "wait 1", "lua local n = 0 for _ in pairs(Quest) do n = n + 1 end return n");
         var screens = GameRun.Screens(output);
@@ -43,7 +43,7 @@ public class QuestsTests
     public void TheTrackerShowsANewQuestSortedFirstOnceAndDropsAQuestThatEndsWhileShowing()
     {
         using var run = new GameRun();
-        var screens = GameRun.Screens(run.Play("GarsaTo_Dev_Level1", "lua SetQuestState(\"SlimCows\", \"active\")", "wait 3.5",
+        var screens = GameRun.Screens(run.Play("GarsaTo_Dev_Level1", "wait 2.1", "click CloseInstructionsButton", "lua SetQuestState(\"SlimCows\", \"active\")", "wait 3.5",
             "lua Quest.Apples = { Name = \"Apples\", Description = \"Recoge manzanas\", State = \"active\", Track = true }", "wait 3.5", "show",
             "lua SetQuestState(\"Apples\", \"success\")", "wait 0.5", "show", "click ShowQuestsButton", "wait 0.5", "show"));
         // each track has its turn in the round, the shown SlimCows (hidden) first

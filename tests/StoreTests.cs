@@ -42,7 +42,7 @@ public class StoreTests
     public void AfterANightTheStoreAsksTheDayOnePrice()
     {
         using var run = new GameRun();
-        var screens = GameRun.Screens(Play(run, "lua ShowStore()", "click BuyButton", "show", "click ExitListButton", "wait 662",
+        var screens = GameRun.Screens(Play(run, "lua ShowStore()", "click BuyButton", "show", "click ExitListButton", "wait 2.1", "click CloseInstructionsButton", "wait 660",
             "lua ShowStore()", "click BuyButton", "show"));
         Assert.Contains("text ItemName: Poción\ntext ItemPrice: 2", screens[0]);
         // base price + floor(base × day × 0.5)
@@ -58,11 +58,11 @@ public class StoreTests
             "click ExchangeBuyButton", "click ExchangeBuyButton", "show", "click ExchangeSellButton", "click ExchangeSellButton", "show",
             "click ExchangeCloseButton", "hold Left 0.3", "where", "show");
         var screens = GameRun.Screens(output);
-        Assert.Contains("> where\nplayer: (-9.00, -3.00)", output);
+        Assert.Contains("> where\nplayer: (-12.00, 0.00)", output);
         Assert.Contains("text ExchangeCoins: 5\ntext ExchangeOrcCoins: 0", screens[0]);
         Assert.Contains("text ExchangeCoins: 0\ntext ExchangeOrcCoins: 1", screens[1]); // the second buy had no coins to pay
         Assert.Contains("text ExchangeCoins: 5\ntext ExchangeOrcCoins: 0", screens[2]); // the second sale had no orc coin
-        Assert.Matches(@"> where\nplayer: \(-10\.\d\d, -3\.00\)", output);
+        Assert.Matches(@"> where\nplayer: \(-13\.\d\d, 0\.00\)", output);
         Assert.DoesNotContain("ExchangeCoins", screens[3]);
         Assert.Equal(new[] { ("CashIn", 5, "Common"), ("CashOut", 5, "Common"), ("CashIn", 1, "Orc"), ("CashOut", 1, "Orc"), ("CashIn", 5, "Common") },
             Transactions(run));
@@ -92,7 +92,7 @@ public class StoreTests
     public void PanHealsOnceAndBoostsTheWeaponForItsTime()
     {
         using var run = new GameRun();
-        var screens = GameRun.Screens(Play(run, "goto CoinStack", "goto Sword", "lua ShowStore()", "click BuyButton", "click Pan", "click ExitListButton",
+        var screens = GameRun.Screens(Play(run, "wait 2.1", "click CloseInstructionsButton", "goto CoinStack", "goto Sword", "lua ShowStore()", "click BuyButton", "click Pan", "click ExitListButton",
             "key I", "click KoalaMainInventorySlot0", "key Home", "click KoalaMainInventorySlot1", "key End", "key I", "key I", "wait 1", "show",
             "key I", "wait 3", "key I", "show"));
         Assert.Contains("bar HealthBar: 0.70", screens[0]);

@@ -17,7 +17,7 @@ public partial class GarsaTo_Dev_Level1
     void BuildBoss()
     {
         bossArena = Object("BossArena").transform;
-        bossArena.localPosition = new Vector3(-12, -8);
+        bossArena.localPosition = new Vector3(-30, -8);
         var player = handleWeapon.transform;
 
         var minion = Add<Health>("Minion", prefabs.transform);

@@ -23,7 +23,7 @@ public partial class GarsaTo_Dev_Level1
         Set(exchange, "uiController", ui);
         Set(exchange, "settings", settings);
         var exchanger = Object("OrcExchanger");
-        exchanger.transform.localPosition = new Vector3(-9, -3);
+        exchanger.transform.localPosition = new Vector3(-12, 0);
         Zone(exchanger, "Cambiar monedas", exchange.OpenShop);
     }
 }

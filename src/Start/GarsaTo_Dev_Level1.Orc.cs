@@ -11,7 +11,7 @@ public partial class GarsaTo_Dev_Level1
     /// </summary>
     void BuildOrc()
     {
-        var orc = Placed<Character>("Orc", 8, -6);
+        var orc = Placed<Character>("Orc", 30, 0);
         orc.gameObject.layer = LayerManager.EnemiesLayer;
         orc.gameObject.AddComponent<BoxCollider2D>();
         var body = orc.gameObject.AddComponent<Rigidbody2D>();

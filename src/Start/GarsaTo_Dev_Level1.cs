@@ -8,9 +8,8 @@ using UnityEngine;
 /// a door, a villager) and a chest; its own parts (files GarsaTo_Dev_Level1.*.cs): the chests' counter and a second chest,
 /// a gate that a key opens, the statues, fishing, the store with its forge, the orc-coin exchange, the investments
 /// (LevelBase's part) and their NPCs, the Dialogue System (LevelBase's part) with the quests and the Farmer's mission,
-/// the ice, the stairs, the level's end, the interaction area and its tiles, the intro videos and timelines and the
-/// additive scene.
-/// a door, a villager) and a chest; an orc and the boss (in files of their own).
+/// the ice, the stairs, the level's end, the interaction area and its tiles, the intro videos and timelines, the
+/// additive scene, the orc and the boss, the questionnaire, the instruction popups and the instructions panel.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -58,5 +57,6 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildIntro();
         BuildOrc();
         BuildBoss();
+        BuildPopups();
     }
 }

@@ -11,7 +11,7 @@ public class GarsaTo_Dev_Level1_Additive : SceneFile
     {
         Add<LevelManager>("LevelManager");
         var area = Object("AdditiveArea");
-        area.transform.localPosition = new Vector3(0, -6);
+        area.transform.localPosition = new Vector3(0, -12);
         area.AddComponent<BoxCollider2D>().isTrigger = true;
     }
 }
