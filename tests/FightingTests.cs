@@ -6,13 +6,8 @@ using System.Text.RegularExpressions;
 /// run as `./play GarsaTo_Dev_Level1` does, by a signed-in user.</summary>
 public class FightingTests
 {
-    static string Play(GameRun run, params string[] commands)
-    {
-        run.AddUser("ana@example.com", "secreto1");
-        var prefs = new JsonObject { ["BearerToken"] = run.SignIn("ana@example.com", "secreto1") };
-        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), prefs.ToJsonString());
-        return run.Play("GarsaTo_Dev_Level1", GameRun.CloseInstructions.Concat(commands).ToArray());
-    }
+    static string Play(GameRun run, params string[] commands) =>
+        run.PlaySignedIn("GarsaTo_Dev_Level1", GameRun.CloseInstructions.Concat(commands).ToArray());
 
     static JsonNode[] Records(GameRun run, string name) =>
         ((JsonArray)((JsonObject)run.State["records"]).Single().Value[name] ?? new JsonArray()).Select(r => r["body"]).ToArray();

@@ -3,14 +3,8 @@ using System.Text.Json.Nodes;
 /// <summary>The fishing minigame of level 1, played as `./play GarsaTo_Dev_Level1` does by a signed-in user.</summary>
 public class FishingTests
 {
-    static string Play(GameRun run, params string[] commands)
-    {
-        run.AddUser("ana@example.com", "secreto1");
-        var prefs = new JsonObject { ["BearerToken"] = run.SignIn("ana@example.com", "secreto1") };
-        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), prefs.ToJsonString());
-        // the instructions panel pauses the level two seconds after the start: closed first
-        return run.Play("GarsaTo_Dev_Level1", new[] { "wait 2.1", "click CloseInstructionsButton" }.Concat(commands).ToArray());
-    }
+    static string Play(GameRun run, params string[] commands) =>
+        run.PlaySignedIn("GarsaTo_Dev_Level1", GameRun.CloseInstructions.Concat(commands).ToArray());
 
     static string[] Articles(GameRun run) => ((JsonObject)run.State["records"]).SelectMany(u => (JsonArray)u.Value["articles"] ?? new JsonArray())
         .Select(r => (string)r["body"]["id_game"]).ToArray();

@@ -88,6 +88,15 @@ public sealed class GameRun : IDisposable
         lock (output) return output.ToString() + stderr.Result;
     }
 
+    /// <summary>Plays SCENE as ./play opens it, by the user ana@example.com who signed in before (the tokens that the login
+    /// scene leaves are stored).</summary>
+    public string PlaySignedIn(string scene, params string[] commands)
+    {
+        AddUser("ana@example.com", "secreto1");
+        File.WriteAllText(Path.Combine(DataPath, "PlayerPrefs.json"), new JsonObject { ["BearerToken"] = SignIn("ana@example.com", "secreto1") }.ToJsonString());
+        return Play(scene, commands);
+    }
+
     /// <summary>Level 1 pauses under its instructions panel two seconds after it starts: these commands let it come and close it.</summary>
     public static readonly string[] CloseInstructions = { "wait 2.1", "click CloseInstructionsButton" };
 

@@ -4,13 +4,7 @@ using System.Text.Json.Nodes;
 public class LevelTests
 {
     /// <summary>Plays the level with the tokens of a user that signed in before, as the login scene leaves them.</summary>
-    static string Play(GameRun run, params string[] commands)
-    {
-        run.AddUser("ana@example.com", "secreto1");
-        var prefs = new JsonObject { ["BearerToken"] = run.SignIn("ana@example.com", "secreto1") };
-        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), prefs.ToJsonString());
-        return run.Play("GarsaTo_Dev_Level1", commands);
-    }
+    static string Play(GameRun run, params string[] commands) => run.PlaySignedIn("GarsaTo_Dev_Level1", commands);
 
     static JsonArray Records(GameRun run, string name) => (JsonArray)((JsonObject)run.State["records"]).Single().Value[name];
 

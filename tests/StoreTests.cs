@@ -3,13 +3,7 @@ using System.Text.Json.Nodes;
 /// <summary>Level 1's store, prices by day, orc-coin exchange, forge and boost food, played as `./play GarsaTo_Dev_Level1` by a signed-in user.</summary>
 public class StoreTests
 {
-    static string Play(GameRun run, params string[] commands)
-    {
-        run.AddUser("ana@example.com", "secreto1");
-        var prefs = new JsonObject { ["BearerToken"] = run.SignIn("ana@example.com", "secreto1") };
-        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), prefs.ToJsonString());
-        return run.Play("GarsaTo_Dev_Level1", commands);
-    }
+    static string Play(GameRun run, params string[] commands) => run.PlaySignedIn("GarsaTo_Dev_Level1", commands);
 
     static JsonArray Records(GameRun run, string name) => (JsonArray)((JsonObject)run.State["records"]).Single().Value[name];
 
