@@ -25,6 +25,8 @@ public class ApiManagerQueueTests
         for (int i = 0; i < 30 && delivered.Count < 2; i++) Player.Frame();
 
         Assert.Equal(new[] { "transactions", "articles" }, delivered);
+        // the server's lines reach the log through its output, a little after the replies
+        SpinWait.SpinUntil(() => run.ServerLog.Contains("POST /articles"), 5000);
         var requests = run.ServerLog.Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(2);
         Assert.Equal(new[] { "POST /transactions -> 401", "POST /v1/token -> 200", "POST /transactions -> 200", "POST /articles -> 200" }, requests);
         Assert.DoesNotContain("articles", PlayerPrefs.GetString("RequestQueueOffline"));
