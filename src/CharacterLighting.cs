@@ -47,8 +47,7 @@ public class CharacterLighting : CharacterAbility, MMEventListener<TimeCounterEv
 
 
     /// <summary>
-    /// Inventories are looked up here, but _playerID and the inventory names are only set in
-    /// Initialization, so the lookups that count happen on a later enable or call.
+    /// Inventories are looked up again here on a later enable; Initialization looks them up first.
     /// </summary>
     protected override void OnEnable()
     {
@@ -70,6 +69,7 @@ public class CharacterLighting : CharacterAbility, MMEventListener<TimeCounterEv
         _playerID = MMSingleton<LevelManager>.Instance.Players[0].PlayerID;
         _lightInventoryString = settings.lightItem.TargetEquipmentInventoryName;
         _mainInventoryString = settings.oilFuelItem.TargetInventoryName;
+        GetInventories();
         _timerCounter = new TimerCounter();
         _maxFuelValue = settings.maxLightValue;
         _limitFuelRecharge = settings.limitToRechargeFuel;

@@ -183,11 +183,13 @@ namespace UnityEngine.Tilemaps
 
 namespace UnityEngine.Rendering.Universal
 {
-    public class Light2D : MonoBehaviour
+    public class Light2D : MonoBehaviour, IShown
     {
         public float intensity { get; set; } = 1f;
         public Color color { get; set; } = Color.white;
         public float pointLightInnerRadius { get; set; }
+        /// <summary>A light shows its intensity, inner radius and the way it points (its world rotation).</summary>
+        string IShown.Show() => $"light {name}: {intensity:0.00} inner {pointLightInnerRadius:0.00} angle {transform.eulerAngles.z:0}";
     }
 }
 
