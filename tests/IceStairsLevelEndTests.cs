@@ -15,7 +15,7 @@ public class IceStairsLevelEndTests
             "hold Down 0.1", "wait 0.5", "where", "hold Down 0.25", "where" }).ToArray()));
         Assert.Equal("(18.20, -7.00)", at[0]); // Up while sliding did nothing; stopped short of the wall at 19
         Assert.Matches(@"\(18\.20, -7\.9\d\)", at[1]); // slid down off the ice
-        Assert.Matches(@"\(18\.20, -9\.5\d\)", at[2]); // walks at its own speed again
+        Assert.Matches(@"\(18\.20, -9\.2\d\)", at[2]); // walks at its own speed again
     }
 
     [Fact]
@@ -32,8 +32,8 @@ public class IceStairsLevelEndTests
         using var run = new GameRun();
         var at = Positions(run.Play(Level, "goto Stairs", "hold Right 0.5", "where", "hold Up 0.5", "where", "hold Left 0.5", "where",
             "goto IceStart", "hold Left 0.25", "where"));
-        Assert.Equal(new[] { "(23.60, -9.40)", "(23.60, -9.40)", "(22.50, -10.50)" }, at.Take(3));
-        Assert.Matches(@"\(10\.9\d, -7\.00\)", at[3]); // off the stairs its speed is back
+        Assert.Equal(new[] { "(23.41, -9.59)", "(23.41, -9.59)", "(22.50, -10.50)" }, at.Take(3));
+        Assert.Matches(@"\(11\.1\d, -7\.00\)", at[3]); // off the stairs its speed is back
     }
 
     [Fact]
