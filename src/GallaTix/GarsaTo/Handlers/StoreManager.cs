@@ -357,7 +357,7 @@ namespace GallaTix.GarsaTo.Handlers
             {
                 // The scaler is rebuilt for the new day; prices already displayed are not refreshed.
                 _currentDay++;
-                SetStorageData(_currentStorageData);
+                SetStorageData(storageSettings);
             }
         }
         private void OnDisable()
