@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Save form of a station: the name is held as JSON text so the record stays plain data.
+/// Save form of a station: the name is held as the name asset's string so the record stays plain data.
 /// </summary>
 [Serializable]
 public class TeleportTrainData

@@ -55,8 +55,12 @@ public class TeleporterHandler
         }
     }
 
+    /// <summary>
+    /// The destination set for the jump is cleared too, so the next use of that point opens the choice again.
+    /// </summary>
     public void RestartTeleporter() 
     {
+        if (_currentTeleport != null) _currentTeleport.Destination = null;
         _currentTeleport = null;
     }  
 

@@ -25,7 +25,7 @@ public class TeleporterUIController : MonoBehaviour
     }
 
     /// <summary>
-    /// The list argument is not used; the buttons found in Awake are passed on instead.
+    /// Hands the buttons found in Awake to the view, then shows those of the unlocked points in the list.
     /// </summary>
     public void Initialize(List<TeleportData> teleportersCount) 
     {
@@ -37,6 +37,7 @@ public class TeleporterUIController : MonoBehaviour
         }
 
         _teleporterUIView.Initialize(_teleportButtonList);
+        SetTeleportPoints(teleportersCount);
     }
 
     /// <summary>

@@ -55,15 +55,14 @@ public class TrainManager : MonoBehaviour, MMEventListener<MMGameEvent>
             teleportData.isActived = true;
         }
 
-        // Entries are appended to teleportDataToSave, which is not cleared here, so each save
-        // within a session adds the full station list again.
+        // Cleared first, so each save writes the station list once.
+        teleportDataToSave.GetList().Clear();
         foreach (var teleport in settings.teleportData)
         {
             TeleportTrainData teleportTrainData = new TeleportTrainData();
             teleportTrainData.teleportID = teleport.teleportID;
-            // The name is stored as a JSON string so the load step can rebuild it with
-            // JsonUtility.FromJson.
-            teleportTrainData.teleportName = JsonUtility.ToJson(teleport.teleportName);
+            // The name asset's string is stored; the load step looks the asset up by it.
+            teleportTrainData.teleportName = teleport.teleportName.teleportName;
             teleportTrainData.isActived = teleport.isActived;
             teleportDataToSave.AddToList(teleportTrainData);
         }
@@ -113,12 +112,14 @@ public class TrainManager : MonoBehaviour, MMEventListener<MMGameEvent>
         // entries.
         if (serializableDataList.Count > 0)
         {
+            // The name assets are looked up before the list is cleared.
+            List<TeleportNameSO> names = serializableDataList.ConvertAll(t => settings.GetTeleportData(t.teleportName).teleportName);
             settings.teleportData.Clear();
             foreach (var teleportTrainData in serializableDataList)
             {
                 TeleportData teleportData = new TeleportData();
                 teleportData.isActived = teleportTrainData.isActived;
-                teleportData.teleportName = JsonUtility.FromJson<TeleportNameSO>(teleportTrainData.teleportName);
+                teleportData.teleportName = names[settings.teleportData.Count];
                 teleportData.teleportID = teleportTrainData.teleportID;
                 settings.teleportData.Add(teleportData);   
             }

@@ -61,7 +61,7 @@ public class UITrainController : ControllerBase, MMEventListener<UIEvent>
     /// </summary>
     public void ConfirmDestination()
     {
-        if(_coinInventory.GetQuantity(settings.coins.ItemID) < 0)
+        if(_coinInventory.GetQuantity(settings.coins.ItemID) <= 0)
         {
             this.UITrainView.ShowWarningMessage();
             return;

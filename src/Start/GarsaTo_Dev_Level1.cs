@@ -58,5 +58,7 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildOrc();
         BuildBoss();
         BuildPopups();
+        BuildTeleports();
+        BuildTrain();
     }
 }

@@ -389,6 +389,16 @@ public abstract partial class LevelBase : SceneFile
         return c;
     }
 
+    /// <summary>The level's point of entry INDEX, where a GoToLevelEntryPoint with that index puts the player; lower indexes
+    /// that the level has no point for stay empty.</summary>
+    protected void EntryPoint(string name, int index, float x, float y)
+    {
+        while (levelManager.PointsOfEntry.Count <= index) levelManager.PointsOfEntry.Add(null);
+        var entry = Object(name).transform;
+        entry.localPosition = new Vector3(x, y);
+        levelManager.PointsOfEntry[index] = entry;
+    }
+
     /// <summary>A ButtonActivated zone on the object: Interact inside it runs the action.</summary>
     protected static void Zone(GameObject go, string prompt, UnityAction action)
     {

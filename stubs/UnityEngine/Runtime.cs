@@ -207,7 +207,9 @@ namespace UnityEngine
     public class AudioClip : Object { public float length => 1f; }
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
+        AudioClip _clip;
+        /// <summary>Another clip stops the source.</summary>
+        public AudioClip clip { get => _clip; set { if (value != _clip) isPlaying = false; _clip = value; } }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
@@ -215,7 +217,8 @@ namespace UnityEngine
         public bool playOnAwake { get; set; }
         public bool isPlaying { get; private set; }
         public float time { get; set; }
-        public void Play() => isPlaying = clip != null;
+        /// <summary>Prints "[audio] NAME plays CLIP".</summary>
+        public void Play() { isPlaying = clip != null; if (isPlaying) System.Console.WriteLine($"[audio] {name} plays {clip.name}"); }
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volume) { }
         public void Stop() => isPlaying = false;

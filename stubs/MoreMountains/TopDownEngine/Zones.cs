@@ -24,6 +24,8 @@ namespace MoreMountains.TopDownEngine
         public bool AlwaysShowPrompt = false;
         public string ButtonPromptText = "Interact";
         public UnityEvent OnActivation = new UnityEvent();
+        /// <summary>Runs when the last player collider leaves the zone.</summary>
+        public UnityEvent OnExit = new UnityEvent();
 
         protected GameObject _collidingObject;
         protected int _numberOfActivationsLeft;
@@ -105,6 +107,7 @@ namespace MoreMountains.TopDownEngine
             if (_collidingObject == null) return;
             _collidingObject = null;
             if (!AlwaysShowPrompt) HidePrompt();
+            OnExit?.Invoke();
         }
     }
 
