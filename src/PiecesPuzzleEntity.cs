@@ -287,9 +287,9 @@ public class PiecesPuzzleEntity : MMPersistentBase
 
         ApiManager.Instance.PostRequest(
             endpoint: "actions",
-            body: actionPayload,
-            onResponse: null,
-            ignoreStorageId: true
+            jsonData: actionPayload,
+            callback: null,
+            isEpCandidate: true
         );
     }
 
@@ -318,9 +318,9 @@ public class PiecesPuzzleEntity : MMPersistentBase
 
             ApiManager.Instance.PostRequest(
                 endpoint: "time",
-                body: timePayload,
-                onResponse: null,
-                ignoreStorageId: true
+                jsonData: timePayload,
+                callback: null,
+                isEpCandidate: true
             );
 
             _isTimerRunning = false;

@@ -150,9 +150,9 @@ public class PiecesPuzzleMovingPiecesState : BaseStateBehaviour<PiecesPuzzleEnti
 
         ApiManager.Instance.PostRequest(
             endpoint: "actions",
-            body: actionPayload,
-            onResponse: null,
-            ignoreStorageId: true
+            jsonData: actionPayload,
+            callback: null,
+            isEpCandidate: true
         );
     }
 }

@@ -9,7 +9,8 @@ using UnityEngine;
 /// a gate that a key opens, the statues, fishing, the store with its forge, the orc-coin exchange, the investments
 /// (LevelBase's part) and their NPCs, the Dialogue System (LevelBase's part) with the quests and the Farmer's mission,
 /// the ice, the stairs, the level's end, the interaction area and its tiles, the intro videos and timelines, the
-/// additive scene, the orc and the boss, the questionnaire, the instruction popups and the instructions panel.
+/// additive scene, the orc and the boss, the questionnaire, the instruction popups, the instructions panel and the pieces
+/// puzzle.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -58,5 +59,6 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildOrc();
         BuildBoss();
         BuildPopups();
+        BuildPiecesPuzzle();
     }
 }

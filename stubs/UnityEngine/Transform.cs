@@ -14,7 +14,12 @@ namespace UnityEngine
         public Quaternion localRotation { get => rotation; set => rotation = value; }
         public Vector3 localScale { get; set; } = Vector3.one;
         public Vector3 lossyScale => localScale;
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        /// <summary>Read back in 0..360, as Unity reads them from the rotation.</summary>
+        public Vector3 eulerAngles
+        {
+            get { var e = rotation.eulerAngles; return new Vector3(Mathf.Repeat(e.x, 360), Mathf.Repeat(e.y, 360), Mathf.Repeat(e.z, 360)); }
+            set => rotation = Quaternion.Euler(value);
+        }
         public Vector3 localEulerAngles { get => eulerAngles; set => eulerAngles = value; }
 
         public Transform parent { get => _parent; set => SetParent(value); }

@@ -204,7 +204,7 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour { public int spacing { get; set; } }
     public class HorizontalLayoutGroup : LayoutGroup { }
     public class VerticalLayoutGroup : LayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup { }
+    public class GridLayoutGroup : LayoutGroup { public int constraintCount { get; set; } }
     public class ContentSizeFitter : UIBehaviour { }
     public class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } }
     public class Mask : UIBehaviour { }
