@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Transform and RectTransform: the hierarchy and positions (no rotation maths beyond storage).
+// Stand-in for UnityEngine's Transform and RectTransform: the hierarchy and positions (rotations are stored, their angles read back in 0..360).
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
