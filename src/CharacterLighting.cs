@@ -285,12 +285,13 @@ public class CharacterLighting : CharacterAbility, MMEventListener<TimeCounterEv
 
     public void OnMMEvent(TimeCounterEvent eventType)
     {
+        if (eventType.EventSender != _timerCounter) return;
 
         if (eventType.EventType == TimeCounterTypes.TimerEnded)
         {
 
-            // The timer is shared, so a TimerEnded only fills the lamp while still equipping. An
-            // unequip during the timer cancels the fill.
+            // A TimerEnded only fills the lamp while still equipping. An unequip during the timer
+            // cancels the fill.
             if (_isEquiped == true && lightStates == OilLightStates.Equiped)
             {
                 _currentFuel = _maxFuelValue;

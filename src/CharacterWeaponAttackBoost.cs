@@ -96,7 +96,8 @@ public class CharacterWeaponAttackBoost : CharacterAbility, MMEventListener<Time
 
     public void OnMMEvent(TimeCounterEvent eventType)
     {
-        // Any TimerEnded event ends the boost, including events raised by other counters.
+        // Only its own counter's TimerEnded ends the boost.
+        if (eventType.EventSender != _timerCounter) return;
         if (eventType.EventType == TimeCounterTypes.TimerEnded)
         {
             BoostTimeEnded();

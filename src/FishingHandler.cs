@@ -180,12 +180,13 @@ public class FishingHandler : MonoBehaviour, MMEventListener<TimeCounterEvent>
 
     public void OnMMEvent(TimeCounterEvent eventType)
     {
+        if (eventType.EventSender != _timerCounter) return;
         if (eventType.EventType == TimeCounterTypes.TimerUpdated)
         {
             OnCurrentTimeUpdated(eventType.CurrentTime);
         }
 
-        // A timer running out fails the whole attempt.
+        // Its timer running out fails the whole attempt.
         if (eventType.EventType == TimeCounterTypes.TimerEnded)
         {
             OnSequenceFailed();

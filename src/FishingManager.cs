@@ -139,6 +139,7 @@ public class FishingManager : MonoBehaviour, MMEventListener<TimeCounterEvent>
 
     public void OnMMEvent(TimeCounterEvent eventType)
     {
+        if (eventType.EventSender != _timerCounter) return;
         if (eventType.EventType == TimeCounterTypes.TimerEnded)
         {
             EndFishing();

@@ -111,6 +111,7 @@ public class PiecesPuzzleMovingPiecesState : BaseStateBehaviour<PiecesPuzzleEnti
 
     public void OnMMEvent(TimeCounterEvent eventType)
     {
+        if (eventType.EventSender != _timerCounter) return;
         switch (eventType.EventType)
         {
             case TimeCounterTypes.TimerEnded:

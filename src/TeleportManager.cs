@@ -246,6 +246,7 @@ public class TeleportManager : MMPersistentBase, MMEventListener<MMGameEvent>, M
     }
     public void OnMMEvent(TimeCounterEvent eventType)
     {
+        if (eventType.EventSender != _timerCounter) return;
         if (eventType.EventType == TimeCounterTypes.TimerEnded) 
         {
             OnTimerEnded();

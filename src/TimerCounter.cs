@@ -67,16 +67,16 @@ public class TimerCounter
 
     private void TimerStartedMethod()
     {
-        TimeCounterEvent.Trigger(TimeCounterTypes.TimerStarted, _mmCooldown.CurrentDurationLeft);
+        TimeCounterEvent.Trigger(TimeCounterTypes.TimerStarted, _mmCooldown.CurrentDurationLeft, this);
     }
 
     private void CurrentTimeMethod()
     {
-        TimeCounterEvent.Trigger(TimeCounterTypes.TimerUpdated, _mmCooldown.CurrentDurationLeft);
+        TimeCounterEvent.Trigger(TimeCounterTypes.TimerUpdated, _mmCooldown.CurrentDurationLeft, this);
     }
 
     private void TimerEndedMethod()
     {
-        TimeCounterEvent.Trigger(TimeCounterTypes.TimerEnded, _mmCooldown.CurrentDurationLeft);
+        TimeCounterEvent.Trigger(TimeCounterTypes.TimerEnded, _mmCooldown.CurrentDurationLeft, this);
     }
 }

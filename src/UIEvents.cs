@@ -68,6 +68,7 @@ public struct TimeCounterEvent
 {
     public TimeCounterTypes EventType;
     public float CurrentTime;
+    public TimerCounter EventSender;
 
     static TimeCounterEvent e;
     public TimeCounterEvent(TimeCounterTypes eventType, float currentTime)
@@ -76,10 +77,11 @@ public struct TimeCounterEvent
         CurrentTime = currentTime;
     }
 
-    public static void Trigger(TimeCounterTypes eventType, float currentTime)
+    public static void Trigger(TimeCounterTypes eventType, float currentTime, TimerCounter sender)
     {
         e.EventType = eventType;
         e.CurrentTime = currentTime;
+        e.EventSender = sender;
         MMEventManager.TriggerEvent(e);
     }
 }

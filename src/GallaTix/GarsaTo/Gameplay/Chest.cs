@@ -200,6 +200,7 @@ namespace GallaTix.GarsaTo.Gameplay
 
         public void OnMMEvent(TimeCounterEvent eventType)
         {
+            if (eventType.EventSender != _timerCounter) return;
             if (eventType.EventType == TimeCounterTypes.TimerEnded) HideItemPicked();
         }
     }
