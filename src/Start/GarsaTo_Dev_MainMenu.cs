@@ -7,8 +7,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The main menu scene, which the login scene opens on success: the per-user persistence manager, the save slot,
-/// the Dialogue System saver, the level entry point, the menu (loading bar, intro images, menu buttons, level
-/// selection), the credits and the controller that starts a new or loaded game once the cloud save is in.
+/// the Dialogue System saver, the level entry point, the menu (scrolling background layers, loading bar, intro images,
+/// menu buttons, level selection), the game's version, the credits and the controller that starts a new or loaded game
+/// once the cloud save is in.
 /// </summary>
 public class GarsaTo_Dev_MainMenu : SceneFile
 {
@@ -26,6 +27,8 @@ public class GarsaTo_Dev_MainMenu : SceneFile
         var canvas = Object("MainMenuCanvas").transform;
         var view = Add<MainMenuView>("MainMenuView", canvas);
         var v = view.transform;
+        // the menu's background layers, scrolling left and wrapping round behind everything
+        Set(Add<UIParallaxScroller>("parallaxLayers", v), "parallaxObjects", new[] { Layer("parallaxLayer1", v, 0), Layer("parallaxLayer2", v, 1920) });
         Set(view, "mainMenuBg", Image("mainMenuBg", v, true));
         var slider = Add<Slider>("loadingSlider", v);
         slider.gameObject.SetActive(false);
@@ -66,6 +69,8 @@ public class GarsaTo_Dev_MainMenu : SceneFile
         Set(view, "startLevelContent", startContent);
         Button("startLevelButton", startContent.transform, "Jugar").onClick.AddListener(goToLevel.GoToNextLevel);
 
+        Text("versionText", canvas).gameObject.AddComponent<VersionText>();
+
         var credits = Add<CreditsView>("CreditsView", canvas);
         var creditsPanel = Group("creditsPanel", credits.transform);
         Set(credits, "canvasGroup", creditsPanel);
@@ -82,6 +87,13 @@ public class GarsaTo_Dev_MainMenu : SceneFile
         Set(controller, "saveSlotSelector", slot);
         Set(controller, "teleportSettingsSO", new[] { Asset<TeleportSettingsSO>() });
         Set(controller, "videoData", Asset<IntroVideosDataSO>());
+    }
+
+    static RectTransform Layer(string name, Transform parent, float x)
+    {
+        var layer = Image(name, parent, true);
+        layer.anchoredPosition = new Vector2(x, 0);
+        return layer;
     }
 
     static RectTransform Image(string name, Transform parent, bool active)

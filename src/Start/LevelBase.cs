@@ -199,7 +199,7 @@ public abstract partial class LevelBase : SceneFile
         // ---------- pause menu ----------
         pauseScreen = Object("PauseScreen", canvas);
         UIText("PauseTitle", pauseScreen.transform, "Pausa");
-        var resumeButton = Button("ResumeButton", pauseScreen.transform, "Continuar");
+        BuildPauseMenuButtons();
         var controlsButton = Button("ControlsButton", pauseScreen.transform, "Controles");
         var audioButton = Interactable("AudioButton", pauseScreen.transform, "Sonido", UIEventTypes.OpenAudio);
         var quitButton = Interactable("QuitButton", pauseScreen.transform, "Salir", UIEventTypes.CloseGame);
@@ -245,7 +245,6 @@ public abstract partial class LevelBase : SceneFile
         Set(pause, "_controlsPanel", controlsPanel);
         Set(pause, "loginSceneName", "Login");
         pauseButton.onClick.AddListener(pause.ShowControlsPanel);
-        resumeButton.onClick.AddListener(pause.HideControlsPanel);
         controlsButton.onClick.AddListener(pause.HandleControlsPanel);
         controlsButton.onClick.AddListener(() => tutorial.SetEnableTutorial(true));
 

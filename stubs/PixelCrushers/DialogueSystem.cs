@@ -246,10 +246,23 @@ namespace PixelCrushers.DialogueSystem
         public event TransformDelegate conversationStarted;
         public event TransformDelegate conversationEnded;
 
+        DisplaySettings.SubtitleSettings.ContinueButtonMode _shownContinue;
+        float _shownSeconds;
+
         protected virtual void Awake()
         {
             DialogueManager.current = this;
             if (initialDatabase != null) DialogueManager.AddDatabase(initialDatabase);
+            (_shownContinue, _shownSeconds) = (displaySettings.subtitleSettings.continueButton, displaySettings.subtitleSettings.minSubtitleSeconds);
+        }
+
+        /// <summary>Prints "[subtitles] continue button MODE, at least N s a line" when the subtitle settings change.</summary>
+        protected virtual void LateUpdate()
+        {
+            var s = displaySettings.subtitleSettings;
+            if (s.continueButton == _shownContinue && s.minSubtitleSeconds == _shownSeconds) return;
+            (_shownContinue, _shownSeconds) = (s.continueButton, s.minSubtitleSeconds);
+            Console.WriteLine($"[subtitles] continue button {s.continueButton}, at least {s.minSubtitleSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture)} s a line");
         }
 
         protected virtual void OnDestroy()
