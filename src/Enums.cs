@@ -194,5 +194,5 @@ public enum UIEventTypes
     Contribute, HoverExit, HoverIn, HoverInMinimap, HoverOutMinimap, Improve, Mortgage, 
     Open, OpenAudio, OpenMissionsPanel, Select, SelectFemale, SelectMale, Sell, SellInvestment, 
     TravelToSun, TravelToWater, TravelToFire, TravelToEarth, ConfirmDestination,CloseForge,OpenForge, CloseBank, ShowQuests, OpenMinimap,
-    None, ClosePuzzle, CloseGame, MinimapInterestLocation
+    None, ClosePuzzle, CloseGame, MinimapInterestLocation, ElementClicked, MissionClicked
 }

@@ -67,8 +67,8 @@ public class MinimapCameraController : MonoBehaviour
     }
 
     /// <summary>
-    /// Requires SetPlayer first; it centres on the player at the minimum zoom and stops and pauses
-    /// movement.
+    /// Requires SetPlayer first; it centres on the player at the minimum zoom, stops and pauses
+    /// movement, and starts panning and zooming.
     /// </summary>
     public void MinimapCameraActive()
     {
@@ -78,6 +78,7 @@ public class MinimapCameraController : MonoBehaviour
 
         _characterMovement.SetMovement(Vector2.zero);
         _characterMovement.SetPauseAbility(true);
+        MovingCamera();
     }
 
     public void MinimapCameraInactive()

@@ -348,7 +348,7 @@ public class MinimapManager : MonoBehaviour, MMEventListener<MMGameEvent>,
 
             case "ShowCinematic":
             case "StoreOpens":
-            case "inventoryOpens":
+            case "inventoryOpenning":
                 // Blocks toggling while another screen owns the input; the minimap itself is not
                 // closed.
                 SetMinimapCanvasControllerActive(false);
@@ -356,7 +356,7 @@ public class MinimapManager : MonoBehaviour, MMEventListener<MMGameEvent>,
 
             case "CloseCinematic":
             case "StoreCloses":
-            case "inventoryCloses":
+            case "inventoryClosing":
                 SetMinimapCanvasControllerActive(true);
                 break;
         }

@@ -10,7 +10,7 @@ using UnityEngine;
 /// (LevelBase's part) and their NPCs, the Dialogue System (LevelBase's part) with the quests and the Farmer's mission,
 /// the ice, the stairs, the level's end, the interaction area and its tiles, the intro videos and timelines, the
 /// additive scene, the orc and the boss, the questionnaire, the instruction popups, the instructions panel, the teleport
-/// pads, the train station, the oil lamp with the player's light, the mount and the pieces puzzle.
+/// pads, the train station, the oil lamp with the player's light, the mount, the pieces puzzle and the minimap.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -64,5 +64,6 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildTeleports();
         BuildTrain();
         BuildPiecesPuzzle();
+        BuildMinimap();
     }
 }

@@ -317,6 +317,7 @@ public abstract partial class LevelBase : SceneFile
     {
         var player = Object("New_Player_Cash");
         player.tag = "Player";
+        player.layer = LayerManager.PlayerLayer;
         var character = player.AddComponent<Character>();
         character.CharacterType = Character.CharacterTypes.Player;
         character.PlayerID = "Player1";

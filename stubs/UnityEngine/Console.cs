@@ -17,6 +17,8 @@ namespace UnityEngine
     public static partial class Player
     {
         static readonly List<Action> _input = new List<Action>();
+        /// <summary>The object that the pointer is over (`hover`).</summary>
+        static GameObject _hovered;
         /// <summary>Extra console commands that other stand-ins add (goto, where, lua…).</summary>
         public static readonly Dictionary<string, Action<string>> Commands = new Dictionary<string, Action<string>>();
 
@@ -73,6 +75,15 @@ namespace UnityEngine
                     _input.Add(() => Drive<ISlidable>(p[0], t => t.Slide(float.Parse(p[1], CultureInfo.InvariantCulture))));
                     return 1;
                 }
+                case "hover":
+                    _input.Add(() =>
+                    {
+                        var e = new PointerEventData(EventSystem.current);
+                        if (_hovered != null && IsVisible(_hovered)) foreach (var h in _hovered.components.OfType<IPointerExitHandler>().ToList()) h.OnPointerExit(e);
+                        _hovered = Visible(rest).FirstOrDefault(g => g.components.OfType<IPointerEnterHandler>().Any());
+                        if (_hovered == null) NotFound(rest); else foreach (var h in _hovered.components.OfType<IPointerEnterHandler>().ToList()) h.OnPointerEnter(e);
+                    });
+                    return 1;
                 case "key": Input.Hold(rest, 1); return 2;
                 case "hold":
                 {

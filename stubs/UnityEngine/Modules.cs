@@ -195,9 +195,11 @@ namespace UnityEngine.Rendering.Universal
 
 namespace UnityEngine.Experimental.Rendering.Universal
 {
-    public class PixelPerfectCamera : MonoBehaviour
+    public class PixelPerfectCamera : MonoBehaviour, IShown
     {
         public int assetsPPU { get; set; } = 100;
+        /// <summary>A camera shows where it looks and its zoom (the PPU: the higher, the closer).</summary>
+        string IShown.Show() => $"camera {name}: {(Vector2)transform.position} ppu {assetsPPU}";
     }
 }
 

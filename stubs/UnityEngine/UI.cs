@@ -206,7 +206,7 @@ namespace UnityEngine.UI
     public class VerticalLayoutGroup : LayoutGroup { }
     public class GridLayoutGroup : LayoutGroup { public int constraintCount { get; set; } }
     public class ContentSizeFitter : UIBehaviour { }
-    public class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } }
+    public class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } public float minHeight { get; set; } }
     public class Mask : UIBehaviour { }
     public class CanvasScaler : UIBehaviour { }
     public class GraphicRaycaster : UIBehaviour { }
