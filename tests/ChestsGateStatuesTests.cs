@@ -10,10 +10,7 @@ public class ChestsGateStatuesTests
     public void AChestOpensOnceCountsAutosavesAndPostsItsActionAndAReloadBringsBackEachChest()
     {
         using var run = new GameRun();
-        run.AddUser("ana@example.com", "secreto1");
-        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"),
-            new JsonObject { ["BearerToken"] = run.SignIn("ana@example.com", "secreto1") }.ToJsonString());
-        var screens = GameRun.Screens(run.Play(Level, "show", "goto Chest", "key Interact", "wait 0.5", "show", "key Interact", "wait 5", "key I", "show"));
+        var screens = GameRun.Screens(run.PlaySignedIn(Level, "show", "goto Chest", "key Interact", "wait 0.5", "show", "key Interact", "wait 5", "key I", "show"));
         Assert.Contains("text ChestsCounterText: 0/2", screens[0]);
         Assert.Contains("text ChestsCounterText: 1/2", screens[1]);
         Assert.Contains("text AlertText: Recibiste X1 Poción", screens[1]);

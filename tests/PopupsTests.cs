@@ -5,13 +5,8 @@ using System.Text.Json.Nodes;
 public class PopupsTests
 {
     /// <summary>Plays the level; unless `keepInstructions`, first closes the instructions panel that pauses it at two seconds.</summary>
-    static string Play(GameRun run, bool keepInstructions, params string[] commands)
-    {
-        run.AddUser("ana@example.com", "secreto1");
-        var prefs = new JsonObject { ["BearerToken"] = run.SignIn("ana@example.com", "secreto1") };
-        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), prefs.ToJsonString());
-        return run.Play("GarsaTo_Dev_Level1", (keepInstructions ? commands : new[] { "wait 2.1", "click CloseInstructionsButton" }.Concat(commands)).ToArray());
-    }
+    static string Play(GameRun run, bool keepInstructions, params string[] commands) =>
+        run.PlaySignedIn("GarsaTo_Dev_Level1", (keepInstructions ? commands : GameRun.CloseInstructions.Concat(commands)).ToArray());
 
     [Fact]
     public void TheTeacherAsksTheQuestionnaireOncePostingEachAnswerThenTalks()
