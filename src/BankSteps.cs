@@ -125,7 +125,7 @@ public class BankSteps : ITutorialStep, MMEventListener<UIEvent>
         switch (eventType.EventType)
         {
             // Closing the bank UI finishes the tutorial early at any step.
-            case UIEventTypes.Close:
+            case UIEventTypes.CloseBank:
                 EnableIndication(false);
                 IsComplete = true;
                 onComplete?.Invoke();

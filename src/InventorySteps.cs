@@ -47,9 +47,6 @@ public class InventorySteps : ITutorialStep, MMEventListener<MMInventoryEvent>
         {
             if (!isClosed && value)
             {
-                // cancelAll stops every LeanTween in the scene, including the one-second delayed
-                // hint started after the item is used.
-                LeanTween.cancelAll();
                 onBoardingView.CancelLeanTweens();
                 onBoardingView.EnableIndication(false);
                 EventRegister.MMEventStopListening<MMInventoryEvent>(this);
@@ -139,7 +136,7 @@ public class InventorySteps : ITutorialStep, MMEventListener<MMInventoryEvent>
             case MMInventoryEventType.Click:
                 // Because of the step gates, the events must arrive in order: open, then click
                 // Pan, then use Pan. The same event arriving out of order is ignored.
-                if (currentStep == 2 && eventType.EventItem.ItemName == "Pan")
+                if (currentStep == 2 && eventType.EventItem?.ItemName == "Pan")
                 {
                     currentStep++;
                     EnableIndication(true);

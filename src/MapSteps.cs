@@ -1,4 +1,5 @@
 using MoreMountains.Tools;
+using MoreMountains.TopDownEngine;
 using UnityEngine;
 
 /// <summary>
@@ -98,9 +99,9 @@ public class MapSteps : ITutorialStep, MMEventListener<UIEvent>, MMEventListener
             isOpenedMap = true;
         }
 
-        // Polls for the M key being held while Execute is called. The first frame it is held
-        // completes the step and begins listening for the minimap closing.
-        if (Input.GetKey(KeyCode.M))
+        // Polls the SwitchWeapon button, which opens the map, while Execute is called. The frame it is
+        // pressed completes the step and begins listening for the minimap closing.
+        if (InputManager.Instance.SwitchWeaponButton.State.CurrentState == MMInput.ButtonStates.ButtonDown)
         {
             EventRegister.MMEventStartListening<UIEvent>(this);
             EventRegister.MMEventStartListening<MMGameEvent>(this);
@@ -235,10 +236,7 @@ public class MapSteps : ITutorialStep, MMEventListener<UIEvent>, MMEventListener
         if (eventType.EventType == UIEventTypes.CloseMinimap)
         {
             Debug.Log($"UIEvent: {eventType.EventType}");
-            // The IsClosed setter already runs HandleClose, so the explicit call that follows runs
-            // it a second time.
             IsClosed = true;
-            HandleClose();
         }
     }
 
@@ -250,12 +248,10 @@ public class MapSteps : ITutorialStep, MMEventListener<UIEvent>, MMEventListener
     }
 
     /// <summary>
-    /// Closing the minimap at any sub-step skips ahead to step 24 half a second later. cancelAll
-    /// also stops every other LeanTween in the scene.
+    /// Closing the minimap at any sub-step skips ahead to step 24 half a second later.
     /// </summary>
     void HandleClose()
     {
-        LeanTween.cancelAll();
         onBoardingView.CancelLeanTweens();
         onBoardingView.EnableIndication(false);
         onBoardingController.CurrentTutorialStep = 6;

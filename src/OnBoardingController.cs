@@ -103,7 +103,7 @@ public class OnBoardingController : MonoBehaviour
         // starts.
         independentSteps = new List<ITutorialStep>()
         {
-            new PlayerMovementSteps(characterMovement, OnStepComplete,onBoardingView,0),
+            new PlayerMovementSteps(characterMovement, ActivateDependentStep,onBoardingView,0),
             new InteractionStep(onBoardingView, 11),
             new TeleportSteps(onBoardingView, teleporter, 8, closeTeleportButton, CloseIndependentStep),
             new PlayerAttackSteps(characterMovement,onBoardingView, 10, CloseIndependentStep),
@@ -115,6 +115,10 @@ public class OnBoardingController : MonoBehaviour
     {
         if (isOnboardingDisabled)
             return;
+
+        // The attack step looks at the weapon's state, so it runs every frame until it is complete.
+        if (currentIndependentTutorial is PlayerAttackSteps && !currentIndependentTutorial.IsComplete)
+            currentIndependentTutorial.Execute();
         
         if(!isEnabled) return;
         

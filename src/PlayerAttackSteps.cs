@@ -34,6 +34,13 @@ public class PlayerAttackSteps : ITutorialStep
 
     public void Execute()
     {
+        // Run again once complete (closed, or after the attack) it only hides the hint.
+        if (IsComplete)
+        {
+            EnableIndication(false);
+            return;
+        }
+
         // With no character, or no equipped weapon, the hint is shown for 3 s instead and Execute
         // must be called again.
         if (characterMovement == null)

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Movement tutorial. It finishes when the player's position changes from the first position it
-/// records, then shows the quests hint (step 25) for 4 s.
+/// records, then shows the quests hint (step 25) for 4 s and calls onComplete.
 /// </summary>
 public class PlayerMovementSteps : ITutorialStep
 {
@@ -41,7 +41,8 @@ public class PlayerMovementSteps : ITutorialStep
     {
         if (!IsComplete)
         {
-            if (!isStepExecuted)
+            // No check running: a new run (the first or a replay) shows the hint from the current position.
+            if (movementCoroutine == null)
             {
                 SetMovementTutorial();
             }
@@ -105,6 +106,7 @@ public class PlayerMovementSteps : ITutorialStep
         {
             characterMovement.StopCoroutine(movementCoroutine);
             movementCoroutine = null;
+            IsComplete = true;
             SetQuestsTutorial();
         }
     }
@@ -113,6 +115,7 @@ public class PlayerMovementSteps : ITutorialStep
     {
         isStepExecuted = true;
         currentStep = 0;
+        startPosCharacter = Vector2.zero;
         EnableIndication(true);
     }
 
@@ -126,6 +129,7 @@ public class PlayerMovementSteps : ITutorialStep
             () =>
             {
                 EnableIndication(false);
+                onComplete?.Invoke();
             }
         );
     }

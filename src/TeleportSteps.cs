@@ -39,8 +39,8 @@ public class TeleportSteps : ITutorialStep
         if (!IsComplete)
         {
             CheckTeleport();
-            // A listener is added on every call, so calling Execute repeatedly adds duplicate
-            // handlers. CloseTeleport removes only one of them.
+            // Removed first, so that calling Execute again keeps a single handler.
+            closeButton.onClick.RemoveListener(CloseTeleport);
             closeButton.onClick.AddListener(CloseTeleport);
         }
         else
@@ -53,6 +53,7 @@ public class TeleportSteps : ITutorialStep
     void CheckTeleport()
     {
         EnableIndication(true);
+        teleporter.EnterFeedback.Events.OnPlay.RemoveListener(TeleportActivated);
         teleporter.EnterFeedback.Events.OnPlay.AddListener(TeleportActivated);
     }
 

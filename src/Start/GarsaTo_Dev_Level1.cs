@@ -11,7 +11,7 @@ using UnityEngine;
 /// the ice, the stairs, the level's end, the interaction area and its tiles, the intro videos and timelines, the
 /// additive scene, the orc and the boss, the questionnaire, the instruction popups, the instructions panel, the teleport
 /// pads, the train station, the oil lamp with the player's light, the mount, the pieces puzzle, the music, the
-/// dialogue's subtitle mode and the minimap.
+/// dialogue's subtitle mode, the minimap and the onboarding tutorial.
 /// </summary>
 public partial class GarsaTo_Dev_Level1 : LevelBase
 {
@@ -68,5 +68,6 @@ public partial class GarsaTo_Dev_Level1 : LevelBase
         BuildMusic();
         BuildSubtitles();
         BuildMinimap();
+        BuildOnBoarding();
     }
 }
