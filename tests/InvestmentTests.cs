@@ -97,6 +97,23 @@ public class InvestmentTests
     }
 
     [Fact]
+    public void AGameSavedAtNightLoadsWithTheNightsSettlementTheClockRunningAndTheNightsRules()
+    {
+        using var run = SignedIn();
+        // the sleep's save holds the time at night and the last time of day, day
+        run.Play(Level1, GameRun.CloseInstructions.Concat(new[] { "goto CoinStack", InvestWithFarmer, "wait 1", "goto Bed", "key Interact", "wait 0.8" }).ToArray());
+        var night = Banks(run).Skip(1).ToArray();
+        var output = run.Play(Level1, GameRun.CloseInstructions.Concat(new[] { "show", "wait 10", "show", "goto TeleportBosque", "key Interact", "wait 0.1" }).ToArray());
+        var screens = GameRun.Screens(output);
+        Assert.DoesNotContain("[error]", output);
+        Assert.Equal(night.Concat(night), Banks(run).Skip(1)); // the night's settlement runs again on the load, once
+        Assert.Contains("text CoinsText: 4", screens[0]); // 3 saved, and the night's earnings
+        Assert.Matches(@"text TimeText: 20:0\d", screens[0]);
+        Assert.Matches(@"text TimeText: 20:1\d", screens[1]);
+        Assert.Contains("[prompt] TeleportBosque: can't be used", output);
+    }
+
+    [Fact]
     public void AfterASaveThePortfolioAndItsContributionsComeBackInLevel1AndInLevel2()
     {
         using var run = SignedIn();

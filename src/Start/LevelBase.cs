@@ -70,6 +70,9 @@ public abstract partial class LevelBase : SceneFile
         // the level has its own, which reads the stored tokens.
         Add<ApiManager>("ApiManager").enviroment = Asset<EnviromentSO>();
         EventSystem.current = Add<EventSystem>("EventSystem");
+        // The clock starts before the LevelManager raises "Load": a time loaded at night raises the night event at the
+        // clock's next step, once every part of the level has started (the investments settle on it).
+        clock = Add<TimeOfDayHandler>("TimeOfDayHandler");
         levelManager = Add<LevelManager>("LevelManager");
         Add<InputManager>("InputManager");
 
@@ -148,7 +151,6 @@ public abstract partial class LevelBase : SceneFile
         Set(money, "coinReference", coin);
         Set(money, "orcCoinReference", orcCoin);
 
-        clock = Add<TimeOfDayHandler>("TimeOfDayHandler");
         Set(clock, "hudController", hud);
         Set(clock, "initialTime", 8 * 60); // 08:00; a minute of the clock is an hour of the day
         Set(clock, "timeCountingMultiplier", 1);
