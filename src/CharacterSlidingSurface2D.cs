@@ -91,6 +91,7 @@ public class CharacterSlidingSurface2D : CharacterAbility
         // Order matters: sliding starts before movement is applied, and walls are checked after,
         // so a hit stops the slide on the next frame.
         CheckForSlidingSurface();
+        if (!_isSliding) return;
         SlidingCharacter();
         DetectingWalls();
     }

@@ -93,6 +93,18 @@ public class FightingTests
     }
 
     [Fact]
+    public void ThePlayersReviveClearsTheMinionsOfTheBossesLastRound()
+    {
+        using var run = new GameRun();
+        var output = Play(run, "goto BossArea", "wait 3", "where", "wait 2", "show", "wait 3", "where");
+        var wheres = output.Split("> where\n");
+        Assert.Equal(2, Regex.Matches(wheres[1], "Minion\\(Clone\\)").Count); // summoned in its area
+        Assert.Contains("bar HealthBar: 0.00", GameRun.Screens(output)[0]); // killed by the minions
+        Assert.StartsWith("player: (0.00, 0.00)", wheres[2]); // revived at the spawn point
+        Assert.DoesNotContain("Minion", wheres[2]);
+    }
+
+    [Fact]
     public void ThePatrolSendsASpottedPlayerBackToTheSpawnAndRestsAfterTwoLaps()
     {
         using var run = new GameRun();

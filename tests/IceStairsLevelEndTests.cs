@@ -27,6 +27,15 @@ public class IceStairsLevelEndTests
     }
 
     [Fact]
+    public void OffTheIceTheSlideLeavesThePlayerAloneAtTheIceWallsFarSide()
+    {
+        using var run = new GameRun();
+        var at = Positions(run.Play(Level, GameRun.CloseInstructions.Concat(new[] { "goto IceStart", "hold Right 0.3", "wait 1", "hold Left 0.5", "wait 1",
+            "goto ExitKey", "hold Left 0.6", "hold Right 0.4", "where", "hold Up 0.4", "where" }).ToArray()));
+        Assert.Equal(new[] { "(22.58, -7.00)", "(22.58, -4.92)" }, at);
+    }
+
+    [Fact]
     public void OnStairsThePlayerIsSlowerAndSidewaysInputClimbsOrDescends()
     {
         using var run = new GameRun();

@@ -58,6 +58,7 @@ public partial class GarsaTo_Dev_Level1
         Set(create, "elementToCreate", minion.transform);
         Set(create, "positionType", CreatingKindType.RandomArea);
         Set(create, "gizmosColor", Color.red);
+        player.GetComponent<Health>().OnRevive += create.CharacterRespawned; // the player's revive clears the last round's minions
         var invulnerable = go.AddComponent<EnemiesHealthInvulnerable>();
         Add<SpriteRenderer>("BossEyes", boss.transform).gameObject.AddComponent<BlinkSprite>();
         var brain = go.AddComponent<AIBrain>();
