@@ -144,7 +144,7 @@ public class StandardUIQuestTrackerExtended : StandardUIQuestTracker, MMEventLis
 
 	protected virtual IEnumerator SubShowingQuests()
 	{
-		foreach (StandardUIQuestTrackTemplate item in instantiatedItems)
+		foreach (StandardUIQuestTrackTemplate item in new List<StandardUIQuestTrackTemplate>(instantiatedItems))
 		{
 			if (item != null)
 			{

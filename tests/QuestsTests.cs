@@ -55,6 +55,30 @@ public class QuestsTests
     }
 
     [Fact]
+    public void AQuestThatEndsWhileTheButtonShowsTheTracksLeavesTheButtonWorking()
+    {
+        using var run = new GameRun();
+        var output = run.Play("GarsaTo_Dev_Level1", "wait 2.1", "click CloseInstructionsButton", "lua SetQuestState(\"SlimCows\", \"active\")", "wait 3.5",
+            "click ShowQuestsButton", "wait 0.5", "lua SetQuestState(\"SlimCows\", \"success\")", "wait 5", "lua SetQuestState(\"PiecesPuzzle\", \"active\")",
+            "wait 4", "click ShowQuestsButton", "wait 0.5", "show");
+        Assert.DoesNotContain("[error]", output);
+        Assert.Contains("PiecesPuzzle: Resuelve el acertijo de las piezas (active)", GameRun.Screens(output)[0]);
+    }
+
+    [Fact]
+    public void TheVillagersTalkStartsHisQuestOnceAndTheSwordAndTheArmorAreItsSteps()
+    {
+        using var run = new GameRun();
+        var screens = GameRun.Screens(run.Play("GarsaTo_Dev_Level1", "wait 2.1", "click CloseInstructionsButton", "goto Villager", "key Interact", "key Interact",
+            "show", "click ExitStoreButton", "goto Sword", "wait 0.2", "show", "goto Armor", "wait 0.2", "show", "wait 3.1", "goto Villager", "key Interact",
+            "key Interact", "show"));
+        Assert.Contains("text QuestText: Recoge la espada y la armadura", screens[0]);
+        Assert.Contains("text QuestText: Completado 1/2", screens[1]);
+        Assert.Contains("text QuestText: ¡Mision Completada!", screens[2]);
+        Assert.DoesNotContain("QuestText", screens[3]);
+    }
+
+    [Fact]
     public void TheFarmersPromptShowsWhileSlimCowsWaitsForTheReturnToTheNPC()
     {
         using var run = new GameRun();

@@ -12,7 +12,8 @@ using UnityEngine.Events;
 /// <summary>
 /// Level 1's quests and missions: the SlimCows quest and the actors in the database; the farmer beside the villager,
 /// an NPC whose mission asks for a potion and rewards coins (log and messages on the HUD), with the "!" that shows
-/// while SlimCows waits for the return to an NPC; the story points that Lua MoveNPCCharacter and MovePlayer use.
+/// while SlimCows waits for the return to an NPC; the villager's quest (QuestsManager), which the end of his talk starts and
+/// whose steps are picking up the sword and the armour; the story points that Lua MoveNPCCharacter and MovePlayer use.
 /// </summary>
 public partial class GarsaTo_Dev_Level1
 {
@@ -42,7 +43,18 @@ public partial class GarsaTo_Dev_Level1
         var log = Add<MissionLog>("MissionLog", hudGroup.transform);
         Set(log, "missionsLog", Text("MissionLogText", log.transform));
         var questsManager = Add<QuestsManager>("QuestsManager");
-        Set(questsManager, "quests", new List<QuestData>());
+        var steps = new List<QuestItem>();
+        foreach (var pickup in new[] { "Sword", "Armor" })
+        {
+            var step = items.Find(pickup).gameObject.AddComponent<QuestItem>();
+            items.Find(pickup).GetComponent<PickableItem>().OnPicked.AddListener(step.CompletedStep);
+            steps.Add(step);
+        }
+        Set(questsManager, "quests", new List<QuestData>
+        {
+            new QuestData { questId = "VillagerGear", description = "Recoge la espada y la armadura", questType = QuestType.Collect, questItems = steps },
+        });
+        npcs.Find("Villager").GetComponent<DialogueZone>().OnDialogueFinished.AddListener(() => questsManager.OnDialogeDialogueFinished("VillagerGear"));
         Set(questsManager, "uiQuests", uiQuests);
         var reward = Add<ItemPickerExtended>("MissionRewardPicker");
         reward.Quantity = 10;
