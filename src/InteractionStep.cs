@@ -10,6 +10,7 @@ public class InteractionStep : ITutorialStep
     private OnBoardingView onBoardingView;
     private int currentStep;
     private bool tweenInProgress;
+    private LTDescr timer;
 
     public InteractionStep(OnBoardingView onBoardingView, int currentStep)
     {
@@ -31,7 +32,7 @@ public class InteractionStep : ITutorialStep
                 EnableIndication(true);
                 // This timer is not set to ignore time scale, so it stalls while the game is
                 // paused.
-                LeanTween.delayedCall(4f, () =>
+                timer = LeanTween.delayedCall(4f, () =>
                 {
                     EnableIndication(false);
                     onBoardingView.CloseScreen();
@@ -41,6 +42,8 @@ public class InteractionStep : ITutorialStep
         }
         else
         {
+            // Closing stops the timer, so that it cannot hide the hint of a step started after.
+            LeanTween.cancel(timer.id);
             onBoardingView.CloseScreen();
             EnableIndication(false);
         }

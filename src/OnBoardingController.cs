@@ -103,7 +103,8 @@ public class OnBoardingController : MonoBehaviour
         // starts.
         independentSteps = new List<ITutorialStep>()
         {
-            new PlayerMovementSteps(characterMovement, ActivateDependentStep,onBoardingView,0),
+            // Its end starts the dependent chain once; a replayed move step ends with its own hints.
+            new PlayerMovementSteps(characterMovement, () => { if (currentTutorial == null && CurrentTutorialStep == 0) ActivateDependentStep(); },onBoardingView,0),
             new InteractionStep(onBoardingView, 11),
             new TeleportSteps(onBoardingView, teleporter, 8, closeTeleportButton, CloseIndependentStep),
             new PlayerAttackSteps(characterMovement,onBoardingView, 10, CloseIndependentStep),

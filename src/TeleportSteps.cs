@@ -12,6 +12,7 @@ public class TeleportSteps : ITutorialStep
     private Teleporter teleporter;
     private Button closeButton;
     private int stepIndex;
+    private int initialStepIndex;
     private System.Action onComplete;
     private bool tweenInProgress;
 
@@ -26,6 +27,7 @@ public class TeleportSteps : ITutorialStep
         this.onBoardingView = onBoardingView;
         this.teleporter = teleporter;
         this.stepIndex = stepIndex;
+        initialStepIndex = stepIndex;
         this.closeButton = closeButton;
         this.onComplete = onComplete;
         tweenInProgress = false;
@@ -52,6 +54,8 @@ public class TeleportSteps : ITutorialStep
 
     void CheckTeleport()
     {
+        // Each run starts again on the first hint, whatever hint the last run reached.
+        stepIndex = initialStepIndex;
         EnableIndication(true);
         teleporter.EnterFeedback.Events.OnPlay.RemoveListener(TeleportActivated);
         teleporter.EnterFeedback.Events.OnPlay.AddListener(TeleportActivated);

@@ -56,6 +56,20 @@ public class OnBoardingTests
     }
 
     [Fact]
+    public void StepsPlayedAgainShowTheirOwnHints()
+    {
+        using var run = new GameRun();
+        var output = PlayLevel1(run, "hold Left 0.3", "wait 4.5", "goto CoinStack", "lua ShowStore()", "click BuyButton", "click Pan",
+            "click ExitListButton", "key I", "click KoalaMainInventorySlot1", "click KoalaMainInventorySlot0", "key End", "wait 1.2", "key I",
+            "lua ActivateStepFromDialogue(0)", "wait 0.5", "show", "hold Right 0.3", "show", "wait 4.5", "show", // the chain is not restarted
+            "goto TeleportColina", "key Interact", "click CloseTeleportButton", "lua ActivateStepFromDialogue(1)", "wait 1", "lua CloseStepFromDialogue()",
+            "wait 0.5", "lua ActivateStepFromDialogue(2)", "wait 3", "show", // the closed interaction's timer hides nothing
+            "goto TeleportBosque", "key Interact", "click TeleportButtonColina", "wait 1.7", "show", "wait 4", "lua CloseStepFromDialogue()",
+            "wait 0.5", "lua ActivateStepFromDialogue(2)", "show");
+        Assert.Equal(new[] { "0", "25", "-", "8", "9", "8" }, Hints(output));
+    }
+
+    [Fact]
     public void AttackingEndsTheAttackStepAndClosingItThenShowsNothing()
     {
         using var run = new GameRun();
