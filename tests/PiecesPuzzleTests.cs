@@ -68,6 +68,19 @@ public class PiecesPuzzleTests
         Assert.Null(Records(run, "transactions"));
         Assert.DoesNotContain("PuzzleTeleporter", output);
     }
+
+    [Fact]
+    public void TheSecondBoardIsWonByClickingItsPiecesAsTheFirst()
+    {
+        using var run = new GameRun();
+        // its T_type and upper Line start right: the entry Line, the second Line that `show` prints, is turned upright
+        var output = Play(run, "wait 30", "click Line 2", "wait 0.5", "show");
+        Assert.DoesNotContain("PieceKind", GameRun.Screens(output)[0]);
+        Assert.Equal(new[] { "Lose", "Win" }, Records(run, "actions").Select(a => (string)a["body"]["action"]));
+        Assert.Equal("Riddles", (string)Records(run, "time").Single()["body"]["type"]);
+        var reward = Records(run, "transactions").Single()["body"];
+        Assert.Equal(("CashIn", 15), ((string)reward["action"], (int)reward["value"]));
+    }
 }
 
 /// <summary>The board's connection rules, on pieces made in this process (alone, as they share the player's lists).</summary>

@@ -55,8 +55,13 @@ namespace UnityEngine
             {
                 case "show": return 1;
                 case "click":
-                    _input.Add(() => { var h = Visible(rest).Concat(Labelled(rest)).SelectMany(g => g.components.OfType<IPointerClickHandler>()).FirstOrDefault(); if (h == null) NotFound(rest); else h.OnPointerClick(new PointerEventData(EventSystem.current)); });
+                {
+                    // `click NAME N`: the Nth visible object of that name, in the order `show` prints them
+                    int sp = rest.LastIndexOf(' '), n = sp > 0 && int.TryParse(rest.Substring(sp + 1), out var k) ? k : 0;
+                    var name = n > 0 ? rest.Substring(0, sp) : rest;
+                    _input.Add(() => { var h = Visible(name).Concat(Labelled(name)).Distinct().SelectMany(g => g.components.OfType<IPointerClickHandler>().Take(1)).ElementAtOrDefault(Math.Max(n, 1) - 1); if (h == null) NotFound(rest); else h.OnPointerClick(new PointerEventData(EventSystem.current)); });
                     return 1;
+                }
                 case "type":
                 {
                     var p = rest.Split(' ', 2);

@@ -65,7 +65,8 @@ namespace UnityEngine.UI
         public Sprite overrideSprite { get; set; }
         public Type type { get; set; }
         public FillMethod fillMethod { get; set; }
-        public float fillAmount { get; set; } = 1f;
+        float m_FillAmount = 1f;
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
         public bool preserveAspect { get; set; }
         public void SetNativeSize() { }
         /// <summary>An image shows its sprite's name once a sprite is set (a filled one, its fill too).</summary>
