@@ -32,12 +32,12 @@ public class MoneyExchangeHandler : MonoBehaviour, MMEventListener<UIEvent>, MME
    }
    
     /// <summary>
-    /// Inventory events and UI events (buy, sell and close) are subscribed here.
+    /// Only inventory events are subscribed here; UI events (buy, sell and close) are heard only
+    /// while the exchange is open, from OpenShop to CloseShop (or OnDisable).
     /// </summary>
     private void OnEnable()
     {
         this.MMEventStartListening<MMInventoryEvent>();
-        this.MMEventStartListening<UIEvent>();
         // Rate is copied on every enable, so edits to the settings asset take effect the next time
         // this component is enabled.
         _moneyData.exchangeRate = settings.exchangeRate;
@@ -46,6 +46,7 @@ public class MoneyExchangeHandler : MonoBehaviour, MMEventListener<UIEvent>, MME
     public void OpenShop()
     {
         SetFreezeCharacter(true);
+        this.MMEventStartListening<UIEvent>();
         _moneyData.commonMoneyAmount = _moneyHandler.CoinsQuantity;
         _moneyData.orcMoneyAmount = _moneyHandler.OrcCoinsQuantity;
         uiController.OpenShop(_moneyData);
@@ -96,6 +97,7 @@ public class MoneyExchangeHandler : MonoBehaviour, MMEventListener<UIEvent>, MME
     private void CloseShop()
     {
         SetFreezeCharacter(false);
+        this.MMEventStopListening<UIEvent>();
         uiController.CloseShop();
     }
 

@@ -59,6 +59,15 @@ public class InvestmentTests
     }
 
     [Fact]
+    public void ClosingTheInventoryOnThePortfolioTabEndsItsContributionSoTheExchangeBuyContributesNothing()
+    {
+        using var run = SignedIn();
+        run.Play(Level1, "goto CoinStack", InvestWithFarmer, "key I", "click PortfolioTab", "click ContributeButton", "type ContributeInput 1",
+            "click ContributeConfirmButton", "key I", "goto OrcExchanger", "key Interact", "click ExchangeBuyButton", "wait 1");
+        Assert.Equal(new[] { "Investment CashOut 2", "Contribute CashOut 1" }, Banks(run));
+    }
+
+    [Fact]
     public void TheBankOfLevel2MortgagesTheSelectedInvestmentAndCloses()
     {
         using var run = SignedIn();

@@ -63,6 +63,19 @@ public class StoreTests
     }
 
     [Fact]
+    public void TheExchangeHearsNoButtonWhileItsWindowIsClosed()
+    {
+        using var run = new GameRun();
+        var screens = GameRun.Screens(Play(run, "goto CoinStack", "goto CoinChest", "key Interact", "wait 0.5", "lua UserInvestMoneyCharacter(\"Granjera\")",
+            "show", "key I", "click PortfolioTab", "click ContributeButton", "type ContributeInput 5", "click ContributeConfirmButton", "show"));
+        int coins = int.Parse(screens[0].Split("text CoinsText: ")[1].Split('\n')[0]);
+        // the portfolio's confirm (a Buy) contributes its daily maximum of 2 and buys no orc coin
+        Assert.Contains($"text CoinsText: {coins - 2}\ntext OrcCoinsText: 0", screens[1]);
+        Assert.Contains("text ContributeMessageText: Aportaste 2", screens[1]);
+        Assert.DoesNotContain("Moneda orco", screens[1]);
+    }
+
+    [Fact]
     public void TheForgeTurnsTheSwordAndCoinsIntoTheForgedSwordAndRaisesMaximumHealth()
     {
         using var run = new GameRun();

@@ -105,6 +105,7 @@ public abstract partial class LevelBase
         Set(tabs, "categoryButtons", new List<Button> { UIButton("ItemsTab", tabs.transform, "Objetos"), UIButton("PortfolioTab", tabs.transform, "Inversiones") });
         Set(tabs, "menuSection", new List<CanvasGroup> { itemsSection, portfolio });
         Set(tabs, "investmentInventoryIndex", 1);
+        inventoryInput.OnClose.AddListener(tabs.CloseInventory);
     }
 
     /// <summary>A deal: the investment item (what the investment inventory holds) with its NPC.</summary>

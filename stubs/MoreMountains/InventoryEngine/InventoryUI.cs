@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MoreMountains.Tools;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -242,6 +243,8 @@ namespace MoreMountains.InventoryEngine
         public string DropKey = "Delete";
         /// <summary>Customised: while false the toggle key does not open the inventory.</summary>
         public bool canOpenInventory = true;
+        /// <summary>Raised when the inventory closes.</summary>
+        public UnityEvent OnClose = new UnityEvent();
 
         public bool InventoryIsOpen { get; protected set; }
         public InventorySlot CurrentlySelectedInventorySlot => InventorySlot.CurrentlySelected;
@@ -283,6 +286,7 @@ namespace MoreMountains.InventoryEngine
         public virtual void CloseInventory()
         {
             SetContainer(false);
+            OnClose.Invoke();
             MMInventoryEvent.Trigger(MMInventoryEventType.InventoryCloses, null, DisplayName, null, 0, 0, DisplayPlayer);
         }
 
