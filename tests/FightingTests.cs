@@ -39,6 +39,14 @@ public class FightingTests
     }
 
     [Fact]
+    public void AfterALoadTheEquippedSwordHitsWithTheSavedAttackLevel()
+    {
+        using var run = new GameRun();
+        run.Play("GarsaTo_Dev_Level1", Sword(true).Concat(new[] { "goto Bed", "key Interact", "wait 1" }).ToArray());
+        Assert.Contains("[log] Enemy 'Orc' is damaged in 10 points", run.Play("GarsaTo_Dev_Level1", "goto Orc", "key Shoot"));
+    }
+
+    [Fact]
     public void AKilledOrcGivesItsOrcCoinsThenDropsItsItemAndPaysAndTheServerGetsTheWinAndTheTransactions()
     {
         using var run = new GameRun();

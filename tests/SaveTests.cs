@@ -60,6 +60,16 @@ public class SaveTests
     }
 
     [Fact]
+    public void AnAutosaveKeepsTheMainInventoryWithTheOpenedChest()
+    {
+        using var run = new GameRun();
+        run.Play("GarsaTo_Dev_Level1", "goto Chest", "key Interact", "wait 1");
+        var screen = GameRun.Screens(run.Play("GarsaTo_Dev_Level1", "key I", "show"))[0];
+        Assert.Contains("inventory KoalaMainInventory: [0] Poción x1 | [1] -", screen);
+        Assert.Contains("text ChestsCounterText: 1/2", screen);
+    }
+
+    [Fact]
     public void DeliveredRecordsAutosaveOnceAndASaveAskedDuringASaveRunsAfterIt()
     {
         using var run = Run();

@@ -118,8 +118,8 @@ public abstract partial class LevelBase : SceneFile
         handleWeapon = BuildPlayer();
         BuildPlayerFighting();
         var inventories = Object("Inventories").transform;
-        // The main inventory's items are kept by the local save (LocalStorageHandler restores them at the start, as it
-        // does the attack level); the other inventories save on "Save" and load on "Load".
+        // The main inventory's items are kept by the local save, written on "Save" (LocalStorageHandler restores them at
+        // the start, as it does the attack level); the other inventories save on "Save" and load on "Load".
         mainInventory = AddInventory(MainInventory, 8, Inventory.InventoryTypes.Main, inventories);
         mainInventory.Persistent = false;
         AddInventory(WeaponInventory, 1, Inventory.InventoryTypes.Equipment, inventories);
@@ -287,10 +287,11 @@ public abstract partial class LevelBase : SceneFile
         Set(localStorage, "npcsParent", npcs);
         Set(localStorage, "pickableItemsParent", items);
 
-        // The bed: Interact in its zone sleeps; its fade playing is the save, which also writes the local save.
+        // Every save ("Save": the sleep, the autosaves, the level's end) also writes the local save.
+        OnGameEvent(localStorage.gameObject, "Save", localStorage.SaveAllGame);
+        // The bed: Interact in its zone sleeps; its fade's end is the save.
         bed = Placed<BedController>("Bed", 6, 0);
         var sleepFeedback = Add<MMF_Player>("SleepFeedback", bed.transform);
-        sleepFeedback.Events.OnPlay.AddListener(localStorage.SaveAllGame);
         Set(bed, "timeOfDayHandler", clock);
         Set(bed, "saveSystemMethods", bed.gameObject.AddComponent<SaveSystemMethods>());
         Set(bed, "feedback", sleepFeedback);
@@ -479,5 +480,27 @@ public abstract partial class LevelBase : SceneFile
         var so = ScriptableObject.CreateInstance<SaveDataEventsSO>();
         so.eventName = eventName;
         return so;
+    }
+
+    protected static void OnGameEvent(GameObject go, string eventName, UnityAction action)
+    {
+        var response = go.AddComponent<GameEventResponse>();
+        response.EventName = eventName;
+        response.Response.AddListener(action);
+    }
+
+    /// <summary>The level scene's listener that runs its UnityEvent when the game event of its name is raised.</summary>
+    public class GameEventResponse : MonoBehaviour, MMEventListener<MMGameEvent>
+    {
+        public string EventName;
+        public UnityEvent Response = new UnityEvent();
+
+        void OnEnable() => this.MMEventStartListening<MMGameEvent>();
+        void OnDisable() => this.MMEventStopListening<MMGameEvent>();
+
+        public void OnMMEvent(MMGameEvent gameEvent)
+        {
+            if (gameEvent.EventName == EventName) Response.Invoke();
+        }
     }
 }

@@ -375,8 +375,9 @@ namespace MoreMountains.TopDownEngine
         }
     }
 
-    /// <summary>Finds the character's main and weapon inventories (by name and PlayerID) and makes the character their owner.</summary>
-    public class CharacterInventory : CharacterAbility
+    /// <summary>Finds the character's main and weapon inventories (by name and PlayerID) and makes the character their owner;
+    /// equips the weapon inventory's item again when that inventory is loaded.</summary>
+    public class CharacterInventory : CharacterAbility, MMEventListener<MMInventoryEvent>
     {
         public string MainInventoryName = "MainInventory";
         public string WeaponInventoryName = "WeaponInventory";
@@ -396,6 +397,18 @@ namespace MoreMountains.TopDownEngine
             WeaponInventory = Inventory.FindInventory(WeaponInventoryName, PlayerID);
             if (MainInventory != null) MainInventory.SetOwner(_character != null ? _character.gameObject : gameObject);
             if (WeaponInventory != null) WeaponInventory.SetOwner(_character != null ? _character.gameObject : gameObject);
+        }
+
+        protected override void OnEnable() { base.OnEnable(); this.MMEventStartListening<MMInventoryEvent>(); }
+        protected override void OnDisable() { base.OnDisable(); this.MMEventStopListening<MMInventoryEvent>(); }
+
+        public virtual void OnMMEvent(MMInventoryEvent inventoryEvent)
+        {
+            if (inventoryEvent.InventoryEventType != MMInventoryEventType.InventoryLoaded || inventoryEvent.PlayerID != PlayerID
+                || inventoryEvent.TargetInventoryName != WeaponInventoryName) return;
+            Setup(); // the inventories may load before this ability starts
+            if (WeaponInventory != null && WeaponInventory.Content.Length > 0 && !InventoryItem.IsNull(WeaponInventory.Content[0]))
+                WeaponInventory.Content[0].Equip(PlayerID);
         }
 
         protected override void OnDeath()
