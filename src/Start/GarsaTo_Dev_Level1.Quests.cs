@@ -46,8 +46,9 @@ public partial class GarsaTo_Dev_Level1
         var steps = new List<QuestItem>();
         foreach (var pickup in new[] { "Sword", "Armor" })
         {
-            var step = items.Find(pickup).gameObject.AddComponent<QuestItem>();
-            items.Find(pickup).GetComponent<PickableItem>().OnPicked.AddListener(step.CompletedStep);
+            var pickable = items.Find(pickup).GetComponent<PickableItem>();
+            var step = pickable.gameObject.AddComponent<QuestItem>();
+            pickable.OnPicked.AddListener(step.CompletedStep);
             steps.Add(step);
         }
         Set(questsManager, "quests", new List<QuestData>
