@@ -194,9 +194,16 @@ public class BlacksmithStoreManager : MonoBehaviour, MMEventListener<MMInventory
             {
                 return;
             }
+            //If player doesent hold every ingredient in its quantity, dont craft
+            foreach (ReceiptItem ingredient in receipt.receiptItems)
+            {
+                string id = ingredient.inventoryItem.ItemID;
+                if (_mainInventory.GetQuantity(id) + _weaponInventory.GetQuantity(id) + _armorInventory.GetQuantity(id) + _keyInventory.GetQuantity(id) < ingredient.itemQuantity)
+                {
+                    return;
+                }
+            }
             
-            // Ingredients are not checked for quantity again here; VerifyReceipts only checked
-            // them when the store opened.
             RemoveItemsFromInventory(receipt);
             RemoveMoneyFromInventory(receipt);
             AddItemForgedToInventory(_itemToForge);

@@ -32,9 +32,11 @@ public class BlacksmithStoreUIController : MonoBehaviour,
         // other screens are ignored while it is closed.
         this.MMEventStartListening();
         _storeView.SetActiveStoreCanvas(true);
-        // Each opening starts with no selection; an Improve event before any Select passes null to
-        // the view.
+        // Each opening starts with no selection and no entries, so only the recipe that the
+        // opening shows (with its money flag) can be selected; an Improve event before any Select
+        // passes null to the view.
         _currentItemSelected = null;
+        _storeView.DesactiveWholeItems();
     }
     
     /// <summary>

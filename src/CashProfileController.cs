@@ -62,7 +62,7 @@ public class CashProfileController : ControllerBase, MMEventListener<MMInventory
                 MeleeWeapon weapon = meleeWeapon[1];
                 attackText.text = weapon.MinDamageCaused.ToString();
             }
-            else
+            else if (meleeWeapon.Length > 0)
             {
                 MeleeWeapon weapon = meleeWeapon[0];
                 attackText.text = weapon.MinDamageCaused.ToString();

@@ -43,11 +43,15 @@ public class CharacterWeaponAttackBoost : CharacterAbility, MMEventListener<Time
     }
 
     /// <summary>
-    /// A second call while a boost runs re-reads the already boosted damage as the new baseline, so
-    /// restoring afterwards keeps the first bonus.
+    /// A second call while a boost runs first restores the damage read before it, so the new boost
+    /// replaces the running one and restoring afterwards leaves no bonus.
     /// </summary>
     public virtual void BoostAttack(float attackBoost, float timeBoost)
     {
+        if (_countingTime)
+        {
+            RestartWeaponDamage();
+        }
         _attackBoost = attackBoost;
         _countingTime = true;
         _timerCounter.StartCounting(timeBoost);

@@ -4,7 +4,7 @@ using MoreMountains.Tools;
 using UnityEngine;
 
 /// <summary>
-/// Grants the starter items whenever an inventory finishes loading.
+/// Grants the starter items once, when the first inventory finishes loading.
 /// </summary>
 public class EquipablesHandler : MonoBehaviour, MMEventListener<MMInventoryEvent>
 {
@@ -16,6 +16,7 @@ public class EquipablesHandler : MonoBehaviour, MMEventListener<MMInventoryEvent
     [SerializeField] private StatusDisplay armorDisplay;
 
     private Inventory _inventory;
+    private bool _defaultItemsAdded;
     
     #endregion
 
@@ -77,9 +78,10 @@ public class EquipablesHandler : MonoBehaviour, MMEventListener<MMInventoryEvent
 
     public void OnMMEvent(MMInventoryEvent eventType)
     {
-        if (eventType.InventoryEventType == MMInventoryEventType.InventoryLoaded)
+        if (!_defaultItemsAdded && eventType.InventoryEventType == MMInventoryEventType.InventoryLoaded)
         {
-            // Runs on every InventoryLoaded event, one per loaded inventory.
+            // Each loaded inventory raises its own event; the flag makes the items come only once.
+            _defaultItemsAdded = true;
             AddDefaultItems();
         }
     }

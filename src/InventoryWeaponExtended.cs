@@ -19,7 +19,7 @@ public class InventoryWeaponExtended : InventoryWeapon
     [Tooltip("Prize of you want to forge this item in the Blacksmith Store")]
     public int PrizeToForge = 100;
     
-    private List<MeleeWeapon> _weaponsAttached;
+    private List<MeleeWeapon> _weaponsAttached = new List<MeleeWeapon>();
     private float[] _currentMinWeaponDamage;
     private float[] _currentMaxWeaponDamage;
     private float[] _initialMinWeaponDamage;
@@ -88,7 +88,7 @@ public class InventoryWeaponExtended : InventoryWeapon
         // The next forge captures the baselines again, from the damage restored below.
         _initialize = false;
         
-        // Must follow a forge, since the list is created on first initialisation.
+        // Before any forge the list is empty, so nothing is reset.
         for (int i = 0; i < _weaponsAttached.Count; i++)
         {
             //resets the current damage of the item with the initial values.

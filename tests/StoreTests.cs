@@ -1,4 +1,5 @@
 using System.Text.Json.Nodes;
+using UnityEngine;
 
 /// <summary>Level 1's store, prices by day, orc-coin exchange, forge and boost food, played as `./play GarsaTo_Dev_Level1` by a signed-in user.</summary>
 public class StoreTests
@@ -96,6 +97,28 @@ public class StoreTests
     }
 
     [Fact]
+    public void AfterANightASaleIsPaidThePriceThatTheSellListShows()
+    {
+        using var run = new GameRun();
+        var screens = GameRun.Screens(Play(run, "wait 2.1", "click CloseInstructionsButton", "goto CoinStack", "lua ShowStore()", "click BuyButton", "click Poción",
+            "click ExitListButton", "wait 660", "lua ShowStore()", "click SellButton", "show", "click Poción", "click ExitListButton", "show"));
+        Assert.Contains("text ItemName: Poción\ntext ItemPrice: 3", screens[0]);
+        Assert.Contains("text CoinsText: 6", screens[1]); // 3 left after the purchase, and the 3 shown
+    }
+
+    [Fact]
+    public void AForgeRowOfAnEarlierOpeningIsGoneOnceItsIngredientIsDropped()
+    {
+        using var run = new GameRun();
+        var screens = GameRun.Screens(Play(run, "goto Sword", "goto CoinStack", "lua ShowStore()", "click ForgeButton", "click CloseForgeButton", "click ExitStoreButton",
+            "key I", "click KoalaMainInventorySlot0", "key Delete", "key I", "lua ShowStore()", "click ForgeButton", "show", "click Espada", "click ForgeItemButton",
+            "click CloseForgeButton", "click ExitStoreButton", "key I", "show"));
+        Assert.DoesNotContain("ForgeItemName: Espada", screens[0]);
+        Assert.Contains("text CoinsText: 5", screens[1]);
+        Assert.Contains("inventory KoalaWeaponInventory: [0]* -", screens[1]);
+    }
+
+    [Fact]
     public void PanHealsOnceAndBoostsTheWeaponForItsTime()
     {
         using var run = new GameRun();
@@ -106,5 +129,56 @@ public class StoreTests
         Assert.Contains("inventory KoalaMainInventory: [0] - | [1] - |", screens[0]);
         Assert.Contains("text ProfileAttack: 15", screens[0]);
         Assert.Contains("text ProfileAttack: 10", screens[1]);
+    }
+
+    [Fact]
+    public void ASecondPanWhileTheFirstBoostsLeavesTheAttackAsItWasOnceTheBoostEnds()
+    {
+        using var run = new GameRun();
+        var screens = GameRun.Screens(Play(run, "wait 2.1", "click CloseInstructionsButton", "goto CoinStack", "goto CoinChest", "key Interact", "wait 0.5", "goto Sword",
+            "lua ShowStore()", "click BuyButton", "click Pan", "click Pan", "click ExitListButton", "key I", "click KoalaMainInventorySlot0", "key Home",
+            "click KoalaMainInventorySlot1", "key End", "key End", "key I", "wait 4", "key I", "show"));
+        Assert.Contains("inventory KoalaMainInventory: [0] - | [1] - |", screens[0]);
+        Assert.Contains("text ProfileAttack: 10", screens[0]);
+    }
+}
+
+/// <summary>The profile's attack and the forged weapon's reset, on objects made in this process (alone, as they share the player's lists).</summary>
+[Collection("Player in this process")]
+public class ProfileAndForgedWeaponTests
+{
+    [Fact]
+    public void TheProfileKeepsItsAttackTextForAWeaponThatIsNotMelee()
+    {
+        var hands = new GameObject("Player").AddComponent<MoreMountains.TopDownEngine.CharacterHandleWeapon>();
+        hands.ChangeWeapon(new GameObject("Sling").AddComponent<MoreMountains.TopDownEngine.ProjectileWeapon>(), "Sling");
+        var holder = new GameObject("Profile");
+        holder.SetActive(false);
+        var profile = holder.AddComponent<CashProfileController>();
+        var attack = new GameObject("ProfileAttack").AddComponent<UnityEngine.UI.Text>();
+        attack.text = "10";
+        SceneFile.Set(profile, "currentWeapon", hands);
+        SceneFile.Set(profile, "attackText", attack);
+        profile.UpdateInformation();
+        Assert.Equal("10", attack.text);
+        UnityEngine.Object.DestroyImmediate(hands.gameObject);
+        UnityEngine.Object.DestroyImmediate(holder);
+        UnityEngine.Object.DestroyImmediate(attack.gameObject);
+    }
+
+    [Fact]
+    public void AWeaponNeverForgedResetsToItsDamageAndAForgedOneBack()
+    {
+        var melee = new GameObject("Blade").AddComponent<MoreMountains.TopDownEngine.MeleeWeapon>();
+        melee.MinDamageCaused = melee.MaxDamageCaused = 10;
+        var item = ScriptableObject.CreateInstance<InventoryWeaponExtended>();
+        item.EquippableWeapon = melee;
+        item.weaponForgedMinDamageMultiplier = item.weaponForgedMaxDamageMultiplier = 2;
+        item.RestartWeaponForged();
+        item.ForgeWeapon(null);
+        Assert.Equal(20, melee.MinDamageCaused);
+        item.RestartWeaponForged();
+        Assert.Equal((10f, 10f), (melee.MinDamageCaused, melee.MaxDamageCaused));
+        UnityEngine.Object.DestroyImmediate(melee.gameObject);
     }
 }

@@ -189,7 +189,7 @@ namespace GallaTix.GarsaTo.Handlers
 
         private void SellItemClicked(StoreItemData itemData, StoreItemTemplate template)
         {
-            // The payout uses the item's base price, not the scaled price that the list displayed.
+            // The payout is the scaled price that the list displayed.
             AddMoneyToWallet(itemData);
             string id = LevelManager.Instance.Players[0].PlayerID;
 
@@ -203,13 +203,16 @@ namespace GallaTix.GarsaTo.Handlers
 
         private void AddMoneyToWallet(StoreItemData itemData)
         {
+            int moneyScaled = ConvertItemPrizeScalized(itemData);
             switch (_storeCurrency)
             {
                 case MoneyType.Common:
-                    moneyHandler.AddMoney(itemData.item.PrizeInStore, ItemSourceType.BuyInStore);
+                    moneyHandler.AddMoney(_currentStorageData.orcItemPrizeMultiplier == 0 ?
+                        moneyScaled : moneyScaled / _currentStorageData.orcItemPrizeMultiplier * _currentStorageData.itemScalizationMultiplier, ItemSourceType.BuyInStore);
                     break;
                 case MoneyType.Orc:
-                    moneyHandler.AddOrcMoney(itemData.item.PrizeInStore, ItemSourceType.BuyInStore);
+                    moneyHandler.AddOrcMoney(_currentStorageData.orcItemPrizeMultiplier == 0 ?
+                        moneyScaled : moneyScaled / _currentStorageData.orcItemPrizeMultiplier * _currentStorageData.itemScalizationMultiplier, ItemSourceType.BuyInStore);
                     break;
                 default:
                     break;
