@@ -114,13 +114,17 @@ public class InvestmentUIView : BankStoreUIController
         SetInvestmentName(null);
     }
     /// <summary>
-    /// Text that does not parse is ignored and the last valid amount kept. A value above
-    /// _currentMoney is written back clamped; with 0 money any entry becomes 0.
+    /// An emptied field is 0; other text that does not parse is ignored and the last valid amount
+    /// kept. A value above _currentMoney is written back clamped; with 0 money any entry becomes 0.
     /// </summary>
     protected virtual void MoneyContributeChanged(string value)
     {
         int parsedValue = 0;
-        if (!string.IsNullOrEmpty(value) && int.TryParse(value, out parsedValue))
+        if (string.IsNullOrEmpty(value))
+        {
+            _moneyContributed = 0;
+        }
+        else if (int.TryParse(value, out parsedValue))
         {
             _moneyContributed = parsedValue;
             _moneyContributed = Mathf.Clamp(_moneyContributed, 0, _currentMoney);

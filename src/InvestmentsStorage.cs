@@ -259,6 +259,8 @@ public class InvestmentsStorage : MonoBehaviour, MMEventListener<MMGameEvent>
                     InvestData npcData = _investmentsMap[data.npc];
                     npcData.SetInvesState(data.investState);
                     npcData.SetInvestmentOrder(data.investmentOrder);
+                    // The next purchase takes the number after the highest order loaded.
+                    _currentOrder = Mathf.Max(_currentOrder, data.investmentOrder);
                     npcData.SetInitialDaysInDebt(data.initialDaysInDebt);
                     npcData.SetDaysInDebt(data.daysInDebt);
                     npcData.SetDailyContribute(data.dailyContribute);

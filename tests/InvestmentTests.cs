@@ -59,6 +59,16 @@ public class InvestmentTests
     }
 
     [Fact]
+    public void AnAmountTypedThenDeletedContributesNothing()
+    {
+        using var run = SignedIn();
+        var screen = GameRun.Screens(run.Play(Level1, "goto CoinStack", InvestWithFarmer, "key I", "click PortfolioTab", "click ContributeButton",
+            "type ContributeInput 1", "type ContributeInput", "click ContributeConfirmButton", "show")).Single();
+        Assert.Contains("text CoinsText: 3", screen);
+        Assert.Contains("text RowProgress: 0/2", screen);
+    }
+
+    [Fact]
     public void ClosingTheInventoryOnThePortfolioTabEndsItsContributionSoTheExchangeBuyContributesNothing()
     {
         using var run = SignedIn();
@@ -151,5 +161,41 @@ public class InvestmentTests
         var nights = Enumerable.Range(0, 3).Select(_ => (handler.CalculateNetPerformance(new List<InvestData> { farm }), handler.DailyDebt, farm.InvestState));
         // (10 + 20 %) over two installments; the earnings are 1 and the contribution's 50 % of 2
         Assert.Equal(new[] { (-4, 6, InvestStates.Mortgaged), (-4, 6, InvestStates.Bought), (2, 0, InvestStates.Bought) }, nights);
+    }
+}
+
+/// <summary>The investments' storage, on objects made in this process (alone, as they share the player's lists).</summary>
+[Collection("Player in this process")]
+public class InvestmentsStorageTests
+{
+    class LoadedStorage : InvestmentsStorage
+    {
+        public void Load(InvestStorageSerializable saved) { _investStorage = saved; ExtractSerializedData(saved); }
+    }
+
+    static InvestmentItem Deal(string npcName)
+    {
+        var item = UnityEngine.ScriptableObject.CreateInstance<InvestmentItem>();
+        item.investData = new InvestData { npc = UnityEngine.ScriptableObject.CreateInstance<NPCInvestSO>() };
+        item.investData.npc.npcName = npcName;
+        return item;
+    }
+
+    [Fact]
+    public void APurchaseAfterALoadTakesTheOrderAfterTheLoadedOnes()
+    {
+        var settings = UnityEngine.ScriptableObject.CreateInstance<InvestSettingsSO>();
+        settings.investData = new List<InvestmentItem> { Deal("Granjera"), Deal("Pescador") };
+        var holder = new UnityEngine.GameObject("Storage");
+        holder.SetActive(false);
+        var storage = holder.AddComponent<LoadedStorage>();
+        UnityEngine.SceneFile.Set(storage, "settings", settings);
+        holder.SetActive(true);
+        var saved = new InvestStorageSerializable();
+        saved.AddSingleData(new InvestDataSave { npc = "Granjera", investState = InvestStates.Bought, investmentOrder = 1 });
+        storage.Load(saved);
+        storage.SetInvestmentState(settings.investData[1].investData.npc, InvestStates.Bought, 1);
+        Assert.Equal(2, storage.InvestDataMap["Pescador"].InvestmentOrder);
+        UnityEngine.Object.DestroyImmediate(holder);
     }
 }
