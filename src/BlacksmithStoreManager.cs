@@ -255,7 +255,10 @@ public class BlacksmithStoreManager : MonoBehaviour, MMEventListener<MMInventory
                 _armorInventory.EquipItem(item.inventoryItem, 0, null);
                 break;
             case ItemClasses.Weapon:
-                _mainInventory.EquipItem(item.inventoryItem, 0, null);
+                // Added to the main inventory first, then equipped from the slot it landed in.
+                _mainInventory.AddItem(item.inventoryItem, 1);
+                List<int> slots = _mainInventory.InventoryContains(item.inventoryItem.ItemID);
+                _mainInventory.EquipItem(item.inventoryItem, slots.Count > 0 ? slots[0] : 0, null);
                 _weaponInventory.EquipItem(item.inventoryItem, 0, null);
                 break;
             default:
