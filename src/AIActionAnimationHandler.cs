@@ -52,9 +52,8 @@ public class AIActionAnimationHandler :  AIAction
                _statesMap.Add(aIState, stateData);
             }
          }
-      // RestartAnimatorParameter needs _characterAnimationHandler, which is set only when at least
-      // one state matched.
-      _characterAnimationHandler.RestartAnimatorParameter();
+      // _characterAnimationHandler is set only when at least one state matched.
+      _characterAnimationHandler?.RestartAnimatorParameter();
 
       }
    }

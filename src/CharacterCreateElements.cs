@@ -66,6 +66,13 @@ public class CharacterCreateElements : CharacterAbility
     {
         ClearElementParent();
     }
+
+    protected override void OnDisable()
+    {
+        base.OnDisable();
+        // Disabling stops the spawn coroutine, so a later CreateElements may start again.
+        _isCreating = false;
+    }
     
     protected virtual void ClearElementParent()
     {

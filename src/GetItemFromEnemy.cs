@@ -24,14 +24,14 @@ public class GetItemFromEnemy : MonoBehaviour
 
     protected virtual void PickChestContents() 
     {
-        // Exact zero check, and it runs every frame, so Pick is called on each frame the enemy
-        // stays at zero health.
+        // Exact zero check; it runs every frame until the loot is handed over, then this stops.
         if (_health.CurrentHealth == 0)
         {
             foreach (ItemPicker itemPicker in _itemPickerList)
             {
                 itemPicker.Pick();
             }
+            enabled = false;
         }
     }
 }

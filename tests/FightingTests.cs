@@ -1,6 +1,10 @@
 using System.Globalization;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using GallaTix.GarsaTo.Gameplay;
+using MoreMountains.Tools;
+using MoreMountains.TopDownEngine;
+using UnityEngine;
 
 /// <summary>Fighting on the first level (the orc, its loot, the death loot, the boss and its patrol, thrown projectiles),
 /// run as `./play GarsaTo_Dev_Level1` does, by a signed-in user.</summary>
@@ -36,6 +40,16 @@ public class FightingTests
         Assert.Equal(new[] { "2", "10", "10" }, Regex.Matches(output, @"\[log\] Enemy 'Orc' is damaged in (\d+) points").Select(m => m.Groups[1].Value));
         Assert.True(At(output, "Orc").x > 31, "the orc is knocked back"); // from the player at (30, 0)
         Assert.DoesNotContain("\nOrc: ", output.Substring(output.LastIndexOf("> where")));
+    }
+
+    [Fact]
+    public void TheOrcInLineWithThePlayerBelowItComesDownAndHits()
+    {
+        using var run = new GameRun();
+        var output = Play(run, "goto Orc", "hold Down 0.5", "wait 0.5", "show", "wait 2", "where", "show");
+        var screens = GameRun.Screens(output);
+        Assert.True(At(output, "Orc").y < At(output, "player").y + 0.5m, "the orc closes the gap below it");
+        Assert.NotEqual(Regex.Match(screens[0], "HealthBar: .*").Value, Regex.Match(screens[1], "HealthBar: .*").Value);
     }
 
     [Fact]
@@ -171,5 +185,69 @@ public class PatrolPathTests
         Assert.Equal(2, laps);
         UnityEngine.Object.DestroyImmediate(path.ReferenceMMPath.gameObject);
         UnityEngine.Object.DestroyImmediate(path.gameObject);
+    }
+}
+
+/// <summary>The enemies' and the fighter's abilities, on objects made in this process.</summary>
+[Collection("Player in this process")]
+public class FightingAbilityTests
+{
+    [Fact]
+    public void ABrainWhoseStatesHaveNoAnimationDataEntersItsFirstState()
+    {
+        var go = new GameObject("Brute");
+        go.AddComponent<Character>();
+        var brain = go.AddComponent<AIBrain>();
+        var animation = go.AddComponent<AIActionAnimationHandler>();
+        SceneFile.Set(animation, "animationData", new List<AnimationStateData> { new() { stateName = "Sleeping" } });
+        brain.States = new List<AIState> { new() { StateName = "Idle", Actions = { animation } } };
+        brain.ResetBrain();
+        Assert.Equal("Idle", brain.CurrentState.StateName);
+        UnityEngine.Object.DestroyImmediate(go);
+    }
+
+    [Fact]
+    public void ACreatorDisabledWhileCreatingCreatesAgainOnceEnabled()
+    {
+        var go = new GameObject("Summoner");
+        var create = go.AddComponent<CharacterCreateElements>();
+        var area = new GameObject("Area").transform;
+        SceneFile.Set(create, "areaCreateCollider", area);
+        SceneFile.Set(create, "elementToCreate", new GameObject("Element").transform);
+        SceneFile.Set(create, "maxCreationElement", 2);
+        SceneFile.Set(create, "timeCreating", 0.1f);
+        Time.timeScale = 1;
+        create.CreateElements();
+        go.SetActive(false); // e.g. killed before it respawns
+        go.SetActive(true);
+        create.CreateElements();
+        for (int i = 0; i < 30; i++) Player.Frame();
+        Assert.Equal(2, area.childCount);
+        UnityEngine.Object.DestroyImmediate(area.gameObject);
+        UnityEngine.Object.DestroyImmediate(go);
+    }
+
+    [Fact]
+    public void TheFighterHearsFadesAgainAfterItsObjectIsDisabledAndEnabled()
+    {
+        var go = new GameObject("Fighter");
+        go.SetActive(false);
+        var character = go.AddComponent<Character>();
+        character.CharacterType = Character.CharacterTypes.Player;
+        character.PlayerID = "Fighter";
+        var input = new GameObject("FighterInput").AddComponent<InputManager>();
+        input.PlayerID = "Fighter";
+        var battle = go.AddComponent<CharacterBattle>();
+        foreach (var sensor in new[] { "damageCollider", "objectInteractableCollider" })
+            SceneFile.Set(battle, sensor, new GameObject(sensor).AddComponent<PhysicsEventSensor2D>());
+        go.SetActive(true);
+        go.SetActive(false);
+        go.SetActive(true);
+        MMFadeInEvent.Trigger(0.3f, new MMTweenType());
+        Assert.False(input.InputDetectionActive);
+        MMFadeOutEvent.Trigger(0.3f, new MMTweenType());
+        Assert.True(input.InputDetectionActive);
+        UnityEngine.Object.DestroyImmediate(go);
+        UnityEngine.Object.DestroyImmediate(input.gameObject);
     }
 }

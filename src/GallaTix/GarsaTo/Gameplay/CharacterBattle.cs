@@ -46,8 +46,12 @@ namespace GallaTix.GarsaTo.Gameplay
             // cached for the interact button.
             objectInteractableCollider.OnTrigger += InteractableObjectDetection;
             _collider = GetComponent<Collider2D>(); 
-            // Listening stops in OnDisable but starts only here, so after a disable and re-enable
-            // the fade events are no longer received.
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            // Listening starts on each enable, as it stops in OnDisable.
             this.MMEventStartListening<MMFadeInEvent>();
             this.MMEventStartListening<MMFadeOutEvent>();
         }

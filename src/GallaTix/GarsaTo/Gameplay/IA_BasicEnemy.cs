@@ -141,9 +141,9 @@ namespace GallaTix.GarsaTo.Gameplay
                 _characterMovement.SetVerticalMovement(0);
 
             float distance = Vector3.Distance(transform.position, Target.position);
-            // Attacking starts once the x gap alone is under minimumDistance, whatever the y gap
-            // is.
-            if (Mathf.Abs(transform.position.x - Target.position.x) < minimumDistance)
+            // Attacking starts once both gaps are under minimumDistance, where the movement stops.
+            if (Mathf.Abs(transform.position.x - Target.position.x) < minimumDistance
+                && Mathf.Abs(transform.position.y - Target.position.y) < minimumDistance)
             {
                 Still();
                 state = EnemyState.Attacking;
