@@ -128,11 +128,11 @@ public class BoardPieceHandler : MonoBehaviour, IPointerEnterHandler, IPointerCl
     /// </summary>
     public void SetInitialRotations()
     {
-        // Each Rotate starts a coroutine only if none is running, so calls after the first are
-        // dropped until it finishes.
+        // Turned at once, without the animation, as Rotate drops calls while one is running.
         for (int i = 0; i < _initialRotationCounts; i++)
         {
-            Rotate();
+            _connectionRotator.RotateConnectors();
+            SetRotation(pieceOverlayImage.transform.eulerAngles.z - _rotationAngle);
         }
     }
 
@@ -364,14 +364,14 @@ public class BoardPieceHandler : MonoBehaviour, IPointerEnterHandler, IPointerCl
         while (_isRotating)
         {
             float angle = Mathf.MoveTowardsAngle(pieceOverlayImage.transform.eulerAngles.z,
-                                                 pieceOverlayImage.transform.eulerAngles.z - _rotationAngle,
+                                                 initialAngle - _rotationAngle,
                                                  _rotationSpeed * Time.deltaTime);
             
             SetRotation(angle);
 
             // Once the step left is under _rotationLimit the image is snapped to exactly one
             // _rotationAngle from where it started, so small frame steps never leave drift.
-            if (Mathf.Abs(angle - pieceOverlayImage.transform.eulerAngles.z) < _rotationLimit)
+            if (Mathf.Abs(Mathf.DeltaAngle(angle, initialAngle - _rotationAngle)) < _rotationLimit)
             {
                 _isRotating = false;
                 SetRotation(initialAngle - _rotationAngle);

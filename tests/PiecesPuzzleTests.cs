@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>Level 1's pieces puzzle, played as `./play GarsaTo_Dev_Level1` does by a signed-in user: its first board has
-/// the entry under a Line, a Corner above it and a T_type beside that under the exit; each piece starts turned 0 or 1 times.</summary>
+/// the entry under a Line, a Corner above it and a T_type beside that under the exit; each piece starts turned 0 to 3 times.</summary>
 public class PiecesPuzzleTests
 {
     const string Level = "GarsaTo_Dev_Level1";
@@ -19,13 +19,14 @@ public class PiecesPuzzleTests
     public void TheZoneFreezesThePlayerBuildsTheBoardAndAClickedPieceTurnsAndRelightsThePath()
     {
         using var run = new GameRun();
-        var output = Play(run, "show", "hold Left 0.3", "where", "key I", "click Line", "wait 0.1", "show");
+        var output = Play(run, "show", "hold Left 0.3", "where", "key I", "click Corner", "wait 0.2", "click Line", "wait 0.2", "show");
         var screens = GameRun.Screens(output);
         Assert.Contains("> where\nplayer: (-20.00, 11.00)", output);
         Assert.Matches(@"text PieceKind: Corner\n(.*\n){1,2}text PieceKind: T_type\n(.*\n){1,2}text PieceKind: Line\n(.*\n){1,2}text PieceKind: Empty\n", screens[0]);
         Assert.Contains("text PuzzleTimeText: 29", screens[0]);
         Assert.DoesNotContain("inventory ", screens[1]);
-        // the Line under the entry is lit only while it stands upright: a click turns it a quarter
+        // the Line under the entry is lit only while it stands upright: a click turns it a quarter (the Corner's first, so the
+        // path does not reach the exit)
         Assert.NotEqual(screens[0].Contains("image PieceOverlay: line-lit"), screens[1].Contains("image PieceOverlay: line-lit"));
     }
 
@@ -33,9 +34,8 @@ public class PiecesPuzzleTests
     public void JoiningTheEntryToTheExitWinsRewardsMovesTheQuestShowsTheTeleporterAndIsKept()
     {
         using var run = new GameRun();
-        // the T_type's first turn makes it right; the Corner and the Line then pass through every pair of their starts
-        var output = Play(run, "click T_type", "wait 0.1", "click Corner", "wait 0.1", "click Line", "wait 0.1", "click Corner", "wait 0.1",
-            "click Line", "wait 0.5", "show", "hold Left 0.3", "where", "lua return CurrentQuestState(\"PiecesPuzzle\")");
+        // the Corner and the T_type start right; the Line's first turn stands it upright
+        var output = Play(run, "click Line", "wait 0.5", "show", "hold Left 0.3", "where", "lua return CurrentQuestState(\"PiecesPuzzle\")");
         var screen = GameRun.Screens(output)[0];
         Assert.DoesNotContain("PuzzleTeleporter", output.Split("> goto")[0]);
         Assert.DoesNotContain("PieceKind", screen);
@@ -87,7 +87,9 @@ public class PiecesPuzzleTests
 [Collection("Player in this process")]
 public class PiecesPuzzleBoardTests
 {
-    static BoardPieceHandler Piece(params bool[] sides)
+    static BoardPieceHandler Piece(params bool[] sides) => Piece(0, sides);
+
+    static BoardPieceHandler Piece(int turns, params bool[] sides)
     {
         var piece = new GameObject("Piece").AddComponent<BoardPieceHandler>();
         void Child<T>(string field) where T : Component
@@ -100,16 +102,35 @@ public class PiecesPuzzleBoardTests
         Child<Image>("pieceConnectionImage");
         Child<Image>("selectedPieceImage");
         Child<TextMeshProUGUI>("pieceKindText");
-        piece.Initialize(new BoardPieceData { rotationAngle = 90, rotationSpeed = 720, rotationLimit = 1 });
+        piece.Initialize(new BoardPieceData { initialAngle = turns, rotationAngle = 90, rotationSpeed = 720, rotationLimit = 1 });
         piece.SetConnectors(sides);
         piece.SetPieceActive(true);
+        Time.timeScale = 1;
         return piece;
     }
 
     static void Turn(BoardPieceHandler piece)
     {
         piece.OnPointerClick(null);
-        for (int i = 0; i < 5; i++) Player.Frame();
+        for (int i = 0; i < 10; i++) Player.Frame(); // a quarter turn at 720 degrees a second: 8 frames
+    }
+
+    [Fact]
+    public void APieceStartsWithAllItsQuarterTurnsAndAClickTurnsItOverFrames()
+    {
+        const bool o = true, x = false;
+        var piece = Piece(3, o, x, x, x);
+        var overlay = piece.transform.GetChild(0);
+        piece.SetInitialRotations();
+        Assert.Equal(new[] { x, x, x, o }, piece.Connectors); // three turns: open at the top, then right, down, left
+        Assert.Equal(90, overlay.eulerAngles.z, 0.01);
+        piece.OnPointerClick(null);
+        for (int i = 0; i < 3; i++) Player.Frame();
+        Assert.InRange(overlay.eulerAngles.z, 1, 89); // still turning
+        Turn(piece); // the next click is dropped while it turns
+        Assert.Equal(0, overlay.eulerAngles.z, 0.01);
+        Assert.Equal(new[] { o, x, x, x }, piece.Connectors);
+        UnityEngine.Object.DestroyImmediate(piece.gameObject);
     }
 
     [Fact]
