@@ -14,16 +14,12 @@ public class CollectableSettingsSO : ScriptableObject
     public void Initialize(List<CollectableItemData> itemData)
     {
 
-        // Built only once per asset; later calls with other data are ignored for as long as the
-        // asset stays loaded.
-        if (_collectableMaps == null)
+        // Built again on each call, since the asset outlives a scene and its statues.
+        _collectableMaps = new Dictionary<InventoryItem, Transform>();
+        foreach(var item in itemData)
         {
-            _collectableMaps = new Dictionary<InventoryItem, Transform>();
-            foreach(var item in itemData)
-            {
-                // Add throws when two entries share the same item.
-                _collectableMaps.Add(item.collectableItem, item.collectableObject);
-            }
+            // Add throws when two entries share the same item.
+            _collectableMaps.Add(item.collectableItem, item.collectableObject);
         }
     }
 

@@ -176,11 +176,12 @@ public class FishingSequenceController : MonoBehaviour
     }
 
     /// <summary>
-    /// Cancels the round. Clearing the callbacks keeps a pending wave from reporting success after
-    /// the fail.
+    /// Cancels the round: the running or pending wave stops, and the callbacks are cleared so
+    /// nothing reports success after the fail.
     /// </summary>
     public void FishingFailed()
     {
+        StopAllCoroutines();
         _sequenceStarted  = false;
         _sequenceCounter = 0;
         _currentWave = 0;

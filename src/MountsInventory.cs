@@ -21,7 +21,7 @@ public class MountsInventory : InventoryItem
     {
         EquipMount(movingSpeed, playerID);
         // Depends on EquipMount having cached _character; if the inventory has no owner,
-        // _character stays null.
+        // _character stays null and the abilities are left as they are.
         HandlingAbilities(false);
         return true;
     }
@@ -66,7 +66,7 @@ public class MountsInventory : InventoryItem
 
     private void HandlingAbilities(bool isActive)
     {
-        if (desactivateAbilities)
+        if (desactivateAbilities && _character != null)
         {
             foreach (MountsAbilitiesData data in characterAbilities.abilitiesData)
             {

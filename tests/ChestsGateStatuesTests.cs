@@ -66,3 +66,22 @@ public class ChestsGateStatuesTests
         Assert.DoesNotContain("CondorStatue: (", output);
     }
 }
+
+/// <summary>The statues' settings asset, which outlives a scene, on objects made in this process.</summary>
+[Collection("Player in this process")]
+public class CollectableSettingsTests
+{
+    [Fact]
+    public void TheSettingsShowTheStatuesOfTheSceneLoadedLast()
+    {
+        var settings = UnityEngine.ScriptableObject.CreateInstance<CollectableSettingsSO>();
+        var item = UnityEngine.ScriptableObject.CreateInstance<MoreMountains.InventoryEngine.InventoryItem>();
+        foreach (var scene in new[] { "First", "Second" })
+        {
+            var statue = new UnityEngine.GameObject(scene + "Statue").transform;
+            settings.Initialize(new List<CollectableItemData> { new() { collectableItem = item, collectableObject = statue } });
+            Assert.Same(statue, settings.GetCollectableStatue(item));
+            UnityEngine.Object.DestroyImmediate(statue.gameObject); // the scene is left
+        }
+    }
+}

@@ -65,3 +65,28 @@ public class FishingTests
         Assert.Contains("text FishingMessage: ¡Secuencia completada!", screens[1]);
     }
 }
+
+/// <summary>The fishing waves' rules, on objects made in this process.</summary>
+[Collection("Player in this process")]
+public class FishingSequenceTests
+{
+    [Fact]
+    public void AFailDuringThePauseAfterAWaveStartsNoNextWave()
+    {
+        var key = UnityEngine.ScriptableObject.CreateInstance<ButtonReferenceSO>();
+        key.buttonKeyCode = UnityEngine.KeyCode.UpArrow;
+        var point = UnityEngine.ScriptableObject.CreateInstance<FishingPointSettingsSO>();
+        point.fishingData = new List<FishingData> { new() { buttonReferences = new() { key } }, new() { buttonReferences = new() { key } } };
+        var controller = new UnityEngine.GameObject("Fishing").AddComponent<FishingSequenceController>();
+        int waves = 0;
+        controller.SequenceStarted += () => waves++;
+        UnityEngine.Time.timeScale = 1;
+        controller.StartSequence(point, null, null);
+        controller.FishingMobileButtonPressed(key);
+        UnityEngine.Player.Frame(); // the first wave is done: a two-second pause
+        controller.FishingFailed();
+        for (int i = 0; i < 150; i++) UnityEngine.Player.Frame();
+        Assert.Equal(1, waves);
+        UnityEngine.Object.DestroyImmediate(controller.gameObject);
+    }
+}

@@ -68,3 +68,24 @@ public class LampMountTests
         Assert.Contains("DamageSensor", wheres[1]);
     }
 }
+
+/// <summary>The mount item's rules, on objects made in this process.</summary>
+[Collection("Player in this process")]
+public class MountItemTests
+{
+    [Fact]
+    public void AMountInAnInventoryWithNoOwnerEquipsAndUnequipsLeavingTheAbilitiesAlone()
+    {
+        var stable = new UnityEngine.GameObject("Stable").AddComponent<MoreMountains.InventoryEngine.Inventory>();
+        stable.PlayerID = "Rider";
+        var mount = UnityEngine.ScriptableObject.CreateInstance<MountsInventory>();
+        mount.TargetInventoryName = mount.TargetEquipmentInventoryName = "Stable";
+        var abilities = UnityEngine.ScriptableObject.CreateInstance<MountsAbilitiesDataSO>();
+        abilities.abilitiesData = new List<MountsAbilitiesData> { new() { ability = "CharacterHandleWeapon" } };
+        UnityEngine.SceneFile.Set(mount, "characterAbilities", abilities);
+        UnityEngine.SceneFile.Set(mount, "desactivateAbilities", true);
+        Assert.True(mount.Equip("Rider"));
+        Assert.True(mount.UnEquip("Rider"));
+        UnityEngine.Object.DestroyImmediate(stable.gameObject);
+    }
+}
