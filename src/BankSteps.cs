@@ -33,6 +33,7 @@ public class BankSteps : ITutorialStep, MMEventListener<UIEvent>
         else
         {
             EnableIndication(false);
+            DialogueManager.RemoveLuaObserver("Variable['Bank']", LuaWatchFrequency.EveryUpdate, OnDialogueChange);
             this.MMEventStopListening<UIEvent>();
         }
     }
@@ -40,18 +41,18 @@ public class BankSteps : ITutorialStep, MMEventListener<UIEvent>
     private void Step1()
     {
         EnableIndication(true);
-        // Polls the Lua variable every update; the observer stays until Bank becomes true.
+        // Polls the Lua variable every update; the observer stays until Bank becomes true or the
+        // step closes.
         DialogueManager.AddLuaObserver("Variable['Bank']", LuaWatchFrequency.EveryUpdate, OnDialogueChange);
     }
     
     void OnDialogueChange(LuaWatchItem luaWatchItem, Lua.Result newValue) 
     {
         EnableIndication(false);
-        // Counts every change, even false ones, so Step2 runs only if the first change was already
-        // true.
-        steps++;
+        // Only a true value counts, so Step2 finds steps at 1 however many false changes came first.
         if(newValue.AsBool)
         {
+            steps++;
             DialogueManager.RemoveLuaObserver("Variable['Bank']", LuaWatchFrequency.EveryUpdate, OnDialogueChange);
             LeanTween.delayedCall(0.5f, () =>
             {
@@ -62,8 +63,7 @@ public class BankSteps : ITutorialStep, MMEventListener<UIEvent>
 
     private void Step2()
     {
-        // With steps starting at 0, steps is 1 here only when Bank became true on its first
-        // change.
+        // With steps starting at 0, steps is 1 here once Bank has become true.
         if(steps == 1)
         {
             LeanTween.delayedCall(0.5f, () =>

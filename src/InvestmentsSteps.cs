@@ -37,7 +37,7 @@ public class investmentsSteps
     public void Execute()
     {
         // A second Execute after IsComplete is set tears the stage down: it unsubscribes from
-        // everything and jumps to step 27 so no pending StepN runs.
+        // everything, the dialogue observer too, and jumps to step 27 so no pending StepN runs.
         if (!IsComplete)
         {
             Step1();
@@ -48,6 +48,7 @@ public class investmentsSteps
             onBoardingView.DownBackground(false);
             EnableIndication(false);
             currentStep = 27;
+            DialogueManager.RemoveLuaObserver("Variable['BobbyInvest']", LuaWatchFrequency.EveryUpdate, OnDialogueChange);
             EventRegister.MMEventStopListening<MMInventoryEvent>(this);
             EventRegister.MMEventStopListening<UIEvent>(this);
             onBoardingController.OnInvestmentOpen -= Step7;
@@ -67,15 +68,15 @@ public class investmentsSteps
     }
 
     /// <summary>
-    /// Every change of the watched variable advances the step, even a false value. The observer is
-    /// removed only when the value turns true.
+    /// Every change of the watched variable hides the hint; only a true value advances the step and
+    /// removes the observer.
     /// </summary>
     void OnDialogueChange(LuaWatchItem luaWatchItem, Lua.Result newValue)
     {
         EnableIndication(false);
-        currentStep++;
         if (newValue.AsBool)
         {
+            currentStep++;
             DialogueManager.RemoveLuaObserver(
                 "Variable['BobbyInvest']",
                 LuaWatchFrequency.EveryUpdate,

@@ -14,6 +14,7 @@ public class PlayerAttackSteps : ITutorialStep
     private int stepIndex;
     private System.Action onComplete;
     private bool tweenInProgress;
+    private bool hintTweenInProgress;
 
     public PlayerAttackSteps(
         CharacterMovement characterMovement,
@@ -97,14 +98,14 @@ public class PlayerAttackSteps : ITutorialStep
     private void ShowTemporaryIndication()
     {
         EnableIndication(true);
-        if (!tweenInProgress)
+        if (!hintTweenInProgress)
         {
-            tweenInProgress = true;
+            hintTweenInProgress = true;
             LeanTween.delayedCall(
                 3,
                 () =>
                 {
-                    tweenInProgress = false;
+                    hintTweenInProgress = false;
                     EnableIndication(false);
                 }
             );

@@ -54,16 +54,15 @@ public class PlayerMovementSteps : ITutorialStep
 
             if (movementCoroutine == null)
             {
-                // Relies on the lookup above. If no player exists, this line throws because
-                // characterMovement is null.
-                movementCoroutine = characterMovement.StartCoroutine(CheckMovementCoroutine());
+                // The view runs the check, which looks the player up until one exists.
+                movementCoroutine = onBoardingView.StartCoroutine(CheckMovementCoroutine());
             }
         }
         else
         {
             if (movementCoroutine != null)
             {
-                characterMovement.StopCoroutine(movementCoroutine);
+                onBoardingView.StopCoroutine(movementCoroutine);
                 movementCoroutine = null;
             }
             EnableIndication(false);
@@ -104,7 +103,7 @@ public class PlayerMovementSteps : ITutorialStep
     {
         if (movementCoroutine != null)
         {
-            characterMovement.StopCoroutine(movementCoroutine);
+            onBoardingView.StopCoroutine(movementCoroutine);
             movementCoroutine = null;
             IsComplete = true;
             SetQuestsTutorial();

@@ -33,6 +33,7 @@ public class PopupQuestion : PopupBase
     /// Blocks repeated choices during the 0.5 second delay before a selection takes effect.
     /// </summary>
     private bool isAnswerLocked;
+    private LTDescr answerTween;
 
     public override void Initialize(string title = null, string description = null, string time = null, string optionA = null, string optionB = null, string optionC = null, string optionD = null)
     {
@@ -78,9 +79,10 @@ public class PopupQuestion : PopupBase
             return;
 
         isAnswerLocked = true;
+        currentState = PopupState.WaitForSelection;
         // The answer, Continue button and state change only after 0.5 s. Continue cannot succeed
         // until then.
-        LeanTween.delayedCall(0.5f, () =>
+        answerTween = LeanTween.delayedCall(0.5f, () =>
         {
         isAnswerLocked = false;
         currentAnswer = answerType;
@@ -97,8 +99,7 @@ public class PopupQuestion : PopupBase
             affirmativeBtn.GetComponent<Animator>().SetTrigger("Normal");
 
         }
-        // Set inside the delayed call, so a selection made just before closing can still change
-        // state afterward.
+        // Set inside the delayed call, which closing cancels.
         currentState = PopupState.WaitForContinue;
 
         });
@@ -117,6 +118,7 @@ public class PopupQuestion : PopupBase
     public override void Close()
     {
         base.Close();
+        if (answerTween != null) LeanTween.cancel(answerTween.id);
         continueBtn.interactable = false;
         RemoveButtonListeners();
     }

@@ -162,6 +162,14 @@ public class QuestManagerWithDialogueSystem : MonoBehaviour, MMEventListener<Que
         this.MMEventStopListening();
     }
 
+    private void OnDestroy()
+    {
+        // The quest log outlives this object, so its observers go with it.
+        if (_questsMap != null)
+            foreach (string quest in _questsMap.Keys)
+                QuestLog.RemoveQuestStateObserver(quest, LuaWatchFrequency.OnChange, OnQuestStateChanged);
+    }
+
     /// <summary>
     /// Nothing is sent unless a start time was stored, which happens only when the quest became
     /// Active in this save.

@@ -128,9 +128,9 @@ public class VideoManager : MonoBehaviour, MMEventListener<MMGameEvent>
 
     public void PlayNextVideo()
     {
-        // The wrap uses the number of configurations, not videos. For example, with 2
-        // configurations, index 1 wraps to 0.
-        currentVideoIndex = (currentVideoIndex + 1) % videoConfi.Count;
+        // The wrap uses the number of videos that PlayVideoByIndex accepts. For example, with 3
+        // videos, index 2 wraps to 0.
+        currentVideoIndex = (currentVideoIndex + 1) % videoConfi[0].videoURLs.Count;
         
         PlayVideoByIndex(currentVideoIndex);
     }
@@ -141,7 +141,7 @@ public class VideoManager : MonoBehaviour, MMEventListener<MMGameEvent>
 
         if (currentVideoIndex < 0)
         {
-            currentVideoIndex = videoConfi.Count - 1;
+            currentVideoIndex = videoConfi[0].videoURLs.Count - 1;
         }
 
         PlayVideoByIndex(currentVideoIndex);

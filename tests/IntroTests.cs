@@ -70,3 +70,35 @@ public class IntroTests
         Assert.Single(Regex.Matches(output, @"\nAdditiveArea: \(0\.00, -12\.00\)"));
     }
 }
+
+/// <summary>The video manager's next and previous, on objects made in this process.</summary>
+[Collection("Player in this process")]
+public class VideoManagerTests
+{
+    [Fact]
+    public void NextAndPreviousWalkEveryVideoOfTheGenderAndWrapAtItsEnds()
+    {
+        var go = new UnityEngine.GameObject("Videos");
+        go.SetActive(false);
+        var videos = go.AddComponent<VideoManager>();
+        var player = go.AddComponent<UnityEngine.Video.VideoPlayer>();
+        var intro = UnityEngine.ScriptableObject.CreateInstance<IntroVideosDataSO>();
+        intro.videoReferences = new List<IntroVideoStoraged>();
+        foreach (var (field, value) in new (string, object)[] { ("videoPlayer", player), ("loading", go.AddComponent<UnityEngine.CanvasGroup>()),
+            ("canvasGroup", new UnityEngine.GameObject("Screen").AddComponent<UnityEngine.CanvasGroup>()), ("introVideosData", intro),
+            ("characterGenderSelected", UnityEngine.ScriptableObject.CreateInstance<CharacterGenderSelectedSO>()),
+            ("videoConfi", new List<VideoConfiguration> { new() { genderVideo = GenderVideo.Male, videoURLs = new List<string> { "a", "b", "c" } } }) })
+            UnityEngine.SceneFile.Set(videos, field, value);
+        go.SetActive(true);
+        var played = new List<string>();
+        videos.PlayVideoByIndex(0);
+        played.Add(Path.GetFileName(player.url));
+        foreach (var next in new[] { true, true, true, false, false })
+        {
+            if (next) videos.PlayNextVideo(); else videos.PlayPreviousVideo();
+            played.Add(Path.GetFileName(player.url));
+        }
+        Assert.Equal(new[] { "a", "b", "c", "a", "c", "b" }, played);
+        UnityEngine.Object.DestroyImmediate(go);
+    }
+}

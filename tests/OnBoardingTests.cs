@@ -90,6 +90,19 @@ public class OnBoardingTests
     }
 
     [Fact]
+    public void AFalseValueBeforeTheTrueOneLeavesTheInvestmentsAndBankStepsOnTheirNextHints()
+    {
+        using var run = new GameRun();
+        var output = PlayLevel1(run, "goto CoinStack", "lua UserInvestMoneyCharacter(\"Granjera\")", "lua ActivateStepFromDialogue(4)",
+            "lua Variable['BobbyInvest'] = false", "wait 0.1", "lua Variable['BobbyInvest'] = true", "wait 1.2", "show", "key I", "wait 0.6", "show",
+            "goto Bed", "key Interact", "wait 1");
+        Assert.Equal(new[] { "13", "14" }, Hints(output));
+        output = run.Play("GarsaTo_Dev_Level2", "goto Banquero", "key Interact", "lua Variable['Bank'] = false", "wait 0.1",
+            "lua Variable['Bank'] = true", "wait 1.2", "show");
+        Assert.Equal(new[] { "2" }, Hints(output));
+    }
+
+    [Fact]
     public void TheBankersStepFollowsBankSelectAndMortgageAndClosingTheBankEndsIt()
     {
         using var run = new GameRun();

@@ -42,6 +42,18 @@ public class PopupsTests
     }
 
     [Fact]
+    public void AnAnswerChangedJustBeforeContinueIsTheOneSentAndTheNextQuestionWaitsForItsOwn()
+    {
+        using var run = new GameRun();
+        var screens = GameRun.Screens(Play(run, false, "goto Teacher", "key Interact", "wait 0.6", "key Space", "wait 0.6", "key LeftArrow", "wait 0.6",
+            "key RightArrow", "key Space", "wait 0.6", "key Space", "wait 0.6", "show"));
+        Assert.Contains("text QuestionTitle: Pregunta #2", screens[0]);
+        Assert.Contains("button QuestionContinueButton (disabled)", screens[0]);
+        var post = ((JsonObject)run.State["records"]).Single().Value["questionnaires"].AsArray().Single()["body"]["responses"][0];
+        Assert.Equal(("receives_money_from_parents_or_guardian", "No"), ((string)post["question"], (string)post["answer"]));
+    }
+
+    [Fact]
     public void TheSignShowsItsPopupWhileThePlayerIsInside()
     {
         using var run = new GameRun();

@@ -1,5 +1,7 @@
 using System.Globalization;
 using System.Text.Json.Nodes;
+using GallaTix.GarsaTo.Handlers;
+using UnityEngine;
 
 /// <summary>Level 1's quests, the farmer's mission, the player's portrait and the story moves, run as ./play runs them.</summary>
 public class QuestsTests
@@ -115,6 +117,19 @@ public class QuestsTests
     }
 
     [Fact]
+    public void ARestoredFarmerLogsHisMissionWhenHisFirstTalkEndsAndLevel2sQuestsFindNoDestroyedObservers()
+    {
+        using var run = new GameRun();
+        run.PlaySignedIn("GarsaTo_Dev_Level1", "goto Bed", "key Interact", "wait 1"); // saved before talking to him
+        var output = run.Play("GarsaTo_Dev_Level1", "show", "goto Farmer", "key Interact", "key Interact", "key Interact", "wait 1.2", "show",
+            "goto ExitKey", "goto LevelEnd", "key Interact", "wait 1", "lua SetQuestState(\"SlimCows\", \"active\")", "wait 1");
+        var screens = GameRun.Screens(output);
+        Assert.DoesNotContain("MissionLogText", screens[0]);
+        Assert.Contains("text MissionLogText: Lleva una poción al granjero\n", screens[1]);
+        Assert.DoesNotContain("[error]", output);
+    }
+
+    [Fact]
     public void ThePlayersPortraitFollowsTheChosenGender()
     {
         using var run = new GameRun();
@@ -132,5 +147,33 @@ public class QuestsTests
         Assert.Contains("player: (-10.00, -5.00)", places[0]);
         Assert.Contains("Farmer: (-9.00, 3.00)", places[1]);
         Assert.Contains("Farmer: (-9.00, -4.00)", places[2]);
+    }
+}
+
+/// <summary>The villager-style quests' rules, on objects made in this process.</summary>
+[Collection("Player in this process")]
+public class QuestsManagerTests
+{
+    [Fact]
+    public void AStepOfAnEarlierQuestCountsForItWhileALaterQuestRuns()
+    {
+        var go = new GameObject("Quests");
+        var text = go.AddComponent<UnityEngine.UI.Text>();
+        var ui = go.AddComponent<GallaTix.GarsaTo.UI.UI_Quests>();
+        SceneFile.Set(ui, "questText", text);
+        SceneFile.Set(ui, "questsPanel", (RectTransform)text.transform);
+        var first = new QuestData { questId = "First", questItems = new List<QuestItem> { go.AddComponent<QuestItem>() } };
+        var second = new QuestData { questId = "Second", questItems = new List<QuestItem> { go.AddComponent<QuestItem>(), go.AddComponent<QuestItem>() } };
+        var manager = go.AddComponent<QuestsManager>();
+        SceneFile.Set(manager, "quests", new List<QuestData> { first, second });
+        SceneFile.Set(manager, "uiQuests", ui);
+        var completed = new List<string>();
+        manager.OnQuestCompleted += q => completed.Add(q.questId);
+        manager.OnDialogeDialogueFinished("First");
+        manager.OnDialogeDialogueFinished("Second");
+        first.questItems[0].CompletedStep();
+        Assert.Equal(new[] { "First" }, completed);
+        Assert.Equal((1, 0), (first.StepsCounter, second.StepsCounter));
+        UnityEngine.Object.DestroyImmediate(go);
     }
 }

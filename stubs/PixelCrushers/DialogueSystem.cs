@@ -204,7 +204,10 @@ namespace PixelCrushers.DialogueSystem
 
         public static void AddQuestStateObserver(string questName, LuaWatchFrequency frequency, QuestChangedDelegate questChangedHandler) =>
             LuaWatchers.Add($"Item[\"{DialogueLua.StringToTableIndex(questName)}\"].State", frequency,
-                (item, value) => questChangedHandler?.Invoke(questName, StringToState(value.AsString)));
+                (item, value) => questChangedHandler?.Invoke(questName, StringToState(value.AsString))).questHandler = questChangedHandler;
+
+        public static void RemoveQuestStateObserver(string questName, LuaWatchFrequency frequency, QuestChangedDelegate questChangedHandler) =>
+            LuaWatchers.Remove($"Item[\"{DialogueLua.StringToTableIndex(questName)}\"].State", frequency, i => Equals(i.questHandler, questChangedHandler));
 
         internal static string GetQuestTitle(string questName)
         {

@@ -234,6 +234,7 @@ namespace PixelCrushers.DialogueSystem
         internal readonly string luaExpression;
         internal readonly LuaWatchFrequency frequency;
         internal readonly LuaChangedDelegate handler;
+        internal QuestChangedDelegate questHandler;
         internal string lastValue;
         internal bool removed, warned;
 
@@ -296,9 +297,12 @@ namespace PixelCrushers.DialogueSystem
             return item;
         }
 
-        internal static void Remove(string expression, LuaWatchFrequency frequency, LuaChangedDelegate handler)
+        internal static void Remove(string expression, LuaWatchFrequency frequency, LuaChangedDelegate handler) =>
+            Remove(expression, frequency, i => Equals(i.handler, handler));
+
+        internal static void Remove(string expression, LuaWatchFrequency frequency, Func<LuaWatchItem, bool> match)
         {
-            foreach (var i in _items.Where(i => i.luaExpression == expression && i.frequency == frequency && Equals(i.handler, handler)).ToList())
+            foreach (var i in _items.Where(i => i.luaExpression == expression && i.frequency == frequency && match(i)).ToList())
             {
                 i.removed = true;
                 _items.Remove(i);

@@ -157,11 +157,12 @@ namespace GallaTix.GarsaTo.Gameplay
             {
                 // The 1 s delay makes the title appear after the received-items message raised by
                 // GiveItemsToPlayer below.
+                string missionTitle = npcData.missionTitle;
                 LeanTween.delayedCall(1f, () =>
                 {
-                    if (!string.IsNullOrEmpty(npcData.missionTitle))
+                    if (!string.IsNullOrEmpty(missionTitle))
                     {
-                        OnMessageShown?.Invoke(npcData.missionTitle);
+                        OnMessageShown?.Invoke(missionTitle);
                     }
                 });
                 SetDialogues(npcData?.permanentDialog);

@@ -80,11 +80,13 @@ namespace GallaTix.GarsaTo.Handlers
                         // Clear comes before re-subscribing so that handlers are never registered
                         // twice on the same NPC.
                         interactorData.npc.Clear();
+                        interactorData.npc.MainDialogFinished -= OnMainDialogFinished;
                         interactorData.npc.OnMessageShown += MessageShown;
                         interactorData.npc.OnRolePlayed += SetNextInteractor;
                         interactorData.npc.SetData(mission.missionId, interactorData, itemPicker, gameInventory);
-                        // MainDialogFinished is not hooked on this path, unlike StartMission and
-                        // SetNextInteractor.
+                        // Hooked after SetData, as in StartMission and SetNextInteractor: a restored
+                        // state past the first talk appends the log now, otherwise that talk's end does.
+                        interactorData.npc.MainDialogFinished += OnMainDialogFinished;
                         interactorData.npc.SetInitialState(lastSavedState);
                     }
                     else

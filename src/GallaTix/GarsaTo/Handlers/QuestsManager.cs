@@ -47,8 +47,7 @@ namespace GallaTix.GarsaTo.Handlers
             // A quest starts only once: unknown ids and quests that are already running or
             // finished are ignored.
             if (questData == null || questData.InProgress || questData.Completed) return;
-            // Starting a new quest replaces currentQuest, so steps from a still-subscribed earlier
-            // quest are counted against the newer one.
+            // Starting a new quest replaces currentQuest; a step still counts for the quest it belongs to.
             currentQuest = questData;
             ShowMessage(currentQuest.description, 3);
             currentQuest.InProgress = true;
@@ -60,10 +59,12 @@ namespace GallaTix.GarsaTo.Handlers
         }
 
         /// <summary>
-        /// Each item is cleared when it reports its step, so the same item is not counted again.
+        /// Each item is cleared when it reports its step, so the same item is not counted again; the
+        /// step counts for the running quest that lists the item.
         /// </summary>
         private void CompleteStepOfCurrentQuest(QuestItem item)
         {
+            currentQuest = quests.Find(q => q.InProgress && !q.Completed && q.questItems.Contains(item));
             item.Clear();
             currentQuest.StepsCounter++;
             if (currentQuest.Completed)//If user has complete the quest, call the OnQuestCompleted event
