@@ -22,6 +22,8 @@ public class AlertsUIManager : MonoBehaviour, MMEventListener<MMInventoryEvent>
     {
         SetStartLine();
         StartListeningEvent();
+        // A deactivation stops the hide timers, so the alerts still shown get theirs again.
+        foreach (GameObject alert in activeAlerts) StartCoroutine(HideAlertAfterDelay(alert, alertDuration));
     }
 
     #region Events

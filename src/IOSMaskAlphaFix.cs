@@ -63,7 +63,7 @@ public class IOSMaskAlphaFix : MonoBehaviour
     private void ApplyIOSAlpha()
     {
         var c = _img.color;
-        if (c.a > 0.5f || simulateInEditor)
+        if (c.a < iosAlpha || simulateInEditor)
         {
             c.a = Mathf.Clamp01(iosAlpha);
             _img.color = c;

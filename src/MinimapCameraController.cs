@@ -107,7 +107,7 @@ public class MinimapCameraController : MonoBehaviour
     {
         if (Input.GetKeyDown(_zoomIn))
         {
-            _zoom -= _cameraStepZoom;
+            _zoom += _cameraStepZoom;
             SetMinimapZoom();
         }
     }
@@ -116,7 +116,7 @@ public class MinimapCameraController : MonoBehaviour
     {
         if (Input.GetKeyDown(_zoomOut))
         {
-            _zoom += _cameraStepZoom;
+            _zoom -= _cameraStepZoom;
             SetMinimapZoom();
         }
     }

@@ -30,7 +30,8 @@ public class MinimapManager : MonoBehaviour, MMEventListener<MMGameEvent>,
     [SerializeField] private KingdomName currentKingdom;
 
     /// <summary>
-    /// Built lazily on the first SetCharacterIconPosition call, which also wires the stage events.
+    /// Built lazily by SetCharacterIconPosition, which also wires the stage events; cleared in
+    /// OnDisable, so re-enabling builds and wires it again.
     /// </summary>
     private Dictionary<MinimapStage, Transform> _minimapStageMap; 
 
@@ -102,10 +103,13 @@ public class MinimapManager : MonoBehaviour, MMEventListener<MMGameEvent>,
     /// </summary>
     private void OnEnable()
     {
-        // TimeCounterEvent is not subscribed here; it is only listened to during a cooldown.
+        // TimeCounterEvent is only listened to during a cooldown, so here only when one was running
+        // when the object was disabled.
         this.MMEventStartListening<MMGameEvent>();
         this.MMEventStartListening<UIEvent>();
         this.MMEventStartListening<TopDownEngineEvent>();
+        if (!_canOpenMinimap) this.MMEventStartListening<TimeCounterEvent>();
+        if (_minimapStageMap == null) SetCharacterIconPosition();
     }
 
     /// <summary>
@@ -272,8 +276,7 @@ public class MinimapManager : MonoBehaviour, MMEventListener<MMGameEvent>,
 
                 currentLocation.SetMinimapRoomID(minimapData);
 
-                // Unsubscribed in OnDisable; the map is never rebuilt, so re-enabling does not
-                // resubscribe.
+                // Unsubscribed in OnDisable, which clears the map, so re-enabling subscribes again.
                 currentLocation.CharacterEnteredStage += OnCharacterEnteredStage;
 
                 _minimapStageMap.Add(minimapLocations[i].minimapStage, minimapLocations[i].minimapLocation);
@@ -420,11 +423,13 @@ public class MinimapManager : MonoBehaviour, MMEventListener<MMGameEvent>,
         this.MMEventStopListening<MMGameEvent>();
         this.MMEventStopListening<UIEvent>();
         this.MMEventStopListening<TopDownEngineEvent>();
+        this.MMEventStopListening<TimeCounterEvent>();
 
         for (int i = 0; i < minimapLocations.Length; ++i)
         {
             minimapLocations[i].minimapStage.CharacterEnteredStage -= OnCharacterEnteredStage;
         }
+        _minimapStageMap = null;
     }
 
     #endregion Methods

@@ -41,8 +41,8 @@ public class PauseGameEventListener : MonoBehaviour, MMEventListener<MMGameEvent
 
     protected virtual void ContinueGame()
     {
-        // A continue with no recorded start is ignored, so an unpause without an earlier pause
-        // sends nothing.
+        // A continue with no recorded start is ignored, so an unpause without an earlier pause, or
+        // a second continue after a reported break, sends nothing.
         if (_decisionStartTime == default)
             return;
 
@@ -52,6 +52,7 @@ public class PauseGameEventListener : MonoBehaviour, MMEventListener<MMGameEvent
         _decisionLast = _decisionEndTime - _decisionStartTime;
 
         ReportPauseGameTime(_decisionLast);
+        _decisionStartTime = default;
 
         UpdateEndTime();
         UpdateLastTime();

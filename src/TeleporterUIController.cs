@@ -29,12 +29,13 @@ public class TeleporterUIController : MonoBehaviour
     /// </summary>
     public void Initialize(List<TeleportData> teleportersCount) 
     {
-        // Initialize may run before this object's Awake, so the view is fetched here if still
-        // missing.
+        // Initialize may run before this object's Awake, so the view and the buttons (inactive
+        // ones too, as an object not yet woken may be inactive) are fetched here if still missing.
         if (!_teleporterUIView) 
         {
             _teleporterUIView = GetComponent<TeleporterUIView>();
         }
+        _teleportButtonList ??= teleportButtonParent.GetComponentsInChildren<TeleportButton>(true).ToList();
 
         _teleporterUIView.Initialize(_teleportButtonList);
         SetTeleportPoints(teleportersCount);

@@ -36,6 +36,8 @@ public class UIAudioController : MonoBehaviour, MMEventListener<UIEvent>, MMEven
     protected virtual void OnEnable()
     {
         this.MMEventStartListening<UIEvent>();
+        // An open panel hears its sliders again, as OnDisable stopped that.
+        if (soundFrame && soundFrame.gameObject.activeSelf) this.MMEventStartListening<SliderUIEvent>();
     }
 
     protected virtual void SetActiveSoundFrame(bool isActive)
@@ -88,12 +90,12 @@ public class UIAudioController : MonoBehaviour, MMEventListener<UIEvent>, MMEven
     }
 
     /// <summary>
-    /// SliderUIEvent listening is not stopped here, so disabling the object while the panel is open
-    /// leaves it subscribed.
+    /// SliderUIEvent listening is stopped here too; OnEnable starts it again if the panel is open.
     /// </summary>
     protected virtual void OnDisable()
     {
         this.MMEventStopListening<UIEvent>();
+        this.MMEventStopListening<SliderUIEvent>();
     }
 
     #endregion

@@ -39,6 +39,11 @@ public class UITrainView : ViewBase, MMEventListener<MMGameEvent>
         }
     }
 
+    private void OnDestroy()
+    {
+        this.MMEventStopListening<MMGameEvent>();
+    }
+
     public void OnMMEvent(MMGameEvent gameEvent)
     {
         switch (gameEvent.EventName)

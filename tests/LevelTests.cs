@@ -91,6 +91,15 @@ public class LevelTests
         Assert.Equal("Breaks", (string)Records(run, "time").Single()["body"]["type"]);
     }
 
+    /// <summary>Closing the pause menu's inventory raises inventoryClosing and then UnPause: two continues of one break.</summary>
+    [Fact]
+    public void ClosingTheInventoryPostsItsBreakOnce()
+    {
+        using var run = new GameRun();
+        Play(run, "key Pause", "click InventoryButton", "wait 1", "click CloseInventoryButton", "wait 1");
+        Assert.Equal("Breaks", (string)Assert.Single(Records(run, "time"))["body"]["type"]);
+    }
+
     [Fact]
     public void AVolumeSliderShowsItsPercentageAndSetsTheTrackVolume()
     {

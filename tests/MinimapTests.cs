@@ -1,4 +1,5 @@
 using System.Text.Json.Nodes;
+using UnityEngine;
 
 /// <summary>Level 1's minimap, played as `./play GarsaTo_Dev_Level1` does by a signed-in user.</summary>
 public class MinimapTests
@@ -46,12 +47,13 @@ public class MinimapTests
             "image MissionIcon: quest-unassigned\nimage MissionBackground: mission-background\ntext MissionName: SlimCows\nimage MissionIcon: quest-active", screens[4]);
     }
 
+    /// <summary>PageUp zooms in (a higher PPU, a closer view), PageDown out.</summary>
     [Fact]
     public void ArrowsPanAndTheZoomKeysZoomTheMinimapCameraWithinItsLimits()
     {
         using var run = new GameRun();
-        var screens = GameRun.Screens(Play(run, "key SwitchWeapon", "key PageDown", "show", "key PageDown", "key PageDown", "key PageDown", "key PageDown",
-            "hold Right 2", "hold Down 2", "show", "key PageUp", "key PageUp", "key PageUp", "key PageUp", "key PageUp", "hold Left 0.3", "show"));
+        var screens = GameRun.Screens(Play(run, "key SwitchWeapon", "key PageUp", "show", "key PageUp", "key PageUp", "key PageUp", "key PageUp",
+            "hold Right 2", "hold Down 2", "show", "key PageDown", "key PageDown", "key PageDown", "key PageDown", "key PageDown", "hold Left 0.3", "show"));
         Assert.Equal("camera MinimapCamera: (0.00, 1.50) ppu 24", Camera(screens[0]));
         Assert.Equal("camera MinimapCamera: (6.00, -2.50) ppu 48", Camera(screens[1]));
         Assert.Equal("camera MinimapCamera: (2.83, -2.50) ppu 16", Camera(screens[2]));
@@ -94,5 +96,39 @@ public class MinimapTests
         var output = run.Play(null, "type emailInputField ana@example.com", "type passwordInputField secreto1", "click loginButton", "wait 8",
             "click newGameButton", "wait 3", "click CloseInstructionsButton", "key SwitchWeapon", "show");
         Assert.Contains("sprite MinimapCharacterIcon: minimap-female", GameRun.Screens(output).Last());
+    }
+}
+
+/// <summary>The minimap manager's rooms, on objects made in this process (alone, as they share the player's lists).</summary>
+[Collection("Player in this process")]
+public class MinimapManagerTests
+{
+    [Fact]
+    public void AfterTheManagerIsDisabledAndEnabledAgainTheIconStillFollowsTheRooms()
+    {
+        var camera = new GameObject("MinimapCamera");
+        camera.AddComponent<UnityEngine.Experimental.Rendering.Universal.PixelPerfectCamera>();
+        var settings = ScriptableObject.CreateInstance<MinimapSettingsSO>();
+        settings.kingdomNames = new string[4];
+        var rooms = new[] { 0, 5 }.Select(x =>
+        {
+            var stage = new GameObject("Room" + x).AddComponent<MinimapStage>();
+            stage.transform.position = new Vector3(x, 0, 0);
+            return new MinimapStageLocation { minimapStage = stage, minimapLocation = stage.transform };
+        }).ToArray();
+        var manager = new GameObject("MinimapManager");
+        manager.SetActive(false);
+        var component = manager.AddComponent<MinimapManager>();
+        var icon = new GameObject("Icon").AddComponent<SpriteRenderer>();
+        var fields = new (string, object)[] { ("settings", settings), ("characterGenderSelected", ScriptableObject.CreateInstance<CharacterGenderSelectedSO>()),
+            ("cameraController", camera.AddComponent<MinimapCameraController>()), ("minimapLocations", rooms), ("minimapCharacterIcon", icon),
+            ("minimapQuestLocationParent", camera.transform) };
+        foreach (var (field, value) in fields) SceneFile.Set(component, field, value);
+        manager.SetActive(true);
+        manager.SetActive(false);
+        manager.SetActive(true);
+        rooms[1].minimapStage.CharacterEnteredStage?.Invoke(rooms[1].minimapStage);
+        manager.SetActive(false);
+        Assert.Equal(5, icon.transform.position.x);
     }
 }

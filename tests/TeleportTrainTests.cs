@@ -1,4 +1,5 @@
 using System.Text.Json.Nodes;
+using UnityEngine;
 
 /// <summary>Level 1's teleport pads and train station, played as `./play GarsaTo_Dev_Level1` does by a signed-in user.</summary>
 public class TeleportTrainTests
@@ -82,5 +83,35 @@ public class TeleportTrainTests
         var file = Directory.GetFiles(run.DataPath, "TrainManager_.inventory", SearchOption.AllDirectories).Single();
         var stations = ((JsonArray)JsonNode.Parse(File.ReadAllText(file))["data"]).Select(s => ((string)s["teleportName"], (bool)s["isActived"]));
         Assert.Equal(new[] { ("SunKingdom", true), ("WaterKingdom", false), ("EarthKingdom", false), ("FireKingdom", false) }, stations);
+    }
+}
+
+/// <summary>The teleport panel, on objects made in this process (alone, as they share the player's lists).</summary>
+[Collection("Player in this process")]
+public class TeleportPanelTests
+{
+    /// <summary>An inactive panel has not woken when it is initialized: its buttons are still set up, the unlocked one shown.</summary>
+    [Fact]
+    public void APanelInitializedBeforeItsAwakeSetsUpItsButtons()
+    {
+        var panel = new GameObject("TeleportPanel");
+        panel.SetActive(false);
+        var view = panel.AddComponent<TeleporterUIView>();
+        var controller = panel.AddComponent<TeleporterUIController>();
+        var buttons = new GameObject("TeleportButtons").transform;
+        buttons.SetParent(panel.transform);
+        SceneFile.Set(view, "teleportCanvas", new GameObject("TeleportFrame").transform);
+        SceneFile.Set(view, "teleportButtonTemplate", new GameObject("TeleportButtonTemplate").transform);
+        SceneFile.Set(controller, "teleportButtonParent", buttons);
+        var pads = new[] { true, false }.Select(unlocked =>
+        {
+            var button = new GameObject("TeleportButton").AddComponent<TeleportButton>();
+            button.transform.SetParent(buttons);
+            var name = SceneFile.Set(button, "teleportReference", ScriptableObject.CreateInstance<TeleportNameSO>()).TeleportReference;
+            SceneFile.Set(button, "textBox", new GameObject("TeleportName"));
+            return (button, data: new TeleportData { teleportName = name, isActived = unlocked });
+        }).ToList();
+        controller.Initialize(pads.Select(p => p.data).ToList());
+        Assert.Equal(new[] { true, false }, pads.Select(p => p.button.gameObject.activeSelf));
     }
 }

@@ -318,13 +318,14 @@ namespace GallaTix.GarsaTo.Handlers
         protected virtual void OnEnable()
         {
             this.MMEventStartListening<MMGameEvent>();
+            // The clock starts in Start; a re-enable after it restarts the count stopped in OnDisable.
+            if (runRoutine) StartCoroutine(TimeCounter());
         }
         
         protected virtual void OnDisable()
         {
             this.MMEventStopListening<MMGameEvent>();
-            // Also stops the clock and any colour lerp; re-enabling does not restart them because
-            // that happens only in Start.
+            // Also stops the clock and any colour lerp; re-enabling restarts the clock only.
             StopAllCoroutines();
         }
     }
