@@ -143,6 +143,7 @@ public class GameDataSaveLoaderController : MonoBehaviour
             .Catch(err =>
             {
                 Debug.LogError($"Error Getting game data: " + err.Message);
+                CheckForLoadingJson(null);
             });
     }
     

@@ -16,6 +16,9 @@ public sealed class GameRun : IDisposable
     /// <summary>The server stand-in's output so far: one line a request.</summary>
     public string ServerLog { get { lock (_log) return _log.ToString(); } }
 
+    /// <summary>Where the game server's host goes (null: the server stand-in); the sign-in hosts stay on the stand-in.</summary>
+    public string GameServer { get; set; }
+
     public GameRun()
     {
         Directory.CreateDirectory(DataPath);
@@ -48,7 +51,7 @@ public sealed class GameRun : IDisposable
         using var game = Start("Game.dll", scene ?? "", psi =>
         {
             psi.Environment["UNITY_DATA_PATH"] = DataPath;
-            psi.Environment["UNITY_HOST_MAP"] = $"identitytoolkit.googleapis.com={BaseUrl} securetoken.googleapis.com={BaseUrl} game-server.local={BaseUrl}";
+            psi.Environment["UNITY_HOST_MAP"] = $"identitytoolkit.googleapis.com={BaseUrl} securetoken.googleapis.com={BaseUrl} game-server.local={GameServer ?? BaseUrl}";
         });
         var stderr = game.StandardError.ReadToEndAsync();
         game.StandardInput.Write(string.Join("\n", commands) + "\n");
@@ -64,7 +67,7 @@ public sealed class GameRun : IDisposable
         using var game = Start("Game.dll", scene ?? "", psi =>
         {
             psi.Environment["UNITY_DATA_PATH"] = DataPath;
-            psi.Environment["UNITY_HOST_MAP"] = $"identitytoolkit.googleapis.com={BaseUrl} securetoken.googleapis.com={BaseUrl} game-server.local={BaseUrl}";
+            psi.Environment["UNITY_HOST_MAP"] = $"identitytoolkit.googleapis.com={BaseUrl} securetoken.googleapis.com={BaseUrl} game-server.local={GameServer ?? BaseUrl}";
         });
         var stderr = game.StandardError.ReadToEndAsync();
         var output = new System.Text.StringBuilder();

@@ -60,6 +60,16 @@ public class MainMenuTests
     }
 
     [Fact]
+    public void WhenTheCloudLoadFailsTheLocalSaveIsUsedAndTheMenuWorks()
+    {
+        using var run = Run(null, localDate: "2020-01-01T00:00:00");
+        run.GameServer = run.BaseUrl + "/down"; // the game server's every request fails (404)
+        var screens = Menu(run, "show", "click loadGameButton", "show");
+        Assert.Contains("button loadGameButton", screens[0]);
+        Assert.StartsWith(" (MMAdditiveLoadingScreen)", screens[1]);
+    }
+
+    [Fact]
     public void NewGameDeletesTheSavedDataAndLoadsTheFirstLevelThroughTheLoadingScreen()
     {
         using var run = Run("GarsaTo_Dev_Level2");
