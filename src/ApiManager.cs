@@ -114,6 +114,7 @@ public class ApiManager : MonoBehaviour
         {
             LoadBearerToken();
             LoadQueueOnce();
+            StartPumpIfNeeded();
         }
     }
 

@@ -31,4 +31,18 @@ public class ApiManagerQueueTests
         Assert.Equal(new[] { "POST /transactions -> 401", "POST /v1/token -> 200", "POST /transactions -> 200", "POST /articles -> 200" }, requests);
         Assert.DoesNotContain("articles", PlayerPrefs.GetString("RequestQueueOffline"));
     }
+
+    [Fact]
+    public void RequestsStoredByAnEarlierRunGoOutAtTheNextStart()
+    {
+        using var run = new GameRun();
+        run.AddUser("ana@example.com", "secreto1");
+        File.WriteAllText(Path.Combine(run.DataPath, "PlayerPrefs.json"), new System.Text.Json.Nodes.JsonObject
+        {
+            ["BearerToken"] = run.SignIn("ana@example.com", "secreto1"),
+            ["RequestQueueOffline"] = "{\"Requests\":[{\"Method\":\"POST\",\"Endpoint\":\"transactions\",\"JsonData\":\"{\\\"n\\\":1}\",\"IsEpCandidate\":false}]}",
+        }.ToJsonString());
+        run.Play(null, "wait 0.5");
+        Assert.Single(run.State["records"].AsObject().Single().Value["transactions"].AsArray());
+    }
 }
