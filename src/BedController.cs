@@ -55,10 +55,13 @@ public class BedController : MonoBehaviour
         canUse = true;
         passTime = 0f;
         SetAutoSave += AutoSave;
+        // A save whose debounce was stopped by OnDisable finishes now.
+        if (_isSavingCloud) StartCoroutine(FinishSaveCo());
     }
 
     void OnDisable()
     {
+        SetAutoSave -= AutoSave;
         StopAllCoroutines();
         if (feedback != null)
         {
