@@ -52,9 +52,10 @@ public class MainMenuView : ViewBase
     
     private void Awake()
     {
-        // Menu buttons are wired only after the save loader reports a load, so clicks before that
-        // do nothing. Each OnLoadGame adds another set of listeners.
-        GameDataSaveLoaderController.OnLoadGame += OnLoadGame;    
+        // Menu buttons are wired only after the save loader reports a load (at once if it already
+        // did), so clicks before that do nothing. Each OnLoadGame adds another set of listeners.
+        if (GameDataSaveLoaderController.IsGameLoaded) OnLoadGame();
+        else GameDataSaveLoaderController.OnLoadGame += OnLoadGame;    
     }
 
     private void OnDestroy()

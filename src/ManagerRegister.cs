@@ -305,12 +305,12 @@ public class ManagerRegister : MonoBehaviour
             }
         }
 
-        // Si la entrada es diferente a la válida, actualiza los campos
+        // Si la entrada es diferente a la válida, actualiza el campo que la tiene
         if (input != validInput)
         {
             foreach (var inputField in inputNumericFields)
             {
-                inputField.text = validInput;
+                if (inputField.text == input) inputField.text = validInput;
             }
         }
     }

@@ -29,7 +29,6 @@ public class SerializableDictionary<T,U>
    /// </summary>
    public void AddValueMap(Dictionary<T,U> values)
    {
-      dataMap.Clear();
       dataMap = values;
    }
 
