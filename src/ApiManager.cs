@@ -370,7 +370,7 @@ public class ApiManager : MonoBehaviour
     private IEnumerator SendOnceWithOptionalRefresh(RequestData req, Action<bool, string, bool> onDone)
     {
         // Primer intento
-        var wr = BuildUnityWebRequest(req);
+        using var wr = BuildUnityWebRequest(req);
         yield return wr.SendWebRequest();
 
         bool ok = wr.responseCode >= 200 && wr.responseCode <= 299;
@@ -399,7 +399,7 @@ public class ApiManager : MonoBehaviour
             if (refreshed)
             {
                 // Reintento una vez con el nuevo token
-                var wr2 = BuildUnityWebRequest(req);
+                using var wr2 = BuildUnityWebRequest(req);
                 yield return wr2.SendWebRequest();
 
                 bool ok2 = wr2.responseCode >= 200 && wr2.responseCode <= 299;
@@ -500,7 +500,7 @@ public class ApiManager : MonoBehaviour
         form.AddField("grant_type", "refresh_token");
         form.AddField("refresh_token", refreshToken);
 
-        UnityWebRequest www = UnityWebRequest.Post(url, form);
+        using UnityWebRequest www = UnityWebRequest.Post(url, form);
         www.downloadHandler = new DownloadHandlerBuffer();
 
         www.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");

@@ -18,6 +18,11 @@ public class ExitController : MonoBehaviour
         exitView.SetEnable(false);
     }
 
+    private void OnDestroy()
+    {
+        GameDataSaveLoaderController.OnGameSavedInCloud -= OnGameSavedInCloud;
+    }
+
     private void OnCancelPressed()
     {
         isEnabled = false;

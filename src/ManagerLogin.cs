@@ -134,8 +134,9 @@ public class ManagerLogin : MonoBehaviour
         if (!isInLoginScreen)
             return;
 
-        // Enter submits the login form only while the main screen is showing.
-        if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
+        // Enter submits the login form only while the main screen is showing and no login is
+        // pending (the loading overlay is up).
+        if (!loadingScreen.blocksRaycasts && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)))
         {
             LoginButtonClicked();
         }
@@ -576,6 +577,7 @@ private void OnAccountDeleted(string message)
                         loginDataSO.userEmail = email;
                         genderController.Initialize();
                         OnLoginSuccess?.Invoke();
+                        yield break;
                     }
                     else
                     {
@@ -599,8 +601,8 @@ private void OnAccountDeleted(string message)
                     }
                 }
 
-                // Also runs after a successful login; since the scene change is deferred, the
-                // player may briefly see the failure text.
+                // Runs only after a failed login; a successful one leaves above with the overlay up
+                // until the scene changes.
                 messageText.text = "Inicio de sesión fallido";
                 loadingScreen.alpha =  0f;
                 loadingScreen.blocksRaycasts = false;

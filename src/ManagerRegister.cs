@@ -421,7 +421,7 @@ public class ManagerRegister : MonoBehaviour
                     errorController.ShowError(errorMessage, $"{webRequest.responseCode}");
                 }
 
-                ServerResponse?.Invoke(errorMessage);
+                ServerResponse?.Invoke(null); // callers take null as no data
             }
             else
             {
@@ -430,7 +430,7 @@ public class ManagerRegister : MonoBehaviour
                 // Validar que la respuesta no sea nula o vacía
                 if (string.IsNullOrEmpty(responseContent))
                 {
-                    ServerResponse?.Invoke("El servidor devolvió una respuesta vacía.");
+                    ServerResponse?.Invoke(null); // an empty body is no data too
                 }
                 else
                 {

@@ -12,6 +12,7 @@ public class StorageIconView : MonoBehaviour
     private float cooldownDuration;
 
     private LTDescr hideTween;
+    private int cooldownTweenId = -1, forceHideTweenId = -1;
     private bool isCooldown;
 
     private void Awake()
@@ -38,6 +39,9 @@ public class StorageIconView : MonoBehaviour
         {
             LeanTween.cancel(hideTween.id);
         }
+        // The earlier trigger's other delayed calls are cancelled too, so they cannot end this one.
+        LeanTween.cancel(cooldownTweenId);
+        LeanTween.cancel(forceHideTweenId);
 
         // All three delayed calls ignore time scale, so the icon still hides and recovers while
         // the game is paused.
@@ -46,19 +50,19 @@ public class StorageIconView : MonoBehaviour
             iconImage.enabled = false;
         }).setIgnoreTimeScale(true);
 
-        // Only hideTween is tracked, so ForceHide cannot cancel this call or the next one; they
-        // still fire later.
-        LeanTween.delayedCall(cooldownDuration + displayDuration, () =>
+        // ForceHide does not cancel this call or the next one; they still fire later, unless a new
+        // Trigger cancels them first.
+        cooldownTweenId = LeanTween.delayedCall(cooldownDuration + displayDuration, () =>
         {
             isCooldown = false;
             iconImage.enabled = false;
-        }).setIgnoreTimeScale(true);
+        }).setIgnoreTimeScale(true).id;
 
         // Runs two seconds after cooldown ends and clears state again through ForceHide.
-        LeanTween.delayedCall(cooldownDuration + displayDuration + 2, () =>
+        forceHideTweenId = LeanTween.delayedCall(cooldownDuration + displayDuration + 2, () =>
         {
             ForceHide();
-        }).setIgnoreTimeScale(true);
+        }).setIgnoreTimeScale(true).id;
     }
 
     public void ForceHide()
