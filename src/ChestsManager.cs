@@ -90,8 +90,7 @@ public class ChestsManager : MonoBehaviour, MMEventListener<ChestEvent>
 
     protected IEnumerator SubHidePopUp()
     {
-        float  timeShowingPopUp = settings.timeShowingPopUp;
-        yield return new WaitForSeconds(timeShowingPopUp);
+        yield return new WaitForSeconds(settings.timeShowingPopUp);
         
         hudView.HideChestPopUp();
         _showingChestPopUp = false;
