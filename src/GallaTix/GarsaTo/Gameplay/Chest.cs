@@ -124,9 +124,8 @@ namespace GallaTix.GarsaTo.Gameplay
             }
             else 
             {
-                string playerIDAsk = LevelManager.Instance.Players[0].PlayerID;
                 MMInventoryEvent.Trigger(MMInventoryEventType.Pick, null, _currentInventory.name, itemToGive, itemQuantity, 0,
-                   playerIDAsk, ItemSourceType.Pickable);
+                   LevelManager.Instance.Players[0].PlayerID, ItemSourceType.Pickable);
                 ChestInteracting();
             }
         }
