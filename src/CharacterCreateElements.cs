@@ -135,9 +135,8 @@ public class CharacterCreateElements : CharacterAbility
         // destroyed.
         if (elementCreated.TryGetComponent(out Health characterHealth))
         {
-            var characterHealthRef = characterHealth;
-            characterHealthRef.OnDeath += ElementDestroyed;
-            _elementsCreated.Add(characterHealthRef);
+            characterHealth.OnDeath += ElementDestroyed;
+            _elementsCreated.Add(characterHealth);
         }
     }
     
