@@ -53,8 +53,7 @@ public class CharacterDeadLoot : CharacterAbility, MMEventListener<TopDownEngine
             // inventory.
             var newQuantity = -itemQuantity;
             
-            var id = LevelManager.Instance.Players[0].PlayerID;
-            MMInventoryEvent.Trigger(MMInventoryEventType.Pick, null, inventoryName, coin, newQuantity, 0, id);
+            MMInventoryEvent.Trigger(MMInventoryEventType.Pick, null, inventoryName, coin, newQuantity, 0, LevelManager.Instance.Players[0].PlayerID);
         }
     }
 
