@@ -40,9 +40,7 @@ public class FishingUIView : MonoBehaviour
         {
             Transform fishingSequenceTemplate = Instantiate(_fishingSequenceTemplate.transform, templateParent);
             fishingSequenceTemplate.gameObject.SetActive(false);
-            FishingSequenceTemplate getFishingSequenceTemplate =
-                fishingSequenceTemplate.GetComponent<FishingSequenceTemplate>();
-            _templatesCreated.Add(getFishingSequenceTemplate);
+            _templatesCreated.Add(fishingSequenceTemplate.GetComponent<FishingSequenceTemplate>());
         }
         
         SetActiveFishingPanel(false);
