@@ -11,7 +11,7 @@ public class BoardPieceData
     public Sprite overlaySprite;
     public Sprite connectedSprite;
     public Sprite selectedSprite;
-    public PiecesPuzzleKind piecePieceKind;
+    public PiecesPuzzleKind pieceKind;
 
     /// <summary>
     /// Holds a quarter turn count, not degrees.

@@ -104,7 +104,7 @@ public class BoardPieceHandler : MonoBehaviour, IPointerEnterHandler, IPointerCl
         _rotationAngle = data.rotationAngle;
         _rotationSpeed = data.rotationSpeed;
         _rotationLimit = data.rotationLimit;
-        _pieceKind = data.piecePieceKind;
+        _pieceKind = data.pieceKind;
 
         _isRotating = false;
 

@@ -116,7 +116,7 @@ public class PiecesPuzzleBuilder
             rotationAngle = _rotationAngle,
             rotationSpeed = _rotationSpeed,
             rotationLimit = _rotationLimit,
-            piecePieceKind = _kind
+            pieceKind = _kind
         };
         
         createdPiece.Initialize(pieceData);
