@@ -16,7 +16,7 @@ public class BoardPieceData
     /// <summary>
     /// Holds a quarter turn count, not degrees.
     /// </summary>
-    public float initialAngle;
+    public float initialRotationCount;
     public float rotationAngle;
     public float rotationSpeed;
     public float rotationLimit;

@@ -96,9 +96,9 @@ public class BoardPieceHandler : MonoBehaviour, IPointerEnterHandler, IPointerCl
         _connectedSprite = data.connectedSprite;
         _selectedSprite = data.selectedSprite;
         _connectionSprite = data.connectionSprite;
-        // initialAngle carries a count of quarter turns (0 to 3 from the creating state), not
+        // initialRotationCount carries a count of quarter turns (0 to 3 from the creating state), not
         // degrees; the cast drops any fraction.
-        _initialRotationCounts = (int)data.initialAngle;
+        _initialRotationCounts = (int)data.initialRotationCount;
         // The starting angle is read from the prefab's current z rotation, not from the data.
         _initialAngle = pieceOverlayImage.transform.eulerAngles.z;
         _rotationAngle = data.rotationAngle;

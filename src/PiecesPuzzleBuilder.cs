@@ -18,7 +18,7 @@ public class PiecesPuzzleBuilder
 
     private PiecesPuzzleKind _kind;
 
-    private float _initialAngle;
+    private float _initialRotationCount;
     private float _rotationAngle;
     private float _rotationSpeed;
     private float _rotationLimit;
@@ -37,9 +37,9 @@ public class PiecesPuzzleBuilder
         return this;
     }
 
-    public PiecesPuzzleBuilder WithInitialAngle(float angle)
+    public PiecesPuzzleBuilder WithInitialRotationCount(float count)
     {
-        _initialAngle = angle;
+        _initialRotationCount = count;
         return this;
     }
 
@@ -112,7 +112,7 @@ public class PiecesPuzzleBuilder
             connectedSprite = _connectedSprite,
             connectionSprite = _connectionSprite,
             selectedSprite = _selectedSprite,
-            initialAngle = _initialAngle,
+            initialRotationCount = _initialRotationCount,
             rotationAngle = _rotationAngle,
             rotationSpeed = _rotationSpeed,
             rotationLimit = _rotationLimit,

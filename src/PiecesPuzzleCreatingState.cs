@@ -45,7 +45,7 @@ public class PiecesPuzzleCreatingState : BaseStateBehaviour<PiecesPuzzleEntity>
         {
             BoardPieceHandler boardPiece = _creator.FromPrefab(_machineEntity.Settings.boardPiece)
                                                    .WithParent(_machineEntity.BoardParent)
-                                                   .WithInitialAngle(SetInitialAngle())
+                                                   .WithInitialRotationCount(GetInitialRotationCount())
                                                    .WithRotationAngle(_machineEntity.Settings.boardPieceSettings
                                                                        .rotationAngle)
                                                    .WithRotationSpeed(_machineEntity.Settings.boardPieceSettings
@@ -83,7 +83,7 @@ public class PiecesPuzzleCreatingState : BaseStateBehaviour<PiecesPuzzleEntity>
     /// <summary>
     /// Returns 0 to 3 inclusive, the number of quarter turns each piece starts with.
     /// </summary>
-    private int SetInitialAngle()
+    private int GetInitialRotationCount()
     {
         return Random.Range(0, 4);
     }

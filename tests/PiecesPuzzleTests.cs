@@ -102,7 +102,7 @@ public class PiecesPuzzleBoardTests
         Child<Image>("pieceConnectionImage");
         Child<Image>("selectedPieceImage");
         Child<TextMeshProUGUI>("pieceKindText");
-        piece.Initialize(new BoardPieceData { initialAngle = turns, rotationAngle = 90, rotationSpeed = 720, rotationLimit = 1 });
+        piece.Initialize(new BoardPieceData { initialRotationCount = turns, rotationAngle = 90, rotationSpeed = 720, rotationLimit = 1 });
         piece.SetConnectors(sides);
         piece.SetPieceActive(true);
         Time.timeScale = 1;
