@@ -301,14 +301,14 @@ public class PiecesPuzzleEntity : MMPersistentBase
     {
         if (_isTimerRunning)
         {
-            float keyPickUpTime = Time.time - _startTime;
+            float elapsedTime = Time.time - _startTime;
 
             TimeData timeData = new TimeData()
             {
                 type = "Riddles",
-                init = DateTime.Now.AddSeconds(-keyPickUpTime).ToString("o"),
+                init = DateTime.Now.AddSeconds(-elapsedTime).ToString("o"),
                 end = DateTime.Now.ToString("o"),
-                minutes = keyPickUpTime / 60,
+                minutes = elapsedTime / 60,
                 scene = SceneManager.GetActiveScene().name,
                 save_id = GameDataSaveLoaderController.SaveId,
                 sourceId = Application.version
