@@ -11,12 +11,12 @@ public class BoardPieceData
     public Sprite overlaySprite;
     public Sprite connectedSprite;
     public Sprite selectedSprite;
-    public PiecesPuzzleKind piecePieceKind;
+    public PiecesPuzzleKind pieceKind;
 
     /// <summary>
     /// Holds a quarter turn count, not degrees.
     /// </summary>
-    public float initialAngle;
+    public float initialRotationCount;
     public float rotationAngle;
     public float rotationSpeed;
     public float rotationLimit;
