@@ -24,9 +24,9 @@ public class ArmorInventory : InventoryItem
         }
         
         // Fails if the owner has no CharacterHealth component.
-        if (TargetInventory(playerID).Owner.TryGetComponent(out CharacterHealth weapon))
+        if (TargetInventory(playerID).Owner.TryGetComponent(out CharacterHealth health))
         {
-            weapon.ChangeArmorValue(armorValue);
+            health.ChangeArmorValue(armorValue);
             return true;
         }
 

@@ -121,8 +121,8 @@ public class StatusDisplay : InventoryDetails
              }
              else if (itemClass == ItemClasses.Armor)
              {
-                 ArmorInventory weaponData = (ArmorInventory)item;
-                 Quantity.text = weaponData.armorValue.ToString();
+                 ArmorInventory armorData = (ArmorInventory)item;
+                 Quantity.text = armorData.armorValue.ToString();
              }
         }
 
