@@ -13,17 +13,17 @@ public class BlacksmithReceiptHandler
         bool value = false;
         foreach (var item in receipt.receiptItems)
         {
-            InventoryItem inventoryItem = GetInventoryItem(inventory, receipt.itemCrafted.inventoryItem);
-            InventoryItem crafItem = GetInventoryItem(inventory, item.inventoryItem);
+            InventoryItem craftedItem = GetInventoryItem(inventory, receipt.itemCrafted.inventoryItem);
+            InventoryItem ingredientItem = GetInventoryItem(inventory, item.inventoryItem);
             // Once the crafted item is found in this inventory, the recipe does not count here,
             // whatever the other ingredients are.
-            if (crafItem == null && inventoryItem != null)
+            if (ingredientItem == null && craftedItem != null)
             {
                 break;
             }
             // The first ingredient with enough quantity is enough; the remaining ingredients are
             // not checked here.
-            if (crafItem != null && inventoryItem == null && inventory.GetQuantity(item.inventoryItem.ItemID) >= item.itemQuantity)
+            if (ingredientItem != null && craftedItem == null && inventory.GetQuantity(item.inventoryItem.ItemID) >= item.itemQuantity)
             {
                  value = true;
                  break;
