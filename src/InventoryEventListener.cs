@@ -57,33 +57,33 @@ public class InventoryEventListener : MonoBehaviour, MMEventListener<MMInventory
         return item.ItemID.Contains("Orc_Coin") || item.ItemID.Contains("Coin");
     }
 
-    private void ReportTransaction(MMInventoryEvent item)
+    private void ReportTransaction(MMInventoryEvent inventoryEvent)
     {
         // Defaults to CashIn; only a negative Pick or any Drop turns it into CashOut.
         var actionType = ActionType.CashIn;
 
-        if (item.InventoryEventType == MMInventoryEventType.Pick)
+        if (inventoryEvent.InventoryEventType == MMInventoryEventType.Pick)
         {
-            if (item.Quantity > 0)
+            if (inventoryEvent.Quantity > 0)
             {
                 actionType = ActionType.CashIn;
             }
-            else if (item.Quantity < 0)
+            else if (inventoryEvent.Quantity < 0)
             {
                 actionType = ActionType.CashOut;
             }
         }
-        else if (item.InventoryEventType == MMInventoryEventType.Drop)
+        else if (inventoryEvent.InventoryEventType == MMInventoryEventType.Drop)
         {
             actionType = ActionType.CashOut;
         }
 
         // The backend always receives a non-negative value; direction lives in the action field.
         // Example: quantity -5 sends value 5.
-        int amount = item.Quantity < 0 ? -item.Quantity : item.Quantity;
+        int amount = inventoryEvent.Quantity < 0 ? -inventoryEvent.Quantity : inventoryEvent.Quantity;
         // Exact match here, unlike IsCurrency: only the ID "Orc_Coin" maps to Orc, every other
         // coin ID to Common.
-        string currencyCode = item.EventItem.ItemID == "Orc_Coin" ? 
+        string currencyCode = inventoryEvent.EventItem.ItemID == "Orc_Coin" ? 
             CurrencyType.Orc.ToString() : 
             CurrencyType.Common.ToString();
 
@@ -91,37 +91,37 @@ public class InventoryEventListener : MonoBehaviour, MMEventListener<MMInventory
         string entity = TransactionEntity.Other.ToString();
         string transactionType = TransactionTypes.Consumables.ToString();
 
-        if (item.Source == ItemSourceType.NPC)
+        if (inventoryEvent.Source == ItemSourceType.NPC)
         {
             entity = TransactionEntity.NPC.ToString();
             transactionType = TransactionTypes.Quest.ToString();
         }
-        else if (item.Source == ItemSourceType.TreasureChest)
+        else if (inventoryEvent.Source == ItemSourceType.TreasureChest)
         {
             entity = TransactionEntity.Chest.ToString();
             transactionType = TransactionTypes.Pickup.ToString();
         }
-        else if (item.Source == ItemSourceType.Trader)
+        else if (inventoryEvent.Source == ItemSourceType.Trader)
         {
             entity = TransactionEntity.Trader.ToString();
             transactionType = TransactionTypes.Merchants.ToString();
         }
-        else if (item.Source == ItemSourceType.Orc)
+        else if (inventoryEvent.Source == ItemSourceType.Orc)
         {
             entity = TransactionEntity.Orc.ToString();
             transactionType = TransactionTypes.Merchants.ToString();
         }
-        else if (item.Source == ItemSourceType.Enemy)
+        else if (inventoryEvent.Source == ItemSourceType.Enemy)
         {
             entity = TransactionEntity.Enemy.ToString();
             transactionType = TransactionTypes.Pickup.ToString();
         }
-        else if (item.Source == ItemSourceType.Puzzle)
+        else if (inventoryEvent.Source == ItemSourceType.Puzzle)
         {
             entity = TransactionEntity.Puzzle.ToString();
             transactionType = TransactionTypes.Pickup.ToString();
         }
-        else if (item.Source == ItemSourceType.Shop)
+        else if (inventoryEvent.Source == ItemSourceType.Shop)
         {
             // Shop events produce no transaction at all.
             return; // Exclude shop source
@@ -144,29 +144,29 @@ public class InventoryEventListener : MonoBehaviour, MMEventListener<MMInventory
         ApiManager.Instance.PostRequest("transactions", json, null, true);
     }
 
-    private void ReportItem(MMInventoryEvent item)
+    private void ReportItem(MMInventoryEvent inventoryEvent)
     {
         // Drops, uses and negative quantities remove articles; everything else, including
         // ContentChanged and UseRequest with positive quantity, adds them.
-        if (item.InventoryEventType == MMInventoryEventType.Drop || 
-            item.InventoryEventType == MMInventoryEventType.ItemUsed || 
-            item.Quantity < 0)
+        if (inventoryEvent.InventoryEventType == MMInventoryEventType.Drop || 
+            inventoryEvent.InventoryEventType == MMInventoryEventType.ItemUsed || 
+            inventoryEvent.Quantity < 0)
         {
             // The quantity goes out as a positive count in the query string. Example: -3 sends
             // quantity=3.
-            int value1 = item.Quantity < 0 ? -item.Quantity : item.Quantity;
-            string endpoint = $"articles?id_game={item.EventItem.ItemID}&save_id={GameDataSaveLoaderController.SaveId}&quantity={value1}";
+            int quantity = inventoryEvent.Quantity < 0 ? -inventoryEvent.Quantity : inventoryEvent.Quantity;
+            string endpoint = $"articles?id_game={inventoryEvent.EventItem.ItemID}&save_id={GameDataSaveLoaderController.SaveId}&quantity={quantity}";
             ApiManager.Instance.DeleteRequest(endpoint, null, true);
         }
         else
         {
             // Only reached with a non-negative quantity, since negatives take the delete branch.
-            int value2 = item.Quantity < 0 ? -item.Quantity : item.Quantity;
+            int quantity = inventoryEvent.Quantity < 0 ? -inventoryEvent.Quantity : inventoryEvent.Quantity;
             var articleData = new ArticleData
             {
-                value = value2,
-                name = item.EventItem.ItemName,
-                id_game = item.EventItem.ItemID,
+                value = quantity,
+                name = inventoryEvent.EventItem.ItemName,
+                id_game = inventoryEvent.EventItem.ItemID,
                 save_id = GameDataSaveLoaderController.SaveId,
                 sourceId = Application.version
             };
