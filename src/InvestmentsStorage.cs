@@ -207,10 +207,10 @@ public class InvestmentsStorage : MonoBehaviour, MMEventListener<MMGameEvent>
         }
 
         InvestStorageSave investStorageSave = _investStorage.ToSaveData();
-        string str1 = _saveFileAndFolderGetter.DetermineSaveName(_saveFileExtension);
-        string str2 = _saveFileAndFolderGetter.DetermineUserNameFolder(_saveFolderName);
+        string saveFile = _saveFileAndFolderGetter.DetermineSaveName(_saveFileExtension);
+        string saveFolder = _saveFileAndFolderGetter.DetermineUserNameFolder(_saveFolderName);
         
-        MMSaveLoadManager.Save(investStorageSave, str1, str2);
+        MMSaveLoadManager.Save(investStorageSave, saveFile, saveFolder);
     }
 
     /// <summary>
@@ -219,10 +219,10 @@ public class InvestmentsStorage : MonoBehaviour, MMEventListener<MMGameEvent>
     /// </summary>
     public void LoadInvestments()
     {
-        string str1 = _saveFileAndFolderGetter.DetermineSaveName(_saveFileExtension);
-        string str2 = _saveFileAndFolderGetter.DetermineUserNameFolder(_saveFolderName);
+        string saveFile = _saveFileAndFolderGetter.DetermineSaveName(_saveFileExtension);
+        string saveFolder = _saveFileAndFolderGetter.DetermineUserNameFolder(_saveFolderName);
         
-        InvestStorageSave save = (InvestStorageSave) MMSaveLoadManager.Load(typeof (InvestStorageSave), str1, str2);
+        InvestStorageSave save = (InvestStorageSave) MMSaveLoadManager.Load(typeof (InvestStorageSave), saveFile, saveFolder);
 
         if (save != null && save.investData != null)
         {
