@@ -38,12 +38,12 @@ public class InvestmentInventoryDisplayTemplate : InvestmentDisplayTemplate
     public override void ActivateMortgage()
     {
         base.ActivateMortgage();
-        bool currentMoney = _currentMoney > 0;
+        bool hasMoney = _currentMoney > 0;
         bool maxContributeReached = _item.MaxContributeReached();
         bool isBought = _item.InvestState == InvestStates.Bought;
         // The contribute button appears only with money above zero, a Bought item, and
         // MaxContributeReached returning true.
-        bool isActive = currentMoney && isBought && maxContributeReached;
+        bool isActive = hasMoney && isBought && maxContributeReached;
         SetActiveContributeButton(isActive);
     }
 
