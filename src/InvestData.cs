@@ -139,10 +139,9 @@ public class InvestData
         return _daysInDebt <= 0;
     }
     /// <summary>
-    /// Returns true while contributions are still below the cap, which is the opposite of what the
-    /// name suggests.
+    /// Returns true while contributions are still below the cap.
     /// </summary>
-    public bool MaxContributeReached() 
+    public bool IsBelowMaxContribute() 
     {
         return _dailyContribute < maxDailyContribute;
     }

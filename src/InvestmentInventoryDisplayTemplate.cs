@@ -39,11 +39,11 @@ public class InvestmentInventoryDisplayTemplate : InvestmentDisplayTemplate
     {
         base.ActivateMortgage();
         bool hasMoney = _currentMoney > 0;
-        bool maxContributeReached = _item.MaxContributeReached();
+        bool belowMaxContribute = _item.IsBelowMaxContribute();
         bool isBought = _item.InvestState == InvestStates.Bought;
         // The contribute button appears only with money above zero, a Bought item, and
-        // MaxContributeReached returning true.
-        bool isActive = hasMoney && isBought && maxContributeReached;
+        // IsBelowMaxContribute returning true.
+        bool isActive = hasMoney && isBought && belowMaxContribute;
         SetActiveContributeButton(isActive);
     }
 
