@@ -106,7 +106,7 @@ public class InventoryInvestmentUIController : MonoBehaviour, MMEventListener<UI
             CheckContributeLimitReached();
 
             _currentSelection.DesactiveInvestmentInteraction();
-            _inventoryItem.SetDailyContribute(_moneyExpensed);
+            _inventoryItem.AddToDailyContribute(_moneyExpensed);
             _inventoryItem.SetSingleDayContribute(_moneyExpensed);
 
             // Raised after the item has been updated, so listeners see the new contribution.

@@ -105,9 +105,9 @@ public class InvestData
 
 
     /// <summary>
-    /// Despite its name, this adds to the running contribution total rather than replacing it.
+    /// Adds to the running contribution total rather than replacing it.
     /// </summary>
-    public void SetDailyContribute(int contribute) 
+    public void AddToDailyContribute(int contribute) 
     {
         _dailyContribute += contribute;
     }

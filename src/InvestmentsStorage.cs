@@ -263,7 +263,7 @@ public class InvestmentsStorage : MonoBehaviour, MMEventListener<MMGameEvent>
                     _currentOrder = Mathf.Max(_currentOrder, data.investmentOrder);
                     npcData.SetInitialDaysInDebt(data.initialDaysInDebt);
                     npcData.SetDaysInDebt(data.daysInDebt);
-                    npcData.SetDailyContribute(data.dailyContribute);
+                    npcData.AddToDailyContribute(data.dailyContribute);
                     npcData.SetSingleDayContribute(data.singleDayContribute);
                 }
             }

@@ -152,7 +152,7 @@ public class InvestmentTests
     {
         var farm = new InvestData { investMoney = 2, dailyEarned = 1, mortgageExpense = 10 };
         farm.SetGrossPercentage();
-        farm.SetDailyContribute(2);
+        farm.AddToDailyContribute(2);
         farm.SetInvesState(InvestStates.Mortgaged);
         farm.SetInitialDaysInDebt(2);
         farm.SetDaysInDebt(2);
