@@ -123,11 +123,11 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
         int interestRate = _loanRate;
 
         AddMoneyToInventory(dailyEarned);
-        AddToDailyEarnings(netPerformance);
+        SetDailyEarnings(netPerformance);
         AddToTotalEarnings(netPerformance);
-        AddToDialyDebt(dailyDebt);
+        SetDailyDebt(dailyDebt);
         AddToTotalDebt(dailyDebt);
-        AddToInterestRate(interestRate);
+        SetInterestRate(interestRate);
 
         Debug.Log("daily debt: "+dailyDebt.ToString());
 
@@ -461,9 +461,9 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
     }
 
     /// <summary>
-    /// Despite the Add prefix, this overwrites the daily value; only the total accumulates.
+    /// Overwrites the daily value; only the total accumulates.
     /// </summary>
-    private void AddToDailyEarnings(int dailyEarnings) 
+    private void SetDailyEarnings(int dailyEarnings) 
     {
         _dailyPerformance = dailyEarnings;
 
@@ -476,7 +476,7 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
         _totalEarnings += amount;
     }
 
-    private void AddToDialyDebt(int amount) 
+    private void SetDailyDebt(int amount) 
     {
         _dailyDebt = amount;
         Debug.Log("daily debpt 2: "+_dailyDebt.ToString());
@@ -485,7 +485,7 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
     {
         _totalDebt += amount;
     }
-    private void AddToInterestRate(int interestRate) 
+    private void SetInterestRate(int interestRate) 
     {
         _interestRate = interestRate;
     }
@@ -702,7 +702,7 @@ public class InvestController : MMPersistentBase, MMEventListener<BankEvent>,MME
             case DropValueTypes.Percentage:
                 // Sets the loan rate and immediately records it as the current interest rate.
                 SetLoanRate(eventType.CurrentValue);
-                AddToInterestRate(_loanRate);
+                SetInterestRate(_loanRate);
                 break;
 
 
