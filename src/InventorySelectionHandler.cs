@@ -50,9 +50,7 @@ public class InventorySelectionHandler : MonoBehaviour, MMEventListener<MMInvent
 			return;
 		}
 
-		MMInventoryEventType inventoryEventType = eventType.InventoryEventType;
-
-		switch (inventoryEventType)
+		switch (eventType.InventoryEventType)
 		{
 			case MMInventoryEventType.Click:
 				SetCurrentItemSelected();

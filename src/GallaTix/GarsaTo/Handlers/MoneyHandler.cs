@@ -101,17 +101,15 @@ namespace GallaTix.GarsaTo.Handlers
 
         public void AddMoney(int amount, ItemSourceType source = ItemSourceType.Loot)
         {
-            var _amount = amount;
-            
             // The local field is overwritten with the amount instead of being added to it, but the
             // pick event still adds the amount to the inventory.
-            _coinsQuantity = _amount;
+            _coinsQuantity = amount;
             GetMoneyInventory();
             
             string playerID = LevelManager.Instance.Players[0].PlayerID;
             // Uses the first player's id; needs LevelManager and at least one player, and a
             // resolved inventory, or this throws.
-            MMInventoryEvent.Trigger(MMInventoryEventType.Pick, null, _coinInventory.name, coinReference, _amount, 0, playerID, source);
+            MMInventoryEvent.Trigger(MMInventoryEventType.Pick, null, _coinInventory.name, coinReference, amount, 0, playerID, source);
         }
         
         public void AddOrcMoney(int amount, ItemSourceType source = ItemSourceType.Loot)
