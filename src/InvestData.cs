@@ -99,7 +99,7 @@ public class InvestData
     {
         // Daily earnings per unit invested. For example, 50 earned on 1000 invested gives 0.05;
         // when nothing is invested the value is 1.
-        _grossPercentage = investMoney > 0 ? (float)dailyEarned/(float)investMoney : 1;
+        _grossPercentage = investMoney > 0 ? (float)dailyEarned/investMoney : 1;
     }
 
 
@@ -153,23 +153,17 @@ public class InvestData
     {
         // Contributions earn at the same gross rate as the base investment. For example, 50 + 200
         // * 0.05 = 60.
-        int investmentEarn = (int)(dailyEarned + DailyContribute * GrossPercentage);
-        
-        return investmentEarn;
+        return (int)(dailyEarned + DailyContribute * GrossPercentage);
     }
     public int GetMortgagedExpense() 
     {
 
-        int mortgageValue = (int)(mortgageExpense + (float)DailyContribute);
-
-        return mortgageValue;
+        return (int)(mortgageExpense + (float)DailyContribute);
     }
     public int GetSellValue() 
     {
 
-        int _sellValue = (int)(sellValue + (float)DailyContribute);
-
-        return _sellValue;
+        return (int)(sellValue + (float)DailyContribute);
     }
     #endregion
 
