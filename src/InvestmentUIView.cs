@@ -150,8 +150,8 @@ public class InvestmentUIView : BankStoreUIController
     /// </summary>
     protected virtual void SetProgressBar()
     {
-        float increasedMoneyFloat = (float)_globalContributed;
-        float maxAcceptedMoney = (float)_maxInvestmentContribute;
+        float increasedMoneyFloat = _globalContributed;
+        float maxAcceptedMoney = _maxInvestmentContribute;
         float ratio = maxAcceptedMoney != 0f ? increasedMoneyFloat / maxAcceptedMoney : 0f;
         investmentProgressBar.fillAmount = ratio;
     }

@@ -34,11 +34,11 @@ public class MoneyLoanRateCalculator
     /// </summary>
     private int LinearEquation(int progress)
     {
-        float x = (float)progress;
-        float valueB = (float)maxRate;
+        float x = progress;
+        float valueB = maxRate;
         float valueA = 1f;
-        float rest = (float)minQuest - (float)maxQuest;
-        valueA = (float)minRate - (float)maxRate;
+        float rest = (float)minQuest - maxQuest;
+        valueA = (float)minRate - maxRate;
         return (int)Mathf.Abs((rest / valueA) * x - valueB);
     }
 }
