@@ -59,13 +59,11 @@ public class CashProfileController : ControllerBase, MMEventListener<MMInventory
             // damage is shown instead of the first.
             if (meleeWeapon.Length > 1)
             {
-                MeleeWeapon weapon = meleeWeapon[1];
-                attackText.text = weapon.MinDamageCaused.ToString();
+                attackText.text = meleeWeapon[1].MinDamageCaused.ToString();
             }
             else if (meleeWeapon.Length > 0)
             {
-                MeleeWeapon weapon = meleeWeapon[0];
-                attackText.text = weapon.MinDamageCaused.ToString();
+                attackText.text = meleeWeapon[0].MinDamageCaused.ToString();
             }
         }
     }
