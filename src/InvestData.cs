@@ -99,15 +99,15 @@ public class InvestData
     {
         // Daily earnings per unit invested. For example, 50 earned on 1000 invested gives 0.05;
         // when nothing is invested the value is 1.
-        _grossPercentage = investMoney > 0 ? (float)dailyEarned/(float)investMoney : 1;
+        _grossPercentage = investMoney > 0 ? (float)dailyEarned/investMoney : 1;
     }
 
 
 
     /// <summary>
-    /// Despite its name, this adds to the running contribution total rather than replacing it.
+    /// Adds to the running contribution total rather than replacing it.
     /// </summary>
-    public void SetDailyContribute(int contribute) 
+    public void AddToDailyContribute(int contribute) 
     {
         _dailyContribute += contribute;
     }
@@ -139,10 +139,9 @@ public class InvestData
         return _daysInDebt <= 0;
     }
     /// <summary>
-    /// Returns true while contributions are still below the cap, which is the opposite of what the
-    /// name suggests.
+    /// Returns true while contributions are still below the cap.
     /// </summary>
-    public bool MaxContributeReached() 
+    public bool IsBelowMaxContribute() 
     {
         return _dailyContribute < maxDailyContribute;
     }
@@ -154,23 +153,17 @@ public class InvestData
     {
         // Contributions earn at the same gross rate as the base investment. For example, 50 + 200
         // * 0.05 = 60.
-        int investmentEarn = (int)(dailyEarned + DailyContribute * GrossPercentage);
-        
-        return investmentEarn;
+        return (int)(dailyEarned + DailyContribute * GrossPercentage);
     }
     public int GetMortgagedExpense() 
     {
 
-        int mortgageValue = (int)(mortgageExpense + (float)DailyContribute);
-
-        return mortgageValue;
+        return (int)(mortgageExpense + (float)DailyContribute);
     }
     public int GetSellValue() 
     {
 
-        int _sellValue = (int)(sellValue + (float)DailyContribute);
-
-        return _sellValue;
+        return (int)(sellValue + (float)DailyContribute);
     }
     #endregion
 

@@ -38,12 +38,12 @@ public class InvestmentInventoryDisplayTemplate : InvestmentDisplayTemplate
     public override void ActivateMortgage()
     {
         base.ActivateMortgage();
-        bool currentMoney = _currentMoney > 0;
-        bool maxContributeReached = _item.MaxContributeReached();
+        bool hasMoney = _currentMoney > 0;
+        bool belowMaxContribute = _item.IsBelowMaxContribute();
         bool isBought = _item.InvestState == InvestStates.Bought;
         // The contribute button appears only with money above zero, a Bought item, and
-        // MaxContributeReached returning true.
-        bool isActive = currentMoney && isBought && maxContributeReached;
+        // IsBelowMaxContribute returning true.
+        bool isActive = hasMoney && isBought && belowMaxContribute;
         SetActiveContributeButton(isActive);
     }
 
