@@ -59,7 +59,7 @@ public class PlayerAttackSteps : ITutorialStep
         if (characterHandleWeapon != null && characterHandleWeapon.CurrentWeapon != null)
         {
             EnableIndication(true);
-            CheckPlayerAttack2();
+            CheckPlayerAttack();
         }
         else
         {
@@ -67,7 +67,7 @@ public class PlayerAttackSteps : ITutorialStep
         }
     }
 
-    void CheckPlayerAttack2()
+    void CheckPlayerAttack()
     {
         if (
             characterHandleWeapon != null
