@@ -136,11 +136,11 @@ namespace GallaTix.GarsaTo.Handlers
             firstInteractor.npc.MainDialogFinished += OnMainDialogFinished;
         }
 
-        private void OnMainDialogFinished(string _missionLog, NPC currentNPC)
+        private void OnMainDialogFinished(string missionTitle, NPC currentNPC)
         {
             // Unsubscribes after the first call, so each hookup appends to the log at most once.
             currentNPC.MainDialogFinished -= OnMainDialogFinished;
-            missionLog.AppendText(_missionLog);
+            missionLog.AppendText(missionTitle);
         }
         private void SetNextInteractor(List<string> nextInteractors)
         {
