@@ -22,10 +22,10 @@ public class IntroVideosDataSO : ScriptableObject
             video.videoWatched = isWatched;
         }
     }
-    public void SetVideoWatched(string videoReferenceSO, bool isWatched)
+    public void SetVideoWatched(string videoName, bool isWatched)
     {
         // Assumes every entry has a video reference; a null reference would throw here.
-        var video = Array.Find(videoReferences.ToArray(), obj => obj.videoReference.videoName == videoReferenceSO);
+        var video = Array.Find(videoReferences.ToArray(), obj => obj.videoReference.videoName == videoName);
 
         if (video != null)
         {
