@@ -30,18 +30,18 @@ public class CharacterDialoguePortraitSelector : MonoBehaviour
             // master database.
             if (_characterActor != null && _genderSelected >=0 && _genderSelected < _characterActor.spritePortraits.Count)
             {
-               Sprite old = _characterActor.spritePortraits[_genderSelected];
+               Sprite genderPortrait = _characterActor.spritePortraits[_genderSelected];
                _characterActor.AssignPortraitSprite(sprite => { 
                    sprite = _characterActor.spritePortraits[_genderSelected];
                }); 
               
                 // The main portrait becomes the one chosen by gender, and the same sprite goes to
                 // the view.
-                _characterActor.spritePortrait = old;
+                _characterActor.spritePortrait = genderPortrait;
 
                 if (characterPortraitView != null)
                 {
-                    characterPortraitView?.SetPortrait(old);
+                    characterPortraitView?.SetPortrait(genderPortrait);
                 }
             }
            
