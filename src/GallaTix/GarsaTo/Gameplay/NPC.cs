@@ -96,14 +96,14 @@ namespace GallaTix.GarsaTo.Gameplay
         /// </summary>
         public NPCStoredData GetNPCState()
         {
-            var storedMission = new NPCStoredData();
+            var storedNPC = new NPCStoredData();
             if(npcData != null)
             {
-                storedMission.id = npcData.id;
-                storedMission.missionId = missionId;
-                storedMission.status = (int)npcState;
+                storedNPC.id = npcData.id;
+                storedNPC.missionId = missionId;
+                storedNPC.status = (int)npcState;
             }
-            return storedMission;
+            return storedNPC;
         }
         
         /// <summary>
