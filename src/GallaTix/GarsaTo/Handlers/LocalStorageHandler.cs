@@ -117,10 +117,10 @@ namespace GallaTix.GarsaTo.Handlers
             foreach (ItemPicked itemPicked in gameData.pickedItems)
             {
                 // Only entries marked picked are reapplied; unmatched names are ignored.
-                PickableItem storedChest = itemsAux.Find(p => p.name == itemPicked.name);
-                if (storedChest != null && itemPicked.picked)
+                PickableItem storedItem = itemsAux.Find(p => p.name == itemPicked.name);
+                if (storedItem != null && itemPicked.picked)
                 {
-                    storedChest.SetPicked();
+                    storedItem.SetPicked();
                 }
             }
         }
