@@ -330,13 +330,13 @@ public class ApiManager : MonoBehaviour
             else if (delivered)
             {
                 // Must be checked before RemoveAt, because it looks at index 0.
-                bool lastEh = IsLastEpInQueue(0);
+                bool isLastEp = IsLastEpInQueue(0);
 
                 _queue.RemoveAt(0);
                 PersistQueue();
                 _currentBackoff = initialBackoffSeconds;
 
-                if (lastEh)
+                if (isLastEp)
                 {
                     CanAutoSave = true;
                     BedController.SetAutoSave?.Invoke();
