@@ -203,16 +203,14 @@ public class ApiManager : MonoBehaviour
     // Método para encolar y enviar un POST usando la cola
     public void PostRequest(string endpoint, string jsonData, Action<string> callback, bool isEpCandidate = true)
     {
-        var req = new RequestData("POST", endpoint, jsonData, callback, isEpCandidate);
-        EnqueueRequest(req);
+        EnqueueRequest(new RequestData("POST", endpoint, jsonData, callback, isEpCandidate));
         StartPumpIfNeeded();
     }
 
     // Método para encolar y enviar un DELETE usando la cola
     public void DeleteRequest(string endpoint, Action<string> callback, bool isEpCandidate = true)
     {
-        var req = new RequestData("DELETE", endpoint, null, callback, isEpCandidate);
-        EnqueueRequest(req);
+        EnqueueRequest(new RequestData("DELETE", endpoint, null, callback, isEpCandidate));
         StartPumpIfNeeded();
     }
     #endregion
