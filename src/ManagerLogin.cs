@@ -381,7 +381,7 @@ private IEnumerator SubDeleteAccount(string email, string password)
     // Deletion first signs in with the entered credentials to obtain a fresh token for the delete
     // call.
     string firebaseUrl = $"https://identitytoolkit.googleapis.com/v1/accounts:signInWithPassword?key={environment.CurrentFirebaseApiKey}";
-     string deletePasswordUrl = "user/delete";
+     string deleteAccountEndpoint = "user/delete";
 
     string method = "POST";
 
@@ -470,7 +470,7 @@ private IEnumerator SubDeleteAccount(string email, string password)
             ApiManager.Instance.SaveBearerToken(bearerToken, responseData.refreshToken);
 
             // Success is handled asynchronously in OnAccountDeleted; this coroutine ends here.
-            ApiManager.Instance.DeleteRequest(deletePasswordUrl, OnAccountDeleted, true);
+            ApiManager.Instance.DeleteRequest(deleteAccountEndpoint, OnAccountDeleted, true);
 
         }
         catch (Exception e)
