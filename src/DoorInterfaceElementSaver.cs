@@ -8,9 +8,9 @@ public class DoorInterfaceElementSaver : IElementSaver
 {
     private DungeonDoor _dungeonDoor;
 
-    public DoorInterfaceElementSaver(DungeonDoor data)
+    public DoorInterfaceElementSaver(DungeonDoor dungeonDoor)
     {
-        _dungeonDoor = data;
+        _dungeonDoor = dungeonDoor;
     }
 
     public void Save<T>(T data) 
