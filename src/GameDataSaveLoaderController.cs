@@ -80,7 +80,7 @@ public class LoadGameData
 public class GameDataSaveLoaderController : MonoBehaviour
 {
     private const string GameDataSaverKey = "GameData";
-    private const string saveKey = "/save";
+    private const string saveEndpoint = "/save";
     private static string saveId;
     public static LoadGameData currentLoadedData = new LoadGameData();
     public EnviromentSO enviroment;
@@ -123,7 +123,7 @@ public class GameDataSaveLoaderController : MonoBehaviour
     
     public void GetDataFromDataBase()
     {
-        string url = enviroment.CurrentServerUrl + saveKey;
+        string url = enviroment.CurrentServerUrl + saveEndpoint;
         
         var requestHelper = new RequestHelper
         {
@@ -298,7 +298,7 @@ public class GameDataSaveLoaderController : MonoBehaviour
         
         var requestHelper = new RequestHelper
         {
-            Uri = enviroment.CurrentServerUrl+saveKey,
+            Uri = enviroment.CurrentServerUrl+saveEndpoint,
             Method = "POST",
             Headers = new Dictionary<string, string>
             {
