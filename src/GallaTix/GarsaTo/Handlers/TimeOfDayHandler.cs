@@ -277,7 +277,7 @@ namespace GallaTix.GarsaTo.Handlers
             MMSaveLoadManager.Save(hour, saveFileName, saveFolderName);
         }
         
-        public void LoadInvestments()
+        public void LoadHour()
         {
             string saveFileName = _saveFileAndFolderGetter.DetermineSaveName(_saveFileExtension);
             string saveFolderName = _saveFileAndFolderGetter.DetermineUserNameFolder(_saveFolderName);
@@ -311,7 +311,7 @@ namespace GallaTix.GarsaTo.Handlers
 
             if (eventType.EventName == "Load" && persistent)
             {
-                LoadInvestments();
+                LoadHour();
             }
         }
 
