@@ -196,7 +196,7 @@ namespace GallaTix.GarsaTo.Handlers
             _daysPassed++;
         }
 
-        public void ColourChange(bool b)
+        public void ColourChange(bool toNight)
         {
             // While in a room the colour change is skipped; OnRoomEntered(false) sets the colour
             // for the current time instead.
@@ -204,20 +204,20 @@ namespace GallaTix.GarsaTo.Handlers
             {
                 LeanTween.delayedCall(1f, () =>
                 {
-                    StartCoroutine(ColourLerp(b));
+                    StartCoroutine(ColourLerp(toNight));
                 });
             }
         }
 
-        IEnumerator ColourLerp(bool b)
+        IEnumerator ColourLerp(bool toNight)
         {
             // Speed is 1, so the lerp takes about one second after the one-second delay.
             float Speed = math.rcp(1f);
             float t = 0;
 
-            // b true goes from day colour to night colour; false goes the other way.
-            Color from = !b ? _NightColour : _DayColour;
-            Color to = b ? _NightColour : _DayColour;
+            // toNight true goes from day colour to night colour; false goes the other way.
+            Color from = !toNight ? _NightColour : _DayColour;
+            Color to = toNight ? _NightColour : _DayColour;
 
             while (t <= 1.0f)
             {
