@@ -16,9 +16,7 @@ public class TeleportSettingsSO : ScriptableObject
     {
         // The first entry is the fallback for unknown names, so the list must not be empty or this
         // throws.
-        TeleportData nullData = teleportData[0];
-        TeleportData dataToReturn = new TeleportData();
-        dataToReturn = nullData;
+        TeleportData dataToReturn = teleportData[0];
         
         // Built lazily and never rebuilt, so entries added to the list after the first call are
         // not found.
@@ -42,9 +40,7 @@ public class TeleportSettingsSO : ScriptableObject
 
     public TeleportData GetTeleportData(string teleportName) 
     {
-        TeleportData nullData = teleportData[0];
-        TeleportData dataToReturn = new TeleportData();
-        dataToReturn = nullData;
+        TeleportData dataToReturn = teleportData[0];
 
         if (null == _teleportNameDataDictionary) 
         {
