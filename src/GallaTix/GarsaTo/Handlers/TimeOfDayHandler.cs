@@ -282,8 +282,7 @@ namespace GallaTix.GarsaTo.Handlers
             string saveFileName = _saveFileAndFolderGetter.DetermineSaveName(_saveFileExtension);
             string saveFolderName = _saveFileAndFolderGetter.DetermineUserNameFolder(_saveFolderName);
             
-            TimeOfDayData savedHour = new TimeOfDayData();
-            savedHour = (TimeOfDayData) MMSaveLoadManager.Load(typeof(TimeOfDayData), saveFileName, saveFolderName);
+            TimeOfDayData savedHour = (TimeOfDayData) MMSaveLoadManager.Load(typeof(TimeOfDayData), saveFileName, saveFolderName);
             
             ExtractSerializedData(savedHour);
         }
