@@ -27,7 +27,7 @@ public class TeleporterUIController : MonoBehaviour
     /// <summary>
     /// Hands the buttons found in Awake to the view, then shows those of the unlocked points in the list.
     /// </summary>
-    public void Initialize(List<TeleportData> teleportersCount) 
+    public void Initialize(List<TeleportData> teleportData) 
     {
         // Initialize may run before this object's Awake, so the view and the buttons (inactive
         // ones too, as an object not yet woken may be inactive) are fetched here if still missing.
@@ -38,15 +38,15 @@ public class TeleporterUIController : MonoBehaviour
         _teleportButtonList ??= teleportButtonParent.GetComponentsInChildren<TeleportButton>(true).ToList();
 
         _teleporterUIView.Initialize(_teleportButtonList);
-        SetTeleportPoints(teleportersCount);
+        SetTeleportPoints(teleportData);
     }
 
     /// <summary>
     /// Only buttons whose name appears in the list change visibility; the rest keep their state.
     /// </summary>
-    public void SetTeleportPoints(List<TeleportData> teleportersCount) 
+    public void SetTeleportPoints(List<TeleportData> teleportData) 
     {
-        _teleporterUIView.ShowTeleportButtons(teleportersCount);
+        _teleporterUIView.ShowTeleportButtons(teleportData);
     }
 
     public void SetActiveTeleportCanvas(bool isActive) 
