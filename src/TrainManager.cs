@@ -80,13 +80,13 @@ public class TrainManager : MonoBehaviour, MMEventListener<MMGameEvent>
     {
         string saveFileName = _saveFileAndFolderGetter.DetermineSaveName(_saveFileExtension);
         string saveFolderName = _saveFileAndFolderGetter.DetermineUserNameFolder(_saveFolderName);
-        SerializableList<TeleportTrainData> o = (SerializableList<TeleportTrainData>) MMSaveLoadManager.Load(typeof(SerializableList<TeleportTrainData>),
+        SerializableList<TeleportTrainData> savedStations = (SerializableList<TeleportTrainData>) MMSaveLoadManager.Load(typeof(SerializableList<TeleportTrainData>),
             saveFileName,
             saveFolderName);
 
-        if (o != null)
+        if (savedStations != null)
         {
-            ExtractSerializedData(o);
+            ExtractSerializedData(savedStations);
         }
     }
     
