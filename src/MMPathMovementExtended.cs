@@ -53,14 +53,14 @@ public class MMPathMovementExtended : MMPath, IAIDecisionMaker
         // (3,0), and the transform moves by (2,1).
         if (PathElements[0].PathElementPosition != Vector3.zero)
         {
-            Vector3 initialPosX = PathElements[0].PathElementPosition;
+            Vector3 firstPointPosition = PathElements[0].PathElementPosition;
 
             if (initialPositionSet)
             {
-                transform.position += initialPosX;
+                transform.position += firstPointPosition;
                 foreach (MMPathMovementElement element in PathElements)
                 {
-                    element.PathElementPosition -= initialPosX;
+                    element.PathElementPosition -= firstPointPosition;
                 }
             }
         }
