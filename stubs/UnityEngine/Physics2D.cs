@@ -141,10 +141,10 @@ namespace UnityEngine
         // ---------- queries ----------
         static IEnumerable<Collider2D> Candidates(int layerMask)
         {
-            all(); // prune
+            PruneDestroyed(); // prune
             return Collider2D.all.Where(c => c.Live && (layerMask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger));
         }
-        static void all() { Collider2D.all.RemoveAll(c => c.destroyed); Rigidbody2D.all.RemoveAll(r => r.destroyed); }
+        static void PruneDestroyed() { Collider2D.all.RemoveAll(c => c.destroyed); Rigidbody2D.all.RemoveAll(r => r.destroyed); }
 
         /// <summary>True when the circle (p, r) touches the collider; r = 0 tests a point.</summary>
         internal static bool Contains(Collider2D c, Vector2 p, float r)
@@ -235,7 +235,7 @@ namespace UnityEngine
         /// <summary>One physics step: moves rigidbodies by velocity, then sends trigger and collision enter/stay/exit messages.</summary>
         internal static void Step()
         {
-            all();
+            PruneDestroyed();
             float dt = Time.deltaTime;
             foreach (var rb in Rigidbody2D.all.ToList())
             {
