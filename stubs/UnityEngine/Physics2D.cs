@@ -141,7 +141,7 @@ namespace UnityEngine
         // ---------- queries ----------
         static IEnumerable<Collider2D> Candidates(int layerMask)
         {
-            PruneDestroyed(); // prune
+            PruneDestroyed();
             return Collider2D.all.Where(c => c.Live && (layerMask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger));
         }
         static void PruneDestroyed() { Collider2D.all.RemoveAll(c => c.destroyed); Rigidbody2D.all.RemoveAll(r => r.destroyed); }
