@@ -8,8 +8,7 @@ using UnityEngine;
 public class MinimapInterestSettingsSO : ScriptableObject
 {
     /// <summary>
-    /// Read by code outside these files; none of these fields except the two sprites are used by
-    /// the interest handler.
+    /// None of these fields except the two sprites are used by the interest handler.
     /// </summary>
     public int raycastLength;
     public LayerMask minimapLayerMask;
