@@ -14,7 +14,7 @@ public class AIActionAppear : AIAction
         
         if (_character == null)
         {
-            _character = MMSingleton<LevelManager>.Instance.Players[0];
+            _character = LevelManager.Instance.Players[0];
         }
 
         if (_character != null)

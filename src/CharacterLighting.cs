@@ -66,7 +66,7 @@ public class CharacterLighting : CharacterAbility, MMEventListener<TimeCounterEv
         base.Initialization();
         // Always takes the first player's ID, so inventory lookups and fuel bar updates go to that
         // player.
-        _playerID = MMSingleton<LevelManager>.Instance.Players[0].PlayerID;
+        _playerID = LevelManager.Instance.Players[0].PlayerID;
         _lightInventoryString = settings.lightItem.TargetEquipmentInventoryName;
         _mainInventoryString = settings.oilFuelItem.TargetInventoryName;
         GetInventories();
@@ -314,7 +314,7 @@ public class CharacterLighting : CharacterAbility, MMEventListener<TimeCounterEv
         if (eventType.EventType == DropValueTypes.DroppingUpdated)
         {
             _currentFuel = eventType.CurrentValue;
-            MMSingleton<GUIManagerExtended>.Instance.UpdateFuelBar(_currentFuel, _minFuelValue, _maxFuelValue, _playerID);
+            GUIManagerExtended.Instance.UpdateFuelBar(_currentFuel, _minFuelValue, _maxFuelValue, _playerID);
         }
 
         // A drop ending moves to Empty, which on the next frame uses oil or goes to NoOil.

@@ -65,7 +65,7 @@ public class FishingPoint : MonoBehaviour
     {
         // Always the first player registered in the LevelManager.
         if (_character == null)
-        _character = MMSingleton<LevelManager>.Instance.Players[0];
+        _character = LevelManager.Instance.Players[0];
     }
     
     private void GetMainInventory()
