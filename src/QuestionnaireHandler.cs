@@ -59,7 +59,7 @@ public class QuestionnaireHandler : MonoBehaviour
         // here, and CharacterPause toggles.
         LeanTween.delayedCall(.5f, () =>
         {
-            foreach (Character player in MoreMountains.Tools.MMSingleton<LevelManager>.Instance.Players)
+            foreach (Character player in LevelManager.Instance.Players)
             {
                 player.ConditionState.ChangeState(unPause ? CharacterStates.CharacterConditions.Normal : CharacterStates.CharacterConditions.Frozen);
                 player.MovementState.ChangeState(CharacterStates.MovementStates.Idle);
