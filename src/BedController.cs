@@ -86,11 +86,11 @@ public class BedController : MonoBehaviour
         canUse = false;
 
         // Bind the Character lazily if it wasn't bound yet.
-        if (_character == null && MMSingleton<LevelManager>.Instance != null
-            && MMSingleton<LevelManager>.Instance.Players != null
-            && MMSingleton<LevelManager>.Instance.Players.Count > 0)
+        if (_character == null && LevelManager.Instance != null
+            && LevelManager.Instance.Players != null
+            && LevelManager.Instance.Players.Count > 0)
         {
-            _character = MMSingleton<LevelManager>.Instance.Players[0];
+            _character = LevelManager.Instance.Players[0];
         }
 
         if (_character != null)

@@ -28,7 +28,7 @@ public abstract class FormElementActivatorHandler<T> : MonoBehaviour
 
     protected virtual void Awake()
     {
-        _inputManager = MMSingleton<InputManager>.Instance;
+        _inputManager = InputManager.Instance;
     }
 
     protected virtual void Update()

@@ -14,7 +14,7 @@ public class SaveFileAndFolderGetter
     public SaveFileAndFolderGetter(string gameObjectName)
     {
         _gameObjectName = gameObjectName;
-        _userFolderName = MMPersistentSingleton<MMPersistenceManager>.Instance.GetUserFolderName();
+        _userFolderName = MMPersistenceManager.Instance.GetUserFolderName();
     }
 
     public string DetermineSaveName(string saveFileExtension)

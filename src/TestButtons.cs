@@ -38,19 +38,19 @@ public class TestButtons : MonoBehaviour
         PlayerPrefs.DeleteAll();
 
         //Save Teleport Folder
-        string collectablesSaveTeleport = MMPersistentSingleton<MMPersistenceManager>.Instance.GetUserFolderName();
+        string collectablesSaveTeleport = MMPersistenceManager.Instance.GetUserFolderName();
 
         //Save QuestFolder
-        string saveDialogueSystemFolder = _saveDialogueSystemFolder + "/" + MMPersistentSingleton<MMPersistenceManager>.Instance.GetUserFolderName();
+        string saveDialogueSystemFolder = _saveDialogueSystemFolder + "/" + MMPersistenceManager.Instance.GetUserFolderName();
 
         //InventoryFolder
-        string inventoryMetadataSaveFolder = _saveInventoryFolder + "/" + MMPersistentSingleton<MMPersistenceManager>.Instance.GetUserFolderName();
+        string inventoryMetadataSaveFolder = _saveInventoryFolder + "/" + MMPersistenceManager.Instance.GetUserFolderName();
 
         //Reset Dialogue Variables
         PixelCrushers.DialogueSystem.PersistentDataManager.Reset();
 
         //Reset MMPersistance
-        MMPersistentSingleton<MMPersistenceManager>.Instance.ResetPersistence();
+        MMPersistenceManager.Instance.ResetPersistence();
 
         //Delete Save Folder Metadata
         MMSaveLoadManager.DeleteSaveFolder(inventoryMetadataSaveFolder);
