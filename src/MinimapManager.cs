@@ -123,7 +123,7 @@ public class MinimapManager : MonoBehaviour, MMEventListener<MMGameEvent>,
         }
 
         // Opens or closes Minimap
-        if (MMSingleton<InputManager>.Instance.SwitchWeaponButton.State.CurrentState == MMInput.ButtonStates.ButtonDown)
+        if (InputManager.Instance.SwitchWeaponButton.State.CurrentState == MMInput.ButtonStates.ButtonDown)
         {
             // The open branch sets _minimapOpened synchronously, but the close branch also needs
             // _canOpenMinimap, which the "MinimapOpened" handler has already cleared, so one press

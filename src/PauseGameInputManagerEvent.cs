@@ -126,7 +126,7 @@ public class PauseGameInputManagerEvent : MonoBehaviour
     {
         // The map toggle reuses the TopDown Engine weapon-switch button, so both actions share one
         // binding.
-        _mapTogglePressed = MMSingleton<InputManager>.Instance.SwitchWeaponButton.State.CurrentState == MMInput.ButtonStates.ButtonDown;
+        _mapTogglePressed = InputManager.Instance.SwitchWeaponButton.State.CurrentState == MMInput.ButtonStates.ButtonDown;
         return _mapTogglePressed;
     }
 

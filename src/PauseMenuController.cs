@@ -152,7 +152,7 @@ public class PauseMenuController : MonoBehaviour, MMEventListener<TopDownEngineE
 
     void SetActivePausePanel(bool active)
     {
-        MMSingleton<GUIManager>.Instance.SetPauseScreen(active);
+        GUIManager.Instance.SetPauseScreen(active);
     }
 
     void SetIsPaused(bool isPaused)
@@ -165,7 +165,7 @@ public class PauseMenuController : MonoBehaviour, MMEventListener<TopDownEngineE
     void UpdateInventoryInputState()
     {
         _inventoryCanOpen = inventoryInputManager.canOpenInventory;
-        _inputManagerEnable = MMSingleton<InputManager>.Instance.enabled;
+        _inputManagerEnable = InputManager.Instance.enabled;
     }
 
     /// <summary>
@@ -224,8 +224,8 @@ public class PauseMenuController : MonoBehaviour, MMEventListener<TopDownEngineE
         {
             // Assumes the first registered player is the one to pause; it is also registered as
             // the persistent character.
-            _character = MMSingleton<LevelManager>.Instance.Players[0];
-            MMPersistentSingleton<GameManager>.Instance.SetPersistentCharacter(_character);
+            _character = LevelManager.Instance.Players[0];
+            GameManager.Instance.SetPersistentCharacter(_character);
         }
 
         if (_characterPause == null)
@@ -246,9 +246,9 @@ public class PauseMenuController : MonoBehaviour, MMEventListener<TopDownEngineE
 
     private void ReturnToLogin()
     {
-        if (MMSingleton<LevelManager>.HasInstance)
+        if (LevelManager.HasInstance)
         {
-            MMSingleton<LevelManager>.Instance.GotoLevel("Login");
+            LevelManager.Instance.GotoLevel("Login");
         }
         else
         {
@@ -258,7 +258,7 @@ public class PauseMenuController : MonoBehaviour, MMEventListener<TopDownEngineE
 
         // The persistent character is destroyed after the load is requested, so it does not carry
         // over into the login scene.
-        MMPersistentSingleton<GameManager>.Instance.DestroyPersistentCharacter();
+        GameManager.Instance.DestroyPersistentCharacter();
     }
     #endregion
 

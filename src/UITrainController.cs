@@ -44,7 +44,7 @@ public class UITrainController : ControllerBase, MMEventListener<UIEvent>
     /// </summary>
     public void SetDestinationData(string _levelName, int pointIndex, KingdomName kingdomName)
     {
-        _character = MMSingleton<LevelManager>.Instance.Players[0];
+        _character = LevelManager.Instance.Players[0];
         string playerId = _character.PlayerID;
         if (_coinInventory == null)
         {
