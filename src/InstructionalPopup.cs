@@ -5,7 +5,7 @@ public class PopupInstructions : PopupBase
 {
     public const string TimeDescription = "Toma alrededor de {0} minutos";
 
-    [HeaderAttribute("UI Components")]
+    [Header("UI Components")]
     [SerializeField]
     private TMPro.TMP_Text title;
     [SerializeField]

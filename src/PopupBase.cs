@@ -16,7 +16,7 @@ public enum PopupType
 /// </summary>
 public abstract class PopupBase : MonoBehaviour
 {
-    [HeaderAttribute("Popup Components")]
+    [Header("Popup Components")]
     [SerializeField]
     private CanvasGroup canvasGroup;
     [SerializeField]

@@ -10,7 +10,7 @@ public class PopupMultipleQuestion : PopupBase
         WaitForContinue
     }
 
-    [HeaderAttribute("UI Components")]
+    [Header("UI Components")]
     [SerializeField]
     private TMP_Text title;
     [SerializeField]

@@ -9,7 +9,7 @@ public class PopupQuestion : PopupBase
         WaitForContinue
     }
 
-    [HeaderAttribute("UI Components")]
+    [Header("UI Components")]
     [SerializeField]
     private TMPro.TMP_Text title;
     [SerializeField]
